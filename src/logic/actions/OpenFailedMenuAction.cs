@@ -1,0 +1,83 @@
+using hermes;
+using ni.events;
+using ni.game.based;
+using ni.game.gameresources;
+using ni.game.gameresources.events;
+using ni.game.logic;
+using ni.game.logic.actions;
+using ni.game.logic.features;
+using ni.serialization;
+using ni.ui;
+using ni.utils;
+using ni.utils.calc;
+using ni.utils.math;
+using System;
+using UnityEngine;
+
+namespace hermes.logic.actions
+{
+	public class OpenFailedMenuAction : ActionBase
+	{
+		private string myDescription;
+
+		public override ActionBase createInstance()
+		{
+			return new OpenFailedMenuAction();
+		}
+
+		public override void loadFromJson(JsonSerializer json)
+		{
+			base.loadFromJson(json);
+			myDescription = json.getString("description", "");
+		}
+
+		/// <summary>
+		/// Plays the failure sound, pauses via A.y.C(true), opens the failed dialog with restart
+		/// and map choices, marks the last level as not completed, and adds one to this level's
+		/// play counter.
+		/// </summary>
+		public override void process(FeatureBase feature, D.s entity, b.J complete)
+		{
+			base.process(feature, entity, complete);
+			A.m.ayt.A("level_failed", false, 8, false);
+			A.y.C(true);
+			ConfirmationWindowMesh levelFailedWindow = A.m.ayz.openWindowWithFog<ConfirmationWindowMesh>(A.A.ao(), WindowType.System, null);
+			levelFailedWindow.setFirstText(myDescription);
+			levelFailedWindow.setActionButtonText("%restart_btn%");
+			levelFailedWindow.setCancelButtonText("%map_btn%");
+			levelFailedWindow.setActionDelegate(delegate ()
+			{
+				if (levelFailedWindow != null)
+				{
+					levelFailedWindow.destroy();
+				}
+
+				A.m.ayn.fireEvent(new ActionEvent("REPLAY_LEVEL"));
+			});
+			levelFailedWindow.setClosedDelegate(delegate ()
+			{
+				A.m.ayn.fireEvent(new ActionEvent("GOTO_MAP"));
+			});
+
+			int target = LevelObject.getLevelObject().getLevelNum();
+			string saveGroupName = A.m.g().String;
+			// Extra mode keeps its own completion flag, so normal and extra progress never
+			// overwrite each other.
+			if (LogicHelper.isExtraMode())
+			{
+				A.m.aza.A(saveGroupName + "_WAS_LAST_PLAYED_EXTRA_LEVEL_COMPLETED", false);
+			}
+			else
+			{
+				A.m.aza.A(saveGroupName + "_WAS_LAST_PLAYED_LEVEL_COMPLETED", false);
+			}
+
+			// The counter is kept per save group and level number, for example
+			// "<group>_PLAY_TIMES_LEVEL_5".
+			int playTimes = A.m.aza.a(saveGroupName + "_PLAY_TIMES_LEVEL_" + target.ToString());
+			A.m.aza.A(saveGroupName + "_PLAY_TIMES_LEVEL_" + target.ToString(), playTimes + 1);
+			A.m.aza.A(false);
+			complete();
+		}
+	}
+}
