@@ -3,6 +3,7 @@ using ni.serialization;
 using ni.game.logic.actions;
 using ni.game.logic.features;
 using ni.game.logic.workqueue;
+using ni.game.logic;
 
 namespace hermes.logic.features
 {

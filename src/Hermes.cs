@@ -1,0 +1,4 @@
+namespace hermes
+{
+	public static class Hermes { }
+}

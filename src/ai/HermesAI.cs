@@ -1,0 +1,4 @@
+namespace hermes.ai
+{
+	public static class HermesAI { }
+}

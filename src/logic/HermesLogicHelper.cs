@@ -1,0 +1,4 @@
+namespace hermes.logic
+{
+	public static class HermesLogicHelper { }
+}

@@ -1,0 +1,3 @@
+// Namespaces the game's files import that hold none of the types they use.
+namespace hermes.logic.battle { }
+namespace hermes.logic.tatanos { }

@@ -1,0 +1,4 @@
+namespace hermes.manuscript
+{
+	public class OpenFaceTutorialBox { }
+}

@@ -1,0 +1,4 @@
+namespace hermes.settings
+{
+	public static class HermesSettings { }
+}

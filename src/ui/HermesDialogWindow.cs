@@ -1,0 +1,4 @@
+namespace hermes.ui
+{
+	public class HermesDialogWindow { }
+}

@@ -1,0 +1,4 @@
+namespace hermes.ui.extra
+{
+	public class SingleGuideWindow { }
+}
