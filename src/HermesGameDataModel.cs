@@ -9,15 +9,15 @@ namespace hermes {
 		override public void loadFromFiles() {
 			base.loadFromFiles();
 
-			// Some progress variables go to A.m.ayy and others to A.m.ayx; each starts at 0 with
+			// Some progress variables go to ProjectContext.globalData and others to ProjectContext.gameData; each starts at 0 with
 			// an empty second argument.
-			A.m.ayy.addVariableInt(SystemStrings.str_lastLevelNum, Str.Empty, 0);
-			A.m.ayx.addVariableInt(SystemStrings.str_lastLevelStars, Str.Empty, 0);
-			A.m.ayx.addVariableInt(SystemStrings.str_lastLevelTime, Str.Empty, 0);
-			A.m.ayx.addVariableInt(SystemStrings.str_lastLevelBestTime, Str.Empty, 0);
-			A.m.ayy.addVariableInt(SystemStrings.str_gameplayModeIndex, Str.Empty, 0);
-			A.m.ayy.addVariableInt(SystemStrings.str_extraModeFlag, Str.Empty, 0);
-			A.m.ayx.addVariableInt(HermesStrings.str_lastShopPoints, Str.Empty, 0);
+			ProjectContext.globalData.addVariableInt(SystemStrings.str_lastLevelNum, Str.Empty, 0);
+			ProjectContext.gameData.addVariableInt(SystemStrings.str_lastLevelStars, Str.Empty, 0);
+			ProjectContext.gameData.addVariableInt(SystemStrings.str_lastLevelTime, Str.Empty, 0);
+			ProjectContext.gameData.addVariableInt(SystemStrings.str_lastLevelBestTime, Str.Empty, 0);
+			ProjectContext.globalData.addVariableInt(SystemStrings.str_gameplayModeIndex, Str.Empty, 0);
+			ProjectContext.globalData.addVariableInt(SystemStrings.str_extraModeFlag, Str.Empty, 0);
+			ProjectContext.gameData.addVariableInt(HermesStrings.str_lastShopPoints, Str.Empty, 0);
 
 			// A missing or unreadable list file skips all Olympic descriptors without raising an
 			// error.
@@ -51,9 +51,9 @@ namespace hermes {
 					applyShopItemData(o_Child);
 					GameObjectDescriptor o_GameObjectDescriptor = new GameObjectDescriptor();
 					o_GameObjectDescriptor.unSerialize(o_Child);
-					A.m.azg.registerDescriptor(o_GameObjectDescriptor);
+					ProjectContext.descriptorManager.registerDescriptor(o_GameObjectDescriptor);
 					// Records which file each descriptor came from.
-					myGameObjectDescriptorFileMap.A(o_GameObjectDescriptor, descriptorsFullPath + file);
+					myGameObjectDescriptorFileMap.put(o_GameObjectDescriptor, descriptorsFullPath + file);
 				}
 			}
 		}
@@ -69,8 +69,8 @@ namespace hermes {
 			// Shop keys are the place name plus the next level, so a "work1" sequence (level 1) on
 			// "questbuilding2" looks up "questbuilding2_2".
 			Str o_ShopItemKey = Str.create(o_BuildPlaceName.String + '_' + (i_BuildingLevel + 1).ToString());
-			if(!A.A.u() && mySEOlympBuildingNames.Contains(o_BuildPlaceName)) {
-				// For the listed special-edition names outside the A.A.u() case, the last four
+			if(!ConfigurationContext.isSpecialEdition() && mySEOlympBuildingNames.Contains(o_BuildPlaceName)) {
+				// For the listed special-edition names outside the ConfigurationContext.isSpecialEdition() case, the last four
 				// characters are dropped and the descriptor's "nextLevelValue" is appended, so
 				// "questbuilding3_0_se" with nextLevelValue 1 becomes "questbuilding3_1".
 				o_ShopItemKey = Str.create(o_BuildPlaceName.String.Remove(o_BuildPlaceName.String.Length - 4) + child.getInt("nextLevelValue", 0).ToString());

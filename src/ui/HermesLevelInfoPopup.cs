@@ -17,13 +17,13 @@ public class HermesLevelInfoPopup : LevelInfoPopup {
 /// faith-in-gods amount from its work-completed actions; returns false and leaves the line
 /// untouched when neither exists.
 /// </summary>
-protected override bool fillBasicResourceProvidesLine(E.S gameObjectDescriptorComponent, int filledLines) {
+protected override bool fillBasicResourceProvidesLine(FeatureComponent gameObjectDescriptorComponent, int filledLines) {
 	bool hasResources = false;
-	var returnToBaseFeature = (ReturnToBaseFeature)gameObjectDescriptorComponent.dqi.getFeature(SystemStrings.str_returnedToBase);
+	var returnToBaseFeature = (ReturnToBaseFeature)gameObjectDescriptorComponent.entityFeatures.getFeature(SystemStrings.str_returnedToBase);
 	// An object without its own return-to-base feature may still carry one through its actor-work
 	// feature.
 	if (returnToBaseFeature == null) {
-		var actorWorkFeature = gameObjectDescriptorComponent.dqi.getFeature(SystemStrings.str_actorWork) as ActorWorkFeature;
+		var actorWorkFeature = gameObjectDescriptorComponent.entityFeatures.getFeature(SystemStrings.str_actorWork) as ActorWorkFeature;
 		if (actorWorkFeature != null) {
 			returnToBaseFeature = (ReturnToBaseFeature)actorWorkFeature.getReturnedToBaseFeature();
 		}
@@ -37,7 +37,7 @@ protected override bool fillBasicResourceProvidesLine(E.S gameObjectDescriptorCo
 				for (int i = 0; i < resVars.Count; i++) {
 					// Variables tagged as level-logic resources are left out of the popup, so a
 					// feature holding only those shows nothing.
-					if (A.m.ayx.isVariableTagged(resVars[i].getName(), SystemStrings.str_levelLogicResource) == false) {
+					if (ProjectContext.gameData.isVariableTagged(resVars[i].getName(), SystemStrings.str_levelLogicResource) == false) {
                        hasResources = true;
                        returnToBaseResourcesVars.Add(resVars[i]);
                    }
@@ -45,7 +45,7 @@ protected override bool fillBasicResourceProvidesLine(E.S gameObjectDescriptorCo
 			}
 		}
 	}
-	FeatureBase workCompletedFeature = gameObjectDescriptorComponent.dqi.getFeature(SystemStrings.str_workCompleted);
+	FeatureBase workCompletedFeature = gameObjectDescriptorComponent.entityFeatures.getFeature(SystemStrings.str_workCompleted);
 	if (workCompletedFeature != null) {
 		List<ActionBase> workCompletedActions = workCompletedFeature.getActionsByType(SystemStrings.str_changeVariables);
 		bool foundFaithInhods = false;

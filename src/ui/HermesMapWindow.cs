@@ -7,14 +7,9 @@ using ni.utils.str;
 using hermes.logic;
 using ni.ui;
 using ni.game.logic;
-using D;
-using E;
-using b;
 using UnityEngine;
-using A;
 using ni.utils.calc;
 using ni.utils.math;
-using c;
 using ni.animation.mesh;
 using ni.camera;
 
@@ -67,7 +62,7 @@ public class HermesMapWindow : MapWindow {
 		myButtonsBack0 = getChildByName<Multiline>("ButtonsBack0");
 		myInfoText = getChildByName<TextObjectTMP>("InfoText");
 
-		myFaithInGodsPanel = m.ayz.createAsControl<FaithInGodsPanel>("LevelFaithInGodsPanel");
+		myFaithInGodsPanel = ProjectContext.windowManager.createAsControl<FaithInGodsPanel>("LevelFaithInGodsPanel");
 		myFaithInGodsPanel.loadFromFile(HermesStrings.str_LevelFaithInGodsPanelPath);
 		addChild(myFaithInGodsPanel, new Vector3(0, 0, -0.4f));
 		int amount = HermesLogicHelper.getFaithInGodsAmount();
@@ -80,33 +75,33 @@ public class HermesMapWindow : MapWindow {
 		// The popups are static and created once, then reused and hidden by every new map window.
 		if (myMapInfoPopup == null) {
 			myMapInfoPopup = createObject<MapInfoPopup>(null);
-			myMapInfoPopup.initialize(d.U(), d.m());
-			m.A(myMapInfoPopup);
+			myMapInfoPopup.initialize(ScreenSizeHelper.getSizeX(), ScreenSizeHelper.getSizeY());
+			ProjectContext.addToContentRoot(myMapInfoPopup);
 		}
 		myMapInfoPopup.hidePopup(true);
 
 		if (myOlympicVillageButtonInfoPopup == null) {
 			myOlympicVillageButtonInfoPopup = createObject<BonusButtonInfoPopup>(null);
 			myOlympicVillageButtonInfoPopup.name = "OlympicVillageButtonInfoPopup";
-			myOlympicVillageButtonInfoPopup.initialize(d.U(), d.m());
-			m.A(myOlympicVillageButtonInfoPopup);
+			myOlympicVillageButtonInfoPopup.initialize(ScreenSizeHelper.getSizeX(), ScreenSizeHelper.getSizeY());
+			ProjectContext.addToContentRoot(myOlympicVillageButtonInfoPopup);
 		}
 		myOlympicVillageButtonInfoPopup.hidePopup(true);
 
 		if (myCollectionButtonInfoPopup == null) {
 			myCollectionButtonInfoPopup = createObject<BonusButtonInfoPopup>(null);
 			myCollectionButtonInfoPopup.name = "CollectionButtonInfoPopup";
-			myCollectionButtonInfoPopup.initialize(d.U(), d.m());
-			m.A(myCollectionButtonInfoPopup);
+			myCollectionButtonInfoPopup.initialize(ScreenSizeHelper.getSizeX(), ScreenSizeHelper.getSizeY());
+			ProjectContext.addToContentRoot(myCollectionButtonInfoPopup);
 		}
 		myCollectionButtonInfoPopup.hidePopup(true);
 
 		myIsPlayButtonPressed = false;
 		initBack();
-		string passedLevels = m.ayw.a(PASSED_LEVELS);
+		string passedLevels = ProjectContext.localeTable.getLocaleValue(PASSED_LEVELS);
 		// The second count differs by mode, so "passed of total" uses the level count that mode
 		// shows.
-		passedLevels = string.Format(passedLevels, StringUtils.formatAsInt(LogicHelper.getPassedLevelsCount()), ((A.A.ad() ? ni.game.logic.LogicHelper.getLevelsCountForChoseLevelWindow() : ni.game.logic.LogicHelper.getLevelsCount())).ToString());
+		passedLevels = string.Format(passedLevels, StringUtils.formatAsInt(LogicHelper.getPassedLevelsCount()), ((ConfigurationContext.isChoseLevelWindowMode() ? ni.game.logic.LogicHelper.getLevelsCountForChoseLevelWindow() : ni.game.logic.LogicHelper.getLevelsCount())).ToString());
 		myInfoText.setTextAsIs(passedLevels);
 		myFirstNotPassedLevel = LogicHelper.getFirstNotPassedLevel();
 		// Buttons named "PlayLevelButton" followed by a number get their open, locked or current
@@ -125,14 +120,14 @@ public class HermesMapWindow : MapWindow {
 				if (myIsPlayButtonPressed == false) {
 					myIsPlayButtonPressed = true;
 					lockAllButtons();
-					(m.E() as HermesBootManager).playLevel(LogicHelper.getLevelToPlay().ToString());
+					(ProjectContext.getBootManager() as HermesBootManager).playLevel(LogicHelper.getLevelToPlay().ToString());
 				}
 			});
 		}
 
 		setupOlympicVillageButton();
 		setupCollectionButton();
-		var tutorialVar = m.ayx.getVariable(SystemStrings.str_IsTutorialActive);
+		var tutorialVar = ProjectContext.gameData.getVariable(SystemStrings.str_IsTutorialActive);
 		// While a tutorial is active every popup is hidden and bonus popups stay off; they come
 		// back when the value drops to zero or below.
 		var tutorialVarListenerId = tutorialVar.addValueListener(delegate (CalcVarBase calcVar, float oldValue, float newValue) {
@@ -159,7 +154,7 @@ public class HermesMapWindow : MapWindow {
 		var collectionButton = getChildByName<NIButtonMesh>("CollectibleWindowButton");
 		if (collectionButton != null) {
 			bool isCollectionAvailable = false;
-			if (A.A.B()) {
+			if (ConfigurationContext.isCollectorsBuild()) {
 				isCollectionAvailable = true;
 			} else {
 				if (LogicHelper.isExtraMode()) {
@@ -199,13 +194,13 @@ public class HermesMapWindow : MapWindow {
         var olympicVillageButton = getChildByName<NIButtonMesh>("OlympicVillageButton");
         if (olympicVillageButton != null) {
 			bool isOlympusAvailable = false;
-			if (A.A.B()) {
+			if (ConfigurationContext.isCollectorsBuild()) {
 				isOlympusAvailable = true;
 			} else {
 				if (LogicHelper.isExtraMode()) {
 					isOlympusAvailable = true;
 				} else {
-					if (d.h() <= LogicHelper.getFirstNotPassedLevel()) {
+					if (hermes.settings.HermesSettings.getOlympicVillageUnlockLevel() <= LogicHelper.getFirstNotPassedLevel()) {
 						isOlympusAvailable = true;
 					}
 				}
@@ -228,11 +223,11 @@ public class HermesMapWindow : MapWindow {
 				// animation
 				if (olympicVillageButton != null & isOlympusAvailable) {
 					MeshAnimator olympusMeshAnimator = olympicVillageButton.myMeshAnimator;
-					var olympusSelectTween = r.a(olympusMeshAnimator);
-					A.S.A(olympusSelectTween);
+					var olympusSelectTween = TweenUtils.createNewTween_Select(olympusMeshAnimator);
+					ni.tween.TweenManager.addTween(olympusSelectTween);
 					olympicVillageButton.addDestroyHandler(delegate {
 						if (olympusMeshAnimator.isAlive()) {
-							olympusSelectTween.A(false);
+							olympusSelectTween.setEnabled(false);
 							olympusSelectTween.destroy();
 						}
 					});
@@ -262,22 +257,22 @@ public class HermesMapWindow : MapWindow {
 				});
 				// The highlight is placed under the background map, offset from the button and
 				// scaled to 1.2.
-				m.ayp.A(0, delegate {
-					D.s sys = EELevelObject.createEntityForAnimator(HermesMapWindow.str_highlightName, SystemStrings.str_idle0);
-					sys.a<E.R>(E.R.dpm).B(false);
-					e.a transformData = b.TransformDataComponent;
-					e.a highlightTransformData = sys.a<e.a>(e.a.dsp);
+				ProjectContext.jobUIProcessor.addJob(0, delegate {
+					Entity sys = EELevelObject.createEntityForAnimator(HermesMapWindow.str_highlightName, SystemStrings.str_idle0);
+					sys.getComponent<ClickActionComponent>(ClickActionComponent.ID).setEnabled(false);
+					TransformDataComponent transformData = b.TransformDataComponent;
+					TransformDataComponent highlightTransformData = sys.getComponent<TransformDataComponent>(TransformDataComponent.ID);
 					myBackMap.addChild(
-						highlightTransformData.d(),
-						new Vector3(transformData.dsz - 0.02f, transformData.dta - 0.45f, transformData.dtb + 0.001f)
+						highlightTransformData.getGameObject(),
+						new Vector3(transformData.x - 0.02f, transformData.y - 0.45f, transformData.z + 0.001f)
 					);
-					sys.a<e.a>(e.a.dsp).dtp(1.2f, 1.2f);
+					sys.getComponent<TransformDataComponent>(TransformDataComponent.ID).setScale(1.2f, 1.2f);
 				}, "highlight button", false, 0);
 			} else {
 				// Levels past the first unpassed one are locked with their title and stars hidden,
 				// unless both mode checks hold.
 				if (levelNum > myFirstNotPassedLevel) {
-					if (!(A.A.B() && A.A.af())) {
+					if (!(ConfigurationContext.isCollectorsBuild() && ConfigurationContext.isAllLevelsUnlocked())) {
 				    	b.setMesh(mapIconLocked);
 						b.setEnabled(false);
 			            BaseObject completedText = b.getChildByName("PlayLevelText" + EELevelObject.getLevelTitle(levelNum).ToString());
@@ -318,7 +313,7 @@ public class HermesMapWindow : MapWindow {
         string levelStarsStr = "_STARS_LEVEL_" + levelNum.ToString();
         // The stars value is read under a key built from a prefix plus "_STARS_LEVEL_" and the
         // level, and used directly as the star frame.
-        int playerLevelStars = m.aza.a(m.g()?.ToString() + levelStarsStr);
+        int playerLevelStars = ProjectContext.userProfileManager.getInt(ProjectContext.getGameplayMode()?.ToString() + levelStarsStr);
         MeshAnimatorObject starsAnimObj = button.getChildByName<MeshAnimatorObject>("starsIcon");
         if (starsAnimObj != null) {
         	starsAnimObj.setFrame(playerLevelStars);
@@ -329,7 +324,7 @@ public class HermesMapWindow : MapWindow {
 		HermesUIHelper.setLogoPosition(getLogo());
 	}
 
-	protected override void onChangeScreenSize(w evt) {
+	protected override void onChangeScreenSize(ChangeScreenSizeEvent evt) {
 		base.onChangeScreenSize(evt);
 		myFaithInGodsPanel.setPosition();
 		HermesUIHelper.setMapBottomPanelPositionAndSize(myButtonsBack0, myInfoText);

@@ -13,7 +13,6 @@ using ni.utils.str;
 using ni.message;
 using ni.log;
 
-using A;
 
 namespace hermes.ui
 
@@ -36,7 +35,7 @@ namespace hermes.ui
 				// nothing.
 				myGuideButton.addListener(delegate(NIButtonBaseMesh evt) {
 					if (LevelObject.getLevelObject() != null)
-						m.ayz.openWindowWithFog<SingleGuideWindow>(str_DataWindows_SingleGuideWindow, WindowType.System, r.A);
+						ProjectContext.windowManager.openWindowWithFog<SingleGuideWindow>(str_DataWindows_SingleGuideWindow, WindowType.System, TweenUtils.tweenWindowWithScale);
 				});
 			}
 		}

@@ -9,7 +9,6 @@ namespace game.based { internal static class NamespaceMarker { } }
 namespace game.based.text { internal static class NamespaceMarker { } }
 namespace game.logic { internal static class NamespaceMarker { } }
 namespace ni.achievements { internal static class NamespaceMarker { } }
-namespace ni.ai.b3 { internal static class NamespaceMarker { } }
 namespace ni.animation { internal static class NamespaceMarker { } }
 namespace ni.animation.anima2d { internal static class NamespaceMarker { } }
 namespace ni.animation.mesh { internal static class NamespaceMarker { } }

@@ -33,10 +33,10 @@ namespace hermes.logic.actions
 		private List<FeatureBase> myMenuFeatures;
 		private List<Str> myMenuFeaturesResourceNames;
 		private List<Str> myIconsToShow = new List<Str>();
-		private b.S myShowJob;
-		private b.S myHideIconJob;
-		private A.R myShowIconTween;
-		private A.R myHideIconTween;
+		private Job myShowJob;
+		private Job myHideIconJob;
+		private ni.tween.Tween myShowIconTween;
+		private ni.tween.Tween myHideIconTween;
 		private bool myIsMenuOpen;
 		private bool myIsUnderWork;
 		private Vector3 iconScale = new Vector3(0.7f, 0.7f, 1f);
@@ -57,13 +57,13 @@ namespace hermes.logic.actions
 				return;
 			}
 			myIconsToShow.Clear();
-			C.K<a.Q> storages = A.m.ayo.a(A.m.ayo.A(new Type[]{typeof(E.T), typeof(E.t)}).a());
+			ReadOnlyFastList<IEntity> storages = ProjectContext.entityManager.getEntities(ProjectContext.entityManager.createQuery(new Type[]{typeof(MeshComponent), typeof(LabelComponent)}).build());
 			
-			for (int i = 0; i < storages.A(); i++) {
-				a.Q storage = storages.b(i);
+			for (int i = 0; i < storages.count(); i++) {
+				IEntity storage = storages.get(i);
 				// Storages under construction, marked, or without a mesh animator are skipped, so
 				// their costs never produce icons.
-				if (EntityUtils.isUnderConstruction(storage) || EntityUtils.isMarked((D.s) storage.E()) || storage.a<E.T>(E.T.dqt) == null) {
+				if (EntityUtils.isUnderConstruction(storage) || EntityUtils.isMarked((Entity) storage.getEntity()) || storage.getComponent<MeshComponent>(MeshComponent.ID) == null) {
 					continue;
 				}
 				ActorWorkFeature workFeature = EntityUtils.getActorWorkFeature(storage) as ActorWorkFeature;
@@ -82,7 +82,7 @@ namespace hermes.logic.actions
 						if (!myIconsToShow.Contains(iconName)) {
 							// An icon is shown only while the stock is strictly below the cost:
 							// needing 10 with 10 in stock shows nothing.
-							if (TypeConvert.asFloat(A.m.ayx.getVariable(resource.getName()).getValue()) < TypeConvert.asFloat(resource.getValue())) {
+							if (TypeConvert.asFloat(ProjectContext.gameData.getVariable(resource.getName()).getValue()) < TypeConvert.asFloat(resource.getValue())) {
 								myIconsToShow.Add(iconName);
 							}
 						}
@@ -121,12 +121,12 @@ namespace hermes.logic.actions
 		/// the destroy handler when the building animator, the icon or its background is destroyed.
 		/// complete() runs at once, without waiting for the carousel.
 		/// </summary>
-		public override void process(FeatureBase feature, D.s entity, b.J complete)
+		public override void process(FeatureBase feature, Entity entity, OnEventAction complete)
 		{
 			if (entity != null && entity.isAlive()) {
-				D.s buildingOwner =  EntityUtils.getObjectFromBlackboard(entity, str_buildingOwner) as D.s;
+				Entity buildingOwner =  EntityUtils.getObjectFromBlackboard(entity, str_buildingOwner) as Entity;
 				if (buildingOwner != null) {
-					IListenerHolder showFeaturesMenuListenerHolder = A.m.ayn.registerListener(new EventCallback<FeaturesMenuEvent>(delegate(FeaturesMenuEvent evt) {
+					IListenerHolder showFeaturesMenuListenerHolder = ProjectContext.eventHandler.registerListener(new EventCallback<FeaturesMenuEvent>(delegate(FeaturesMenuEvent evt) {
 						if (evt.myEntity == entity) {
 							myIsMenuOpen = evt.myIsShow;
 							if (evt.myIsShow) {
@@ -136,19 +136,19 @@ namespace hermes.logic.actions
 							}
 						}
 					}));
-					IListenerHolder startWorkOnItemEventListenerHolder = A.m.ayn.registerListener(new EventCallback<StartWorkOnItemEvent>(delegate (StartWorkOnItemEvent evt) {
+					IListenerHolder startWorkOnItemEventListenerHolder = ProjectContext.eventHandler.registerListener(new EventCallback<StartWorkOnItemEvent>(delegate (StartWorkOnItemEvent evt) {
 						if (evt.myEntity == entity) {
 							myIsUnderWork = true;
 							cancelIconsShow();
 						}
 					}));
-					IListenerHolder finishWorkOnItemEventListenerHolder = A.m.ayn.registerListener(new EventCallback<FinishWorkOnItemEvent>(delegate (FinishWorkOnItemEvent evt) {
+					IListenerHolder finishWorkOnItemEventListenerHolder = ProjectContext.eventHandler.registerListener(new EventCallback<FinishWorkOnItemEvent>(delegate (FinishWorkOnItemEvent evt) {
 						if (evt.myEntity == entity) {
 							myIsUnderWork = false;
 							startIconsShow(buildingOwner);
 						}
 					}));
-					IListenerHolder cancelWorkOnItemEventListenerHolder = A.m.ayn.registerListener(new EventCallback<CancelWorkOnItemEvent>(delegate (CancelWorkOnItemEvent evt) {
+					IListenerHolder cancelWorkOnItemEventListenerHolder = ProjectContext.eventHandler.registerListener(new EventCallback<CancelWorkOnItemEvent>(delegate (CancelWorkOnItemEvent evt) {
 						if (evt.myEntity == entity) {
 							myIsUnderWork = false;
 							startIconsShow(buildingOwner);
@@ -156,8 +156,8 @@ namespace hermes.logic.actions
 					}));
 					// A pause event stops the carousel, and the resume event restarts it;
 					// startIconsShow still checks the menu and work flags.
-					IListenerHolder gameplayPauseEventListenerHolder = A.m.ayn.registerListener(new EventCallback<c.W>(delegate (c.W evt) {
-						if (A.y.H()) {
+					IListenerHolder gameplayPauseEventListenerHolder = ProjectContext.eventHandler.registerListener(new EventCallback<GameplayPauseEvent>(delegate (GameplayPauseEvent evt) {
+						if (GeneralUtils.isGamePaused()) {
 							cancelIconsShow();
 						} else {
 							startIconsShow(buildingOwner);
@@ -171,10 +171,10 @@ namespace hermes.logic.actions
 						gameplayPauseEventListenerHolder.unlisten();
 						cancelAllJobs();
 					});
-					MeshAnimator buildingAnimator = buildingOwner.a<E.T>(E.T.dqt).C();
+					MeshAnimator buildingAnimator = buildingOwner.getComponent<MeshComponent>(MeshComponent.ID).getAnimator();
 					buildingAnimator.addDestroyHandler(destroyHandler, null);
 					
-					FeaturesMenuFeature featureMenu = (FeaturesMenuFeature) entity.a<E.S>(E.S.dqh).dqi.getFeature(SystemStrings.str_featuresMenu);
+					FeaturesMenuFeature featureMenu = (FeaturesMenuFeature) entity.getComponent<FeatureComponent>(FeatureComponent.ID).entityFeatures.getFeature(SystemStrings.str_featuresMenu);
 					if (featureMenu != null) {
 						myMenuFeatures = featureMenu.getValidFeatures();
 						if (myMenuFeatures.Count > 0) {
@@ -188,16 +188,16 @@ namespace hermes.logic.actions
 							myIconBackground.transform.localPosition = myIconBackgroundLocalPosition;
 							// The position goes both to the Unity transform and to the transform
 							// data component so the two stay consistent.
-							myIconBackground.TransformDataComponent.A(myIconBackgroundLocalPosition);
+							myIconBackground.TransformDataComponent.setLocalPosition(myIconBackgroundLocalPosition);
 
 							myIcon = BaseObject.createObject<MeshAnimatorObject> (null, true);
 							myIcon.addDestroyHandler(destroyHandler, null);
 							myIcon.name = "icon";
 							myIconBackground.addChild(myIcon, Vector3.zero, false);
 							myIcon.transform.localPosition = myIconLocalPosition;
-							myIcon.TransformDataComponent.A(myIconLocalPosition);
+							myIcon.TransformDataComponent.setLocalPosition(myIconLocalPosition);
 							myIcon.transform.localScale = myIconLocalScale;
-							myIcon.TransformDataComponent.dtp(myIconLocalScale.x, myIconLocalScale.y);
+							myIcon.TransformDataComponent.setScale(myIconLocalScale.x, myIconLocalScale.y);
 							
 							startIconsShow(buildingOwner);
 						}
@@ -208,19 +208,19 @@ namespace hermes.logic.actions
 		}
 
 		private void cancelAllJobs() {
-			A.m.ayq.A(myShowJob);
-			A.m.ayq.A(myHideIconJob);
+			ProjectContext.jobProcessor.cancelJob(myShowJob);
+			ProjectContext.jobProcessor.cancelJob(myHideIconJob);
 		}
 
 		/// <summary>
-		/// Unlike cancelAllJobs, a pending hide job is also invoked through a() before it is
+		/// Unlike cancelAllJobs, a pending hide job is also invoked through run() before it is
 		/// cancelled, and the field is cleared so a later hide starts fresh.
 		/// </summary>
 		private void cancelIconsShow() {
-			A.m.ayq.A(myShowJob);
+			ProjectContext.jobProcessor.cancelJob(myShowJob);
 			if (myHideIconJob != null) {
-				myHideIconJob.a();
-				A.m.ayq.A(myHideIconJob);
+				myHideIconJob.run();
+				ProjectContext.jobProcessor.cancelJob(myHideIconJob);
 				myHideIconJob = null;
 			}
 		}
@@ -234,24 +234,24 @@ namespace hermes.logic.actions
 		/// is missing, it retries every 2 seconds. Each icon stays for 3 seconds, fades out over
 		/// 0.5 seconds, and then the next cycle starts.
 		/// </summary>
-		private void startIconsShow(D.s buildingOwner) {
+		private void startIconsShow(Entity buildingOwner) {
 			if (!canBeShown()) {
 				return;
 			}
 			// The previous show job is cancelled first, so only one is ever pending.
-			A.m.ayq.A(myShowJob);
-			myShowJob = A.m.ayq.A(NIMathUtils.randomNormal(5000, 7000), new b.R(delegate () {
+			ProjectContext.jobProcessor.cancelJob(myShowJob);
+			myShowJob = ProjectContext.jobProcessor.addJob(NIMathUtils.randomNormal(5000, 7000), new R(delegate () {
 				if (!canBeShown()) {
-					A.m.ayq.A(myShowJob);
-					myShowJob = A.m.ayq.A(2000, new b.R(delegate () {
+					ProjectContext.jobProcessor.cancelJob(myShowJob);
+					myShowJob = ProjectContext.jobProcessor.addJob(2000, new R(delegate () {
 						startIconsShow(buildingOwner);
 					}), "StartIconsShowJob", false, 0);
 					return;
 				}
 				updateIconsToShowList();
 				if (myIconsToShow.Count == 0) {
-					A.m.ayq.A(myShowJob);
-					myShowJob = A.m.ayq.A(2000, new b.R(delegate () {
+					ProjectContext.jobProcessor.cancelJob(myShowJob);
+					myShowJob = ProjectContext.jobProcessor.addJob(2000, new R(delegate () {
 						startIconsShow(buildingOwner);
 					}), "StartIconsShowJob", false, 0);
 					return;
@@ -269,16 +269,16 @@ namespace hermes.logic.actions
 				myIcon.myMeshAnimator.rendererHolder.updateShader();
 				myIconBackground.myMeshAnimator.rendererHolder.updateShader();
 				myIconBackground.setActive(true);
-				// Both tweens are created once and restarted through a() on later cycles.
+				// Both tweens are created once and restarted through start() on later cycles.
 				if (myShowIconTween == null) {
-					myShowIconTween = A.r.A(myIconBackground.transform, true, 0.5f);
+					myShowIconTween = TweenUtils.createNewTween_Show(myIconBackground.transform, true, 0.5f);
 					EntityUtils.addTweenToTweenComponent(buildingOwner, Str.create("showIconTween"), myShowIconTween, false);
 				}
-				myShowIconTween.a();
-				A.S.A(myShowIconTween);
-				myHideIconJob = A.m.ayq.A(3000, new b.R(delegate () {
+				myShowIconTween.start();
+				ni.tween.TweenManager.addTween(myShowIconTween);
+				myHideIconJob = ProjectContext.jobProcessor.addJob(3000, new R(delegate () {
 					if (myHideIconTween == null) {
-						myHideIconTween = new c.gv(0.5f, 1, 0, new A.q(A.w.B), new A.p(delegate (object value) {
+						myHideIconTween = new Vector1Tween(0.5f, 1, 0, new EasingFunction(Easing.sineInOut), new ValueSetter(delegate (object value) {
 							float hsbValue = (float) value;
 							myIcon.myMeshAnimator.rendererHolder.setHSBA(new Vector4(0, 0, 0, hsbValue));
 							myIcon.myMeshAnimator.rendererHolder.updateShader();
@@ -286,17 +286,17 @@ namespace hermes.logic.actions
 							myIconBackground.myMeshAnimator.rendererHolder.updateShader();
 						}), true);
 						EntityUtils.addTweenToTweenComponent(buildingOwner, Str.create("hideIconTween"), myHideIconTween, false);
-						myHideIconTween.A(new A.Q(delegate () {
+						myHideIconTween.setTweenFinishedHandler(new TweenFinishedHandler(delegate () {
 							myIconBackground.setActive(false);
 							// The index only advances after the fade ends, so an interrupted cycle
 							// shows the same icon again.
 							myCurrentIndex++;
-							A.S.a(myHideIconTween);
+							ni.tween.TweenManager.removeTween(myHideIconTween);
 							startIconsShow(buildingOwner);
 						}));
 					}
-					myHideIconTween.a();
-					A.S.A(myHideIconTween);
+					myHideIconTween.start();
+					ni.tween.TweenManager.addTween(myHideIconTween);
 				}), "HideIconJob", false, 0);
 			}), "ShowJob", false, 0);
 		}

@@ -28,17 +28,17 @@ namespace hermes.logic.actions
 			base.loadFromJson(json);
 		}
 
-		public override void process (FeatureBase feature, D.s entity, b.J complete)
+		public override void process (FeatureBase feature, Entity entity, OnEventAction complete)
 		{
 			base.process(feature, entity, complete);
 			if (checkAllConditions(entity)) {
-				E.Q role = entity.a<E.Q>(E.Q.dpi);
-				D.s worker = role.dpj.B(SystemStrings.str_worker) as D.s;
+				BlackboardComponent role = entity.getComponent<BlackboardComponent>(BlackboardComponent.ID);
+				Entity worker = role.data.get(SystemStrings.str_worker) as Entity;
 				if (worker != null && worker.isAlive()) {
 					// The worker is removed from the role before it is rebound, so the role no
 					// longer refers to it.
-					role.dpj.b(SystemStrings.str_worker);
-					A.m.azg.bindEntity(worker, str_freeSignature, true);
+					role.data.remove(SystemStrings.str_worker);
+					ProjectContext.descriptorManager.bindEntity(worker, str_freeSignature, true);
 				}
 			}
 			complete();

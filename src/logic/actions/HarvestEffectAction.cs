@@ -30,59 +30,59 @@ namespace hermes.logic.actions
 		/// fades it out; complete() waits for the fade. If no interface element has that name, it
 		/// completes at once.
 		/// </summary>
-		public override void process (FeatureBase feature, D.s entity, b.J complete)
+		public override void process (FeatureBase feature, Entity entity, OnEventAction complete)
 		{
 			base.process(feature, entity, complete);
 			Str resName = getResourceName(EntityUtils.getRole(entity));
 			BaseObject uiTarget = HermesBootManager.myLevelMainUIWindow.getChildByName<BaseObject>(resName.String);
 			if (uiTarget != null) {
-				e.a targetTDC = entity.a<e.a>(e.a.dsp);
+				TransformDataComponent targetTDC = entity.getComponent<TransformDataComponent>(TransformDataComponent.ID);
 
-				A.R prepareTween = A.r.A(
+				ni.tween.Tween prepareTween = TweenUtils.createNewTween_Scale(
 					entity,
 					1f,
 					0.7f,
 					true,
 					0.2f
 				);
-				prepareTween.A(new A.Q(delegate {
-					A.R pulseTween = A.r.A(
-						targetTDC.d().transform,
+				prepareTween.setTweenFinishedHandler(new TweenFinishedHandler(delegate {
+					ni.tween.Tween pulseTween = TweenUtils.createNewTween_Pulse(
+						targetTDC.getGameObject().transform,
 						true,
 						1, 1.2f, 1
 					);
 					EntityUtils.addTweenToTweenComponent(entity, str_pulseTween, pulseTween, false);
-					A.S.A(pulseTween);
+					ni.tween.TweenManager.addTween(pulseTween);
 				}));
 				EntityUtils.addTweenToTweenComponent(entity, str_scaleTween, prepareTween, false);
-				A.S.A(prepareTween);
+				ni.tween.TweenManager.addTween(prepareTween);
 
 				Vector3 targetPos = uiTarget.transform.position;
-				A.R startTween = A.r.A((a.Q) entity);
-				A.R moveTween = A.r.A(
+				ni.tween.Tween startTween = TweenUtils.createNewTween_MotionStart((IEntity) entity);
+				ni.tween.Tween moveTween = TweenUtils.createNewTween_PositionAbsolute(
 					entity,
 					new Vector3(targetPos.x, targetPos.y, -260f),
 					true,
 					1.4f
 				);
-				A.R motionTween = new c.c(new A.R[]{startTween, moveTween}, true);
-				motionTween.A(new A.Q(delegate {
-					A.R endMotionTween = A.r.A(
-						(IAlphable) entity.a<E.T>(E.T.dqt).C().rendererHolder,
+				ni.tween.Tween motionTween = new ni.tween.TweenSequence(new ni.tween.Tween[]{startTween, moveTween}, true);
+				motionTween.setTweenFinishedHandler(new TweenFinishedHandler(delegate {
+					ni.tween.Tween endMotionTween = TweenUtils.createNewTween_AlphaAbsolute(
+						(IAlphable) entity.getComponent<MeshComponent>(MeshComponent.ID).getAnimator().rendererHolder,
 						true,
 						1, 0,
 						0.13f,
-						(A.q) null
+						(EasingFunction) null
 					);
 					EntityUtils.addTweenToTweenComponent(entity, str_alphaTween, endMotionTween, false);
-					endMotionTween.A(new A.Q(delegate() {
+					endMotionTween.setTweenFinishedHandler(new TweenFinishedHandler(delegate() {
 						complete();
 					}));
-					A.S.A(endMotionTween);
+					ni.tween.TweenManager.addTween(endMotionTween);
 				}));
 				
 				EntityUtils.addTweenToTweenComponent(entity, str_motionTween, motionTween, false);
-				A.S.A(motionTween);
+				ni.tween.TweenManager.addTween(motionTween);
 				return;
 			}
 			complete();

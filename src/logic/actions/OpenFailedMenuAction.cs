@@ -32,16 +32,16 @@ namespace hermes.logic.actions
 		}
 
 		/// <summary>
-		/// Plays the failure sound, pauses via A.y.C(true), opens the failed dialog with restart
+		/// Plays the failure sound, pauses via GeneralUtils.setGamePaused(true), opens the failed dialog with restart
 		/// and map choices, marks the last level as not completed, and adds one to this level's
 		/// play counter.
 		/// </summary>
-		public override void process(FeatureBase feature, D.s entity, b.J complete)
+		public override void process(FeatureBase feature, Entity entity, OnEventAction complete)
 		{
 			base.process(feature, entity, complete);
-			A.m.ayt.A("level_failed", false, 8, false);
-			A.y.C(true);
-			ConfirmationWindowMesh levelFailedWindow = A.m.ayz.openWindowWithFog<ConfirmationWindowMesh>(A.A.ao(), WindowType.System, null);
+			ProjectContext.soundPlayer.playSound("level_failed", false, 8, false);
+			GeneralUtils.setGamePaused(true);
+			ConfirmationWindowMesh levelFailedWindow = ProjectContext.windowManager.openWindowWithFog<ConfirmationWindowMesh>(BootManagerFactory.getLevelFailedWindowPath(), WindowType.System, null);
 			levelFailedWindow.setFirstText(myDescription);
 			levelFailedWindow.setActionButtonText("%restart_btn%");
 			levelFailedWindow.setCancelButtonText("%map_btn%");
@@ -52,31 +52,31 @@ namespace hermes.logic.actions
 					levelFailedWindow.destroy();
 				}
 
-				A.m.ayn.fireEvent(new ActionEvent("REPLAY_LEVEL"));
+				ProjectContext.eventHandler.fireEvent(new ActionEvent("REPLAY_LEVEL"));
 			});
 			levelFailedWindow.setClosedDelegate(delegate ()
 			{
-				A.m.ayn.fireEvent(new ActionEvent("GOTO_MAP"));
+				ProjectContext.eventHandler.fireEvent(new ActionEvent("GOTO_MAP"));
 			});
 
 			int target = LevelObject.getLevelObject().getLevelNum();
-			string saveGroupName = A.m.g().String;
+			string saveGroupName = ProjectContext.getGameplayMode().String;
 			// Extra mode keeps its own completion flag, so normal and extra progress never
 			// overwrite each other.
 			if (LogicHelper.isExtraMode())
 			{
-				A.m.aza.A(saveGroupName + "_WAS_LAST_PLAYED_EXTRA_LEVEL_COMPLETED", false);
+				ProjectContext.userProfileManager.setBool(saveGroupName + "_WAS_LAST_PLAYED_EXTRA_LEVEL_COMPLETED", false);
 			}
 			else
 			{
-				A.m.aza.A(saveGroupName + "_WAS_LAST_PLAYED_LEVEL_COMPLETED", false);
+				ProjectContext.userProfileManager.setBool(saveGroupName + "_WAS_LAST_PLAYED_LEVEL_COMPLETED", false);
 			}
 
 			// The counter is kept per save group and level number, for example
 			// "<group>_PLAY_TIMES_LEVEL_5".
-			int playTimes = A.m.aza.a(saveGroupName + "_PLAY_TIMES_LEVEL_" + target.ToString());
-			A.m.aza.A(saveGroupName + "_PLAY_TIMES_LEVEL_" + target.ToString(), playTimes + 1);
-			A.m.aza.A(false);
+			int playTimes = ProjectContext.userProfileManager.getInt(saveGroupName + "_PLAY_TIMES_LEVEL_" + target.ToString());
+			ProjectContext.userProfileManager.setInt(saveGroupName + "_PLAY_TIMES_LEVEL_" + target.ToString(), playTimes + 1);
+			ProjectContext.userProfileManager.save(false);
 			complete();
 		}
 	}

@@ -33,9 +33,9 @@ namespace hermes.logic.actions
 		/// random angle up to 45 degrees either way. An angle of exactly 0 keeps the rotation from
 		/// localRotation.
 		/// </summary>
-		public override void process(FeatureBase feature, D.s entity, b.J complete)
+		public override void process(FeatureBase feature, Entity entity, OnEventAction complete)
 		{
-			A.m.ayt.A("lighting", false, 0);
+			ProjectContext.soundPlayer.playSound("lighting", false, 0);
 			if (myAutoLightning == null) {
 				myAutoLightning = ParticlesEffects.autoLightning(Str.create("partsnow"), Str.create("idle0"));
 				LevelObject.getLevelObject().GridgroundLayer.addChild(
@@ -61,42 +61,42 @@ namespace hermes.logic.actions
 		/// Camera flash sequence of two bright pulses that settle back to 0. Nothing in the shown
 		/// code calls it.
 		/// </summary>
-		private void cameraEffect(D.s entity)
+		private void cameraEffect(Entity entity)
 		{
-			A.R lightnessIncrease1 = createCameraLightnessTween(
+			ni.tween.Tween lightnessIncrease1 = createCameraLightnessTween(
 				0.25f,
 				0.75f,
 				-0.25f
 			);
 			
-			A.R lightnessDecrease1 = createCameraLightnessTween(
+			ni.tween.Tween lightnessDecrease1 = createCameraLightnessTween(
 				0.2f,
 				-0.25f,
 				0.9f
 			);
 			
-			A.R lightnessIncrease2 = createCameraLightnessTween(
+			ni.tween.Tween lightnessIncrease2 = createCameraLightnessTween(
 				0.25f,
 				0.9f,
 				-0.5f
 			);
 			
-			A.R lightnessDecrease2 = createCameraLightnessTween(
+			ni.tween.Tween lightnessDecrease2 = createCameraLightnessTween(
 				0.2f,
 				-0.5f,
 				0f
 			);
 			
-			c.c motionTween = new c.c(false);
-			motionTween.A(lightnessIncrease1);
-			motionTween.A(lightnessDecrease1);
-			motionTween.A(lightnessIncrease2);
-			motionTween.A(lightnessDecrease2);
-			entity.a<e.B>(e.B.dtv).A(Str.create("lightning"), (A.R) motionTween);
-			A.S.A((A.R) motionTween);
-			if (!A.m.a()) {
-				motionTween.A(new A.Q(delegate () {
-					e.T cameraCT = A.m.c().GetComponent<e.T>();
+			ni.tween.TweenSequence motionTween = new ni.tween.TweenSequence(false);
+			motionTween.addTween(lightnessIncrease1);
+			motionTween.addTween(lightnessDecrease1);
+			motionTween.addTween(lightnessIncrease2);
+			motionTween.addTween(lightnessDecrease2);
+			entity.getComponent<TweenComponent>(TweenComponent.ID).addTween(Str.create("lightning"), (ni.tween.Tween) motionTween);
+			ni.tween.TweenManager.addTween((ni.tween.Tween) motionTween);
+			if (!ProjectContext.isLoadWindow()) {
+				motionTween.setTweenFinishedHandler(new TweenFinishedHandler(delegate () {
+					CameraFilter cameraCT = ProjectContext.getMainCamera().GetComponent<CameraFilter>();
 					if (cameraCT != null) {
 						cameraCT.destroy();
 					}
@@ -106,22 +106,22 @@ namespace hermes.logic.actions
 
 		/// <summary>
 		/// Two full-screen overlays play a flicker lasting about 0.96 s in total, then are
-		/// destroyed on completion when A.m.a() is false.
+		/// destroyed on completion when ProjectContext.isLoadWindow() is false.
 		/// </summary>
-		private void pixelEffect(D.s entity)
+		private void pixelEffect(Entity entity)
 		{
 			MeshAnimator blackscreen = (MeshAnimator) AnimatorRegistry.createFromResource(str_blackPixelPath, false, false, false);
 			blackscreen.setSequence(0, SequenceSwitchType.Normal);
-			blackscreen.TransformDataComponent.dtp(2560f, 1080f);
-			blackscreen.TransformDataComponent.A(12.8f, 5.4f);
-			blackscreen.TransformDataComponent.K();
+			blackscreen.TransformDataComponent.setScale(2560f, 1080f);
+			blackscreen.TransformDataComponent.setPosition(12.8f, 5.4f);
+			blackscreen.TransformDataComponent.applyTransform();
 			RendererHolder holderBlackscreen = blackscreen.rendererHolder;
 			
 			MeshAnimator whitescreen = (MeshAnimator) AnimatorRegistry.createFromResource(str_whitePixelPath, false, false, false);
 			whitescreen.setSequence(0, SequenceSwitchType.Normal);
-			whitescreen.TransformDataComponent.dtp(2560f, 1080f);
-			whitescreen.TransformDataComponent.A(12.8f, 5.4f);
-			whitescreen.TransformDataComponent.K();
+			whitescreen.TransformDataComponent.setScale(2560f, 1080f);
+			whitescreen.TransformDataComponent.setPosition(12.8f, 5.4f);
+			whitescreen.TransformDataComponent.applyTransform();
 			RendererHolder holderWhitescreen = whitescreen.rendererHolder;
 
 			holderBlackscreen.setAlpha(1);
@@ -136,97 +136,97 @@ namespace hermes.logic.actions
 			holderWhitescreen.IsBlending = true;
 			holderWhitescreen.updateShader();
 
-			A.R whitescreenIncrease1 = createLightnessTween(
+			ni.tween.Tween whitescreenIncrease1 = createLightnessTween(
 				0.25f,
 				0.25f,
 				0,
 				holderWhitescreen
 			);
 
-			A.R blackscreenIncrease1 = createLightnessTween(
+			ni.tween.Tween blackscreenIncrease1 = createLightnessTween(
 				0.0625f,
 				1,
 				0.8f,
 				holderBlackscreen
 			);
 
-			A.R blackscreenDecrease1 = createLightnessTween(
+			ni.tween.Tween blackscreenDecrease1 = createLightnessTween(
 				0.04347826f,
 				0.8f,
 				1,
 				holderBlackscreen
 			);
 
-			A.R whitescreenDecrease1 = createLightnessTween(
+			ni.tween.Tween whitescreenDecrease1 = createLightnessTween(
 				0.15652174f,
 				0,
 				0.3f,
 				holderWhitescreen
 			);
 
-			A.R whitescreenDecrease2 = createLightnessTween(
+			ni.tween.Tween whitescreenDecrease2 = createLightnessTween(
 				0.08928572f,
 				0.3f,
 				0,
 				holderWhitescreen
 			);
 
-			A.R blackscreenIncrease2 = createLightnessTween(
+			ni.tween.Tween blackscreenIncrease2 = createLightnessTween(
 				0.16071428f,
 				1,
 				0.6f,
 				holderBlackscreen
 			);
 			
-			A.R blackscreenDecrease2 = createLightnessTween(
+			ni.tween.Tween blackscreenDecrease2 = createLightnessTween(
 				0.2f,
 				0.6f,
 				1,
 				holderBlackscreen
 			);
 			
-			c.c motionTween = new c.c(false);
+			ni.tween.TweenSequence motionTween = new ni.tween.TweenSequence(false);
 
-			motionTween.A(whitescreenIncrease1);
-			motionTween.A(blackscreenIncrease1);
-			motionTween.A(blackscreenDecrease1);
-			motionTween.A(whitescreenDecrease1);
-			motionTween.A(whitescreenDecrease2);
-			motionTween.A(blackscreenIncrease2);
-			motionTween.A(blackscreenDecrease2);
+			motionTween.addTween(whitescreenIncrease1);
+			motionTween.addTween(blackscreenIncrease1);
+			motionTween.addTween(blackscreenDecrease1);
+			motionTween.addTween(whitescreenDecrease1);
+			motionTween.addTween(whitescreenDecrease2);
+			motionTween.addTween(blackscreenIncrease2);
+			motionTween.addTween(blackscreenDecrease2);
 
-			entity.a<e.B>(e.B.dtv).A(Str.create("lightning"), (A.R) motionTween);
-			A.S.A((A.R) motionTween);
-			if (!A.m.a()) {
-				motionTween.A(new A.Q(delegate () {
+			entity.getComponent<TweenComponent>(TweenComponent.ID).addTween(Str.create("lightning"), (ni.tween.Tween) motionTween);
+			ni.tween.TweenManager.addTween((ni.tween.Tween) motionTween);
+			if (!ProjectContext.isLoadWindow()) {
+				motionTween.setTweenFinishedHandler(new TweenFinishedHandler(delegate () {
 					blackscreen.destroy();
 					whitescreen.destroy();
 				}));
 			}
 		}
 
-		private A.R createCameraLightnessTween(float duration, float startValue, float finishValue) {
+		private ni.tween.Tween createCameraLightnessTween(float duration, float startValue, float finishValue) {
 			
-			return new c.gv(
+			return new Vector1Tween(
 				duration, startValue, finishValue,
-				new A.q(A.t.B),
-				new A.p(delegate (object value)
+				new EasingFunction(Easing.quadInOut),
+				new ValueSetter(delegate (object value)
 				{
 					float paramValue = (float)value;
-					e.T cameraCT = A.a.A<e.T>(A.m.c());
-					Vector4 currentBCLGB = cameraCT.tu;
-					cameraCT.tu = new Vector4(currentBCLGB.x, currentBCLGB.y, paramValue, currentBCLGB.w);
+					CameraFilter cameraCT = ComponentUtils.getOrAddComponent<CameraFilter>(ProjectContext.getMainCamera());
+					Vector4 currentBCLGB = cameraCT.colorAdjustment;
+					cameraCT.colorAdjustment = new Vector4(currentBCLGB.x, currentBCLGB.y, paramValue, currentBCLGB.w);
 					cameraCT.updateShader();
 				}),
 				false
 			);
 		}
 
-		private A.R createLightnessTween(float duration, float startValue, float finishValue, RendererHolder rh) {
-			return new c.gv(
+		private ni.tween.Tween createLightnessTween(float duration, float startValue, float finishValue, RendererHolder rh) {
+			return new Vector1Tween(
 				duration, startValue, finishValue,
-				new A.q(A.t.B),
-				new A.p(delegate (object value)
+				new EasingFunction(Easing.quadInOut),
+				new ValueSetter(delegate (object value)
 				{
 					float paramValue = (float) value;
 					rh.setAlpha(paramValue);
