@@ -1,4 +1,9 @@
+using ni.ui;
+
 namespace hermes.ui
 {
-	public class HermesDialogWindow { }
+	// The game's dialog screen; the framework's dialog window does the work.
+	public class HermesDialogWindow : BaseDialogWindow
+	{
+	}
 }

@@ -464,7 +464,7 @@ namespace hermes.ui {
                             );
                             
                             myLikeTutorialBase.setText("%tutorial_map_0_3%");
-                            myLikeTutorialBase.myClosedDelegate = showAnimation;
+                            myLikeTutorialBase.myClosedDelegate = showAnimation.Invoke;
                    
               
                         } else { //Установить разблокированный экстра-мод 

@@ -1,4 +1,11 @@
+using ni.ui;
+
 namespace hermes.ui
 {
-	public class MainMenuWindowFabric { }
+	public class MainMenuWindowFabric : BaseObjectFabric<MainMenuWindow>
+	{
+		public MainMenuWindowFabric() : base(false, true)
+		{
+		}
+	}
 }

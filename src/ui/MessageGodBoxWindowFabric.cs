@@ -1,4 +1,12 @@
+using ni.ui;
+
 namespace hermes.ui
 {
-	public class MessageGodBoxWindowFabric { }
+	// A god's message: a box that closes on any click.
+	public class MessageGodBoxWindowFabric : BaseObjectFabric<AnyClickWindow>
+	{
+		public MessageGodBoxWindowFabric() : base(false, true)
+		{
+		}
+	}
 }

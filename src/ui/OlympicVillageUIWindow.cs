@@ -1,4 +1,69 @@
+using ni.events;
+using ni.game.based;
+using ni.game.logic;
+using ni.ui;
+using ni.utils;
+using ni.utils.str;
+
 namespace hermes.ui
 {
-	public class OlympicVillageUIWindow { }
+	// Olympic village HUD: faith in gods, the village level (sum of the shop building levels) and the way back to the map.
+	public class OlympicVillageUIWindow : UIWindowBase
+	{
+		TextObjectTMP myFaithInGodsCount;
+		TextObjectTMP myVillageLevelCount;
+		int myVillageLevel;
+
+		protected override void onCreated()
+		{
+			base.onCreated();
+			myFaithInGodsCount = getChildByName<TextObjectTMP>("FaithInGodsCount");
+			myVillageLevelCount = getChildByName<TextObjectTMP>("VillageLevelCount");
+			NIButtonMesh mapButton = getChildByName<NIButtonMesh>("MapButton");
+			if (mapButton != null)
+			{
+				mapButton.addListener(delegate(NIButtonBaseMesh btn)
+				{
+					ProjectContext.eventHandler.fireEvent(new ActionEvent("RETURN_TO_MAP"));
+				});
+			}
+		}
+
+		public void initialize()
+		{
+			myVillageLevel = 0;
+			foreach (Str building in HermesBootManager.myShopBuildingNames)
+			{
+				myVillageLevel += HermesBootManager.getShopBuildingLevel(building);
+			}
+			updateVillageLevel();
+		}
+
+		public void showUI(bool isShow)
+		{
+			setActive(isShow);
+		}
+
+		public void setFaithInGodsValue(int value)
+		{
+			if (myFaithInGodsCount != null)
+			{
+				myFaithInGodsCount.setTextAsIs(StringUtils.formatInt(value));
+			}
+		}
+
+		public void increaseByOne()
+		{
+			myVillageLevel++;
+			updateVillageLevel();
+		}
+
+		void updateVillageLevel()
+		{
+			if (myVillageLevelCount != null)
+			{
+				myVillageLevelCount.setTextAsIs(StringUtils.formatInt(myVillageLevel));
+			}
+		}
+	}
 }

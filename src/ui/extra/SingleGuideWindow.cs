@@ -1,4 +1,20 @@
+using ni.game.logic;
+using ni.ui;
+
 namespace hermes.ui.extra
 {
-	public class SingleGuideWindow { }
+	// The guide page of the level being played; its layout's back button closes it.
+	public class SingleGuideWindow : UIWindowBase
+	{
+		protected override void onCreated()
+		{
+			base.onCreated();
+			TextObjectTMP guideText = getChildByName<TextObjectTMP>("GuideText");
+			LevelObject level = LevelObject.getLevelObject();
+			if (guideText != null && level != null)
+			{
+				guideText.setText("%guide_level_" + level.getLevelNum() + "%");
+			}
+		}
+	}
 }

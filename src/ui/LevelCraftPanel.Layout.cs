@@ -1,0 +1,22 @@
+using System.Collections.Generic;
+using ni.utils.str;
+
+namespace hermes.ui
+{
+	public partial class LevelCraftPanel
+	{
+		// Drops the value listeners and every row, as when the level goes.
+		void reset()
+		{
+			foreach (SpecialResourceAmountUpdater updater in myUpdaters)
+			{
+				updater.exit();
+			}
+			myUpdaters.Clear();
+			foreach (Str varName in new List<Str>(mySpecialResourceList))
+			{
+				removeSpecialResourceComponent(varName);
+			}
+		}
+	}
+}

@@ -1,0 +1,220 @@
+// Stand-in for the framework: the data model, level progress, achievements, the shop and gameplay coefficients.
+using System.IO;
+using System.Linq;
+
+namespace ni.game.logic
+{
+	// Loads the shop, achievements, starting variables (Config/variables) and descriptors (Config/descriptors).
+	public class DataModel
+	{
+		public string descriptorsPath = "Config/Descriptors/";
+		public string descriptorsFullPath => ResourcePaths.root + descriptorsPath;
+		public readonly HashMap<GameObjectDescriptor, string> myGameObjectDescriptorFileMap = new HashMap<GameObjectDescriptor, string>();
+
+		public virtual void loadFromFiles()
+		{
+			ShopManager.load();
+			AchieveManager.loadConfig("achieve");
+			var vars = JsonSerializer.createFromTextFile(Str.create("Config/variables"), false) ?? new JsonSerializer();
+			foreach (var k in vars.keys())
+			{
+				var o = vars.getObject(k);
+				(o?.getBool("global") == true ? ProjectContext.globalData : ProjectContext.gameData).addVariable(Str.create(k), o?.getStr("tags"), o?.getFloat("value") ?? vars.getFloat(k));
+			}
+			var files = JsonSerializer.createFromTextFile(Str.create("Config/descriptors"), false)?.getArray("gameObjectsDescriptors");
+			for (int i = 0; i < (files?.size() ?? 0); i++)
+			{
+				string file = files.getItem(i).getString("file");
+				var roles = JsonSerializer.createFromTextFile(Str.create(descriptorsPath + file)).getArray("roles");
+				for (int j = 0; j < roles.size(); j++)
+				{
+					var d = new GameObjectDescriptor();
+					d.unSerialize(roles.getItem(j));
+					ProjectContext.descriptorManager.registerDescriptor(d);
+					myGameObjectDescriptorFileMap.put(d, descriptorsFullPath + file);
+				}
+			}
+		}
+	}
+
+	// Level progress per gameplay mode: a level with stars is passed; levels are Data/Levels/level1..N.
+	public static class LogicHelper
+	{
+		static UserProfileManager profile => ProjectContext.userProfileManager;
+
+		public static int getLevelsCount()
+		{
+			int n = 0;
+			while (File.Exists(ResourcePaths.getResourcePath("Data/Levels/level" + (n + 1))))
+			{
+				n++;
+			}
+			return n;
+		}
+
+		public static int getLevelsCountForChoseLevelWindow() => getLevelsCount();
+		public static bool isLevelPassed(int level) => profile.getInt(PrefixData.getCurrent() + "_STARS_LEVEL_" + level) > 0;
+		public static int getPassedLevelsCount() => Enumerable.Range(1, getLevelsCount()).Count(isLevelPassed);
+
+		public static int getFirstNotPassedLevel()
+		{
+			int n = 1;
+			while (isLevelPassed(n))
+			{
+				n++;
+			}
+			return n;
+		}
+
+		public static int getLevelToPlay() => Math.Max(1, Math.Min(getFirstNotPassedLevel(), getLevelsCount()));
+		public static bool isExtraMode() => ProjectContext.globalData.getVariableValueAsInt(SystemStrings.str_extraModeFlag) != 0;
+		public static void setExtraMode(bool isExtra) => ProjectContext.globalData.setVariableValue(SystemStrings.str_extraModeFlag, isExtra ? 1 : 0);
+		// Extra mode opens when every level of the mode is passed, or in a collector's build.
+		public static bool isExtraModeAvailable() => ConfigurationContext.isCollectorsBuild() || getFirstNotPassedLevel() > Math.Max(1, getLevelsCount());
+		public static void setTutorialsPermissions() => ManuscriptEngine.enableScriptsForType(SystemStrings.str_tutorial, !profile.getBool("TUTORIALS_OFF"));
+		public static Str getIcon2Name(Str resource) => Str.create(resource + "Icon");
+
+		public static void writeLevelInfoToProfile(string mode, int level, int seconds)
+		{
+			string best = mode + "_BEST_TIME_LEVEL_" + level;
+			if (!profile.isContain(best) || seconds < profile.getInt(best))
+			{
+				profile.setInt(best, seconds);
+			}
+			profile.setBool(mode + (isExtraMode() ? "_WAS_LAST_PLAYED_EXTRA_LEVEL_COMPLETED" : "_WAS_LAST_PLAYED_LEVEL_COMPLETED"), true);
+			ProjectContext.globalData.setVariableValue(SystemStrings.str_lastLevelNum, level);
+			ProjectContext.gameData.setVariableValue(SystemStrings.str_lastLevelBestTime, profile.getInt(best));
+		}
+	}
+
+	// A shop deal "<building>_<level>" from Config/shop: cost in faith, work time in seconds, profile condition, modifiers.
+	public class ShopItem
+	{
+		public Str myName, myConditions;
+		public int myCost;
+		public float myTime;
+		public JsonSerializer.Array myModifiers;
+
+		public void applyModifiers()
+		{
+			for (int i = 0; i < (myModifiers?.size() ?? 0); i++)
+			{
+				var m = myModifiers.getItem(i);
+				GameplayCoefficientsManager.multiply(m.getString("kind"), m.getStr("role"), m.getFloat("value", 1));
+			}
+		}
+	}
+
+	public static class ShopManager
+	{
+		static readonly Dictionary<Str, ShopItem> myItems = new Dictionary<Str, ShopItem>();
+
+		public static void load()
+		{
+			myItems.Clear();
+			var items = JsonSerializer.createFromTextFile(Str.create("Config/shop"), false)?.getArray("items");
+			for (int i = 0; i < (items?.size() ?? 0); i++)
+			{
+				var j = items.getItem(i);
+				var item = new ShopItem { myName = j.getStr("name"), myCost = j.getInt("cost"), myTime = j.getFloat("time"), myConditions = j.getStr("conditions"), myModifiers = j.getArray("modifiers") };
+				myItems[item.myName] = item;
+			}
+		}
+
+		public static ShopItem getShopItem(Str name) => name != null && myItems.TryGetValue(name, out var i) ? i : null;
+		public static IEnumerable<ShopItem> getItems() => myItems.Values;
+	}
+
+	// Multipliers by kind (speed, workTime, cost, productionTime) and role; 1 when none applies.
+	public static class GameplayCoefficientsManager
+	{
+		static readonly Dictionary<string, float> myValues = new Dictionary<string, float>();
+		static float get(string kind, Str role) => myValues.TryGetValue(kind + ":" + role, out var v) ? v : 1;
+		public static void multiply(string kind, Str role, float factor) => myValues[kind + ":" + role] = get(kind, role) * factor;
+		public static float getCharacterSpeedCoefficient(Str role) => get("speed", role);
+		public static float getCharacterWorkTimeCoefficient(Str role) => get("workTime", role);
+		public static float getCostCoefficient(Str role) => get("cost", role);
+		public static float getProductionTimeCoefficient(Str role) => get("productionTime", role);
+
+		// Applies again the deals the player has bought in the current mode.
+		public static void reload()
+		{
+			myValues.Clear();
+			foreach (var item in ShopManager.getItems())
+			{
+				string name = item.myName.String;
+				int cut = name.LastIndexOf('_');
+				if (cut > 0 && NIMathUtils.ParseToInt(name.Substring(cut + 1)) <= ProjectContext.userProfileManager.getInt(PrefixData.getCurrent() + name.Substring(0, cut) + "_LEVEL"))
+				{
+					item.applyModifiers();
+				}
+			}
+		}
+	}
+}
+namespace ni.game.achievements
+{
+	public class Achieve
+	{
+		public int id;
+		public string name, description;
+		public Str icon;
+		public bool completed;
+		public string getNameKey() => name;
+		public string getDescriptionKey() => description;
+		public Str getIcon() => icon;
+		public bool getCompleted() => completed;
+	}
+
+	// Achievements from Config/<name> ("achieves": name, description, icon); ids are their positions; completion is kept per player.
+	public class AchieveManager
+	{
+		static readonly List<Achieve> myAchieves = new List<Achieve>();
+		static readonly Queue<Achieve> myShowQueue = new Queue<Achieve>();
+
+		public void readCursorTextures(string path) { }
+
+		public static void loadConfig(string name)
+		{
+			myAchieves.Clear();
+			var list = JsonSerializer.createFromTextFile(Str.create("Config/" + name), false)?.getArray("achieves");
+			for (int i = 0; i < (list?.size() ?? 0); i++)
+			{
+				var j = list.getItem(i);
+				myAchieves.Add(new Achieve { id = i, name = j.getString("name"), description = j.getString("description"), icon = j.getStr("icon") });
+			}
+		}
+
+		public static void reset(string name)
+		{
+			myShowQueue.Clear();
+			foreach (var a in myAchieves)
+			{
+				a.completed = ProjectContext.userProfileManager.getBool("ACHIEVE_" + a.id);
+			}
+		}
+
+		// A newly completed achievement is saved and queued for the found window.
+		public static void setAchieveCompleted(int id, bool completed)
+		{
+			var a = getAchieve(id);
+			if (a != null && a.completed != completed)
+			{
+				a.completed = completed;
+				ProjectContext.userProfileManager.setBool("ACHIEVE_" + id, completed);
+				if (completed)
+				{
+					myShowQueue.Enqueue(a);
+					ProjectContext.eventHandler.fireEvent(new ActionEvent("showAchieveWindow"));
+				}
+			}
+		}
+
+		public static Achieve getAchieve(long id) => id >= 0 && id < myAchieves.Count ? myAchieves[(int)id] : null;
+		public static int getAchievesCount() => myAchieves.Count;
+		public static int getCompletedAchievesCount() => myAchieves.Count(a => a.completed);
+		public static bool isShowQueueEmpty() => myShowQueue.Count == 0;
+		public static Achieve getAchieveToShow() => myShowQueue.Dequeue();
+		public static void stopListen() { }
+	}
+}

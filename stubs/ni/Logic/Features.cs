@@ -1,0 +1,475 @@
+// Stand-in for the framework: actions, features, their fabrics, conditions and the framework's own actions.
+namespace ni.game.logic.actions
+{
+	public partial class ActionBase
+	{
+		public Str myType;
+		public List<JsonSerializer> myConditions = new List<JsonSerializer>();
+		public virtual ActionBase createInstance() { return (ActionBase)MemberwiseClone(); }
+		public virtual void loadFromJson(JsonSerializer json) { myConditions = loadConditions(json); }
+		public virtual void process(FeatureBase feature, Entity entity, OnEventAction complete) { }
+		public void process(FeatureBase feature, Entity entity, ACallable complete) { process(feature, entity, new OnEventAction(complete)); }
+		public bool checkAllConditions(IEntity entity) { return checkConditions(myConditions); }
+
+		public static void loadActionsFromJson(JsonSerializer json, string key, FastList<ActionBase> list)
+		{
+			JsonSerializer.Array a = json.getArray(key);
+			for (int i = 0; a != null && i < a.size(); i++)
+			{
+				ActionBase action = ActionFabric.loadFromJson(a.getItem(i));
+				if (action != null)
+					list.add(action);
+			}
+		}
+
+		// Runs the actions one after another, each when the one before completes.
+		public static void processAllActions(FeatureBase feature, FastList<ActionBase> actions, Entity entity, OnEventAction complete)
+		{
+			int i = 0;
+			OnEventAction next = null;
+			next = delegate
+			{
+				if (i < actions.count())
+					actions.get(i++).process(feature, entity, next);
+				else
+					complete?.Invoke();
+			};
+			next();
+		}
+
+		public static List<JsonSerializer> loadConditions(JsonSerializer json)
+		{
+			List<JsonSerializer> r = new List<JsonSerializer>();
+			JsonSerializer.Array a = json.getArray("conditions");
+			for (int i = 0; a != null && i < a.size(); i++)
+				r.Add(a.getItem(i));
+			return r;
+		}
+
+		public static bool checkConditions(List<JsonSerializer> conditions)
+		{
+			foreach (JsonSerializer c in conditions)
+			{
+				string t = c.getString("type", "");
+				bool ok = true;
+				if (t == "checkProfile")
+				{
+					string key = (c.getBool("gameModePrefix", false) ? ProjectContext.getGameplayMode().String : "") + c.getString("variable", "");
+					ok = ProjectContext.userProfileManager.getInt(key) >= int.Parse(c.getString("value", "0"));
+				}
+				else if (t == SystemStrings.str_extraModeAvailable.String)
+					ok = LogicHelper.isExtraMode();
+				else if (t == "checkVariable")
+					ok = ProjectContext.gameData.getVariable(c.getStr("variable")).getValue() >= c.getFloat("value", 0);
+				if (ok == c.getBool("revert", false))
+					return false;
+			}
+			return true;
+		}
+
+		// Reads "name=amount;name=amount".
+		public static List<CalcVarBase> parseVariables(string s)
+		{
+			List<CalcVarBase> r = new List<CalcVarBase>();
+			foreach (string part in s.Split(';'))
+			{
+				string[] kv = part.Split('=');
+				if (kv.Length == 2 && kv[0].Length > 0)
+					r.Add(new CalcVarInt(Str.create(kv[0].Trim()), int.Parse(kv[1])));
+			}
+			return r;
+		}
+	}
+
+	// A framework action that has nothing to show here: it completes at once.
+	public class PlainAction : ActionBase
+	{
+		public override void process(FeatureBase feature, Entity entity, OnEventAction complete) { complete(); }
+	}
+
+	public class FireEventAction : PlainAction
+	{
+		public AbstractEvent myEvent;
+		public override void process(FeatureBase feature, Entity entity, OnEventAction complete)
+		{
+			ProjectContext.eventHandler.fireEvent(myEvent);
+			complete();
+		}
+	}
+
+	public partial class ChangeVariablesAction : ActionBase
+	{
+		public List<CalcVarBase> myVariables = new List<CalcVarBase>();
+		public override void loadFromJson(JsonSerializer json)
+		{
+			base.loadFromJson(json);
+			myVariables = parseVariables(json.getString("variables", ""));
+		}
+		public override void process(FeatureBase feature, Entity entity, OnEventAction complete)
+		{
+			if (checkAllConditions(entity))
+				foreach (CalcVarBase v in myVariables)
+					ProjectContext.gameData.getVariable(v.getName())?.inc(v.getValue());
+			complete();
+		}
+	}
+
+	public partial class CreateObjectAction : ActionBase
+	{
+		Str myDescriptor;
+		public override void loadFromJson(JsonSerializer json)
+		{
+			base.loadFromJson(json);
+			myDescriptor = json.getStr("descriptor");
+		}
+		public Entity createAndSetupNewEntity(Entity old)
+		{
+			Entity e = ProjectContext.levelManager.createEntity(myDescriptor, old.getComponent<TransformDataComponent>().getPosition());
+			if (e != null && e.obj != null && old.obj != null)
+				e.obj.name = old.obj.name;
+			return e;
+		}
+		public override void process(FeatureBase feature, Entity entity, OnEventAction complete)
+		{
+			createAndSetupNewEntity(entity);
+			complete();
+		}
+	}
+
+	public partial class DelayProgressbarAction : PlainAction
+	{
+		public DelayProgressbarAction(int delay) { }
+	}
+	public partial class RepeaterAction : PlainAction { }
+	public partial class SendWorkerAction : PlainAction { }
+	public partial class TraderCounterAction : PlainAction { }
+	public partial class LimitedRotateToTargetAction : PlainAction { }
+	public partial class RunAroundAction : PlainAction { }
+	public partial class WorkerRunAndWorkCoefficientAction : PlainAction { }
+	public partial class SaveDotPositionsToBlackBoardAction : PlainAction { }
+	public partial class ChangePartAction : PlainAction { }
+}
+namespace ni.game.logic
+{
+	public partial class SetSelectorByObjName : PlainAction { }
+	public partial class CreateBaseOfWorker : PlainAction { }
+	public partial class ThrowObject : PlainAction { }
+	public partial class InsertBrain : PlainAction
+	{
+		Str myBrain;
+		public override void loadFromJson(JsonSerializer json)
+		{
+			base.loadFromJson(json);
+			myBrain = json.getStr("brain");
+		}
+		public override void process(FeatureBase feature, Entity entity, OnEventAction complete)
+		{
+			ni.game.units.UnitsManager.insertBrain(entity, ni.ai.b3.AIEngine.getBTree(myBrain));
+			complete();
+		}
+	}
+
+	public partial class GameObjectDescriptor
+	{
+		public Str name, common, objName, role, roleType, mesh, sequence;
+		public List<Str> labels = new List<Str>();
+		public List<FeatureBase> features = new List<FeatureBase>();
+		public List<ni.game.spots.Dot> dots = new List<ni.game.spots.Dot>();
+		public void unSerialize(JsonSerializer json)
+		{
+			name = json.getStr("name");
+			common = or(json.getStr("common"), name);
+			objName = or(json.getStr("objName"), name);
+			role = or(json.getStr("role"), common);
+			roleType = json.getStr("roleType");
+			mesh = or(json.getStr("mesh"), common);
+			sequence = json.getStr("sequence");
+			labels = strs(json, "labels");
+			JsonSerializer.Array a = json.getArray("features");
+			for (int i = 0; a != null && i < a.size(); i++)
+				features.Add(FeatureFabric.loadFromJson(a.getItem(i), this));
+			a = json.getArray("dots");
+			for (int i = 0; a != null && i < a.size(); i++)
+			{
+				JsonSerializer d = a.getItem(i);
+				dots.Add(new ni.game.spots.Dot { name = d.getStr("name"), myPosition = new Vector3(d.getFloat("x", 0), d.getFloat("y", 0), d.getFloat("z", 0)) });
+			}
+		}
+		public static Str or(Str a, Str b) { return Str.isNullOrEmpty(a) ? b : a; }
+		public static List<Str> strs(JsonSerializer json, string key)
+		{
+			List<Str> r = new List<Str>();
+			foreach (string s in json.getString(key, "").Split(','))
+				if (s.Trim().Length > 0)
+					r.Add(Str.create(s.Trim()));
+			return r;
+		}
+		public List<FeatureBase> getAllFeatures() { return features; }
+		public FeatureBase getFeature(Str n) { return features.Find(f => f.getName() == n); }
+		public Str getRole() { return role; }
+		public void bind(Entity e)
+		{
+			foreach (FeatureBase f in features)
+			{
+				f.bind(e);
+				ProjectContext.eventHandler.fireEvent(new BindFeatureEvent(e, f));
+			}
+		}
+		public void unbind(Entity e) { foreach (FeatureBase f in features) f.unbind(e); }
+	}
+
+	public class EntityQuery
+	{
+		public Type[] types;
+		public EntityQuery build() { return this; }
+	}
+
+	// The one entity and descriptor service (ProjectContext.entityManager and descriptorManager).
+	public partial class GameObjectDescriptorManager
+	{
+		public delegate Entity EntityFabric();
+		public static Action<GameEntity> bindHook, unbindHook;
+		readonly Dictionary<Str, GameObjectDescriptor> myDescriptors = new Dictionary<Str, GameObjectDescriptor>();
+		readonly Dictionary<Str, EntityFabric> myRoleFabrics = new Dictionary<Str, EntityFabric>();
+		public void registerDescriptor(GameObjectDescriptor d) { myDescriptors[d.name] = d; }
+		public GameObjectDescriptor getDescriptor(Str name) { return name != null && myDescriptors.TryGetValue(name, out GameObjectDescriptor d) ? d : null; }
+		public void registerRoleFabric(Str role, EntityFabric f) { myRoleFabrics[role] = f; }
+		public Entity createByRole(Str role)
+		{
+			Entity e = myRoleFabrics.TryGetValue(role, out EntityFabric f) ? f() : EELevelObject.createEntityForAnimator(role, SystemStrings.str_idle0);
+			if (e.descriptor == null && getDescriptor(role) != null)
+				bindEntity(e, role, false);
+			e.role = role;
+			return e;
+		}
+		public object getEntityByGUID<T>() { return typeof(T); }
+		public EntityQuery createQuery(Type[] types) { return new EntityQuery { types = types }; }
+		public ReadOnlyFastList<IEntity> getEntities(EntityQuery q)
+		{
+			FastList<IEntity> r = new FastList<IEntity>(8);
+			foreach (GameEntity e in EntityRegistry.live)
+				if (Array.TrueForAll(q.types, t => e.myComponents.Exists(c => t.IsInstanceOfType(c))))
+					r.add(e);
+			return r;
+		}
+		public List<Entity> getEntitiesWithRole(Str role) { return EntityLabels.live(e => e.role == role); }
+
+		// "name#sequence$brain": binds the descriptor, then sets the sequence and the brain if given.
+		public void bindEntity(Entity e, Str signature, bool x)
+		{
+			string[] p = signature.String.Split('$');
+			string[] n = p[0].Split('#');
+			GameObjectDescriptor d = getDescriptor(Str.create(n[0]));
+			if (d == null)
+				return;
+			if (e.descriptor != null)
+			{
+				e.descriptor.unbind(e);
+				unbindHook?.Invoke((GameEntity)e);
+			}
+			e.descriptor = d;
+			e.role = d.role;
+			e.getComponent<FeatureComponent>().entityFeatures = d;
+			foreach (Str l in d.labels)
+				e.getComponent<LabelComponent>().addLabel(l);
+			MeshAnimator a = e.getComponent<MeshComponent>().animator;
+			Str seq = n.Length > 1 ? Str.create(n[1]) : d.sequence;
+			if (a != null && !Str.isNullOrEmpty(seq))
+				a.setSequence(seq);
+			if (p.Length > 1)
+				ni.game.units.UnitsManager.insertBrain(e, ni.ai.b3.AIEngine.getBTree(Str.create(p[1])));
+			d.bind(e);
+			ProjectContext.gameSceneController.onBind((GameEntity)e);
+			bindHook?.Invoke((GameEntity)e);
+		}
+	}
+
+	public class GameSceneController
+	{
+		readonly Dictionary<Str, Action<GameEntity, Str>> myHandlers = new Dictionary<Str, Action<GameEntity, Str>>();
+		readonly Dictionary<Str, CraftRecipe> myRecipes = new Dictionary<Str, CraftRecipe>();
+		public List<GameEntity> getEntitiesWithRole(Str role) { return EntityRegistry.getEntitiesThatHaveRole(role); }
+		public void registerRoleTypeHandler(Str roleType, Action<GameEntity, Str> h) { myHandlers[roleType] = h; }
+		public void onBind(GameEntity e)
+		{
+			if (e.descriptor.roleType != null && myHandlers.TryGetValue(e.descriptor.roleType, out Action<GameEntity, Str> h))
+				h(e, e.role);
+		}
+		public CraftRecipe getCraftRecipeByName(Str name)
+		{
+			if (!myRecipes.TryGetValue(name, out CraftRecipe r))
+				myRecipes[name] = r = new CraftRecipe();
+			return r;
+		}
+	}
+
+	public class CraftRecipe
+	{
+		public bool isOpenByUser;
+		public void setIsOpenByUser(bool b) { isOpenByUser = b; }
+	}
+
+	public partial class TimerTween
+	{
+		public float baseTime, time;
+		public float getBaseTime() { return baseTime; }
+		public void setTime(float t) { time = t; }
+	}
+}
+namespace ni.game.logic.features
+{
+	public partial class FeatureBase
+	{
+		public static Func<IEntity, FeatureBase, bool, bool> myClickConditionHook;
+		public Str myName, myIcon;
+		public bool myClick;
+		public GameObjectDescriptor myDescriptor;
+		public TimerTween myTimer;
+		public List<JsonSerializer> conditions = new List<JsonSerializer>();
+		public FastList<ActionBase> myActions = new FastList<ActionBase>(4);
+		public Str getName() { return myName; }
+		public Str getIconName() { return myIcon; }
+		public bool hasActions() { return myActions.count() > 0; }
+		public bool checkConditions() { return ActionBase.checkConditions(conditions); }
+		public virtual void loadFromJson(JsonSerializer json)
+		{
+			myName = json.getStr("name");
+			myIcon = json.getStr("icon");
+			myClick = json.getBool("click", this is FeaturesMenuFeature);
+			float t = json.getFloat("time", -1);
+			if (t >= 0)
+				myTimer = new TimerTween { baseTime = t, time = t };
+			conditions = ActionBase.loadConditions(json);
+			myActions = new FastList<ActionBase>(4);
+			ActionBase.loadActionsFromJson(json, "actions", myActions);
+		}
+		public virtual void bind(Entity entity) { }
+		public virtual void unbind(Entity entity) { }
+		public virtual void doActions(Entity entity, OnEventAction completed = null) { ActionBase.processAllActions(this, myActions, entity, completed); }
+		public virtual void onClick(Entity entity) { doActions(entity); }
+		public List<ActionBase> getActionsByType(Str type)
+		{
+			List<ActionBase> r = new List<ActionBase>();
+			for (int i = 0; i < myActions.count(); i++)
+				if (myActions.get(i).myType == type)
+					r.Add(myActions.get(i));
+			return r;
+		}
+		public ActionBase getActionByType(Str type) { List<ActionBase> r = getActionsByType(type); return r.Count > 0 ? r[0] : null; }
+	}
+
+	public partial class FeaturesMenuFeature : FeatureBase
+	{
+		public List<FeatureBase> featuresInMenu = new List<FeatureBase>();
+		public override void loadFromJson(JsonSerializer json)
+		{
+			base.loadFromJson(json);
+			JsonSerializer.Array a = json.getArray("featuresInMenu");
+			for (int i = 0; a != null && i < a.size(); i++)
+				featuresInMenu.Add(FeatureFabric.loadFromJson(a.getItem(i), myDescriptor));
+		}
+		public List<FeatureBase> getValidFeatures() { return featuresInMenu.FindAll(f => f.checkConditions()); }
+
+		// The menu's first work that may be done is chosen and queued.
+		public override void onClick(Entity entity)
+		{
+			ActorWorkFeature w = (ActorWorkFeature)getValidFeatures().Find(f => f is ActorWorkFeature);
+			if (w != null)
+				ProjectContext.eventHandler.fireEvent(new ni.game.logic.workqueue.AddEntityToQueueEvent(w, entity));
+		}
+	}
+
+	public partial class ActorWorkFeature : FeatureBase
+	{
+		List<CalcVarBase> myCost = new List<CalcVarBase>();
+		public float workTime;
+		public Str myWorkerRole;
+		public Func<List<CalcVarBase>, List<CalcVarBase>> myCostFilterDelegate;
+		public override void loadFromJson(JsonSerializer json)
+		{
+			base.loadFromJson(json);
+			myCost = ActionBase.parseVariables(json.getString("cost", ""));
+			workTime = json.getFloat("workTime", 0);
+			myWorkerRole = GameObjectDescriptor.or(json.getStr("role"), SystemStrings.str_worker);
+		}
+		public List<CalcVarBase> getCost() { return myCostFilterDelegate != null ? myCostFilterDelegate(myCost) : myCost; }
+		public void clearCost() { myCost = new List<CalcVarBase>(); }
+		public void setCost(List<CalcVarBase> c) { myCost = c; }
+		public FeatureBase getReturnedToBaseFeature() { return myDescriptor?.getFeature(SystemStrings.str_returnedToBase); }
+	}
+
+	public partial class ReturnToBaseFeature : FeatureBase
+	{
+		public bool HideInPopup;
+		string myPresentationName;
+		public override void loadFromJson(JsonSerializer json)
+		{
+			base.loadFromJson(json);
+			HideInPopup = json.getBool("hideInPopup", false);
+			myPresentationName = json.getString("presentationName", "");
+		}
+		public string getPresentationName() { return myPresentationName; }
+	}
+
+	public class WorkerBaseFeature : FeatureBase
+	{
+		public static object findPathTo(IEntity e, out WorkerBaseFeature f, Str role, bool a, bool b, object c) { f = null; return null; }
+		public static void showImpassablePath(object path, WorkerBaseFeature f) { }
+	}
+
+	public class CalcModifiersHolder
+	{
+		public static readonly object classGUID = typeof(CalcModifiersHolder);
+		public Func<float> workTimeModifier;
+	}
+
+	public class ActorMotionFeature
+	{
+		public static readonly object classGUID = typeof(ActorMotionFeature);
+		public Func<float> runSpeedCalculator;
+	}
+}
+namespace ni.game.based
+{
+	public partial class ActionFabric
+	{
+		static readonly Dictionary<Str, ActionBase> ourActions = new Dictionary<Str, ActionBase>
+		{
+			[SystemStrings.str_changeVariables] = new ChangeVariablesAction(),
+			[SystemStrings.str_createObject] = new CreateObjectAction(),
+		};
+		public static void registerAction(Str name, ActionBase action) { ourActions[name] = action; }
+		public static void registerAction(Str name, AbstractEvent evt) { ourActions[name] = new FireEventAction { myEvent = evt }; }
+		public static ActionBase loadFromJson(JsonSerializer json)
+		{
+			Str t = json.getStr("type");
+			if (Str.isNullOrEmpty(t) || !ourActions.TryGetValue(t, out ActionBase p))
+				return null;
+			ActionBase a = p.createInstance();
+			a.myType = t;
+			a.loadFromJson(json);
+			return a;
+		}
+	}
+}
+namespace ni.ui
+{
+	public partial class FeatureFabric
+	{
+		static readonly Dictionary<Str, Func<FeatureBase>> ourFabrics = new Dictionary<Str, Func<FeatureBase>>
+		{
+			[SystemStrings.str_featuresMenu] = () => new FeaturesMenuFeature(),
+			[SystemStrings.str_actorWork] = () => new ActorWorkFeature(),
+			[SystemStrings.str_returnedToBase] = () => new ReturnToBaseFeature(),
+		};
+		public static void registerFeatureFabric(Str name, Func<FeatureBase> f) { ourFabrics[name] = f; }
+		public static FeatureBase loadFromJson(JsonSerializer json, GameObjectDescriptor d)
+		{
+			Str t = GameObjectDescriptor.or(json.getStr("type"), json.getStr("name"));
+			FeatureBase f = t != null && ourFabrics.TryGetValue(t, out Func<FeatureBase> c) ? c() : new FeatureBase();
+			f.myDescriptor = d;
+			f.loadFromJson(json);
+			return f;
+		}
+	}
+}

@@ -1,0 +1,121 @@
+// Stand-in for the engine's input: what the host's player does to the open windows.
+using System.Linq;
+using System.Text;
+
+namespace ni.ui
+{
+	public static class PlayerInput
+	{
+		// Set by the level logic: click or hover an entity by name; true when one was found.
+		public static Func<string, bool> entityClick;
+		public static Func<string, bool, bool> entityHover;
+
+		// Shown windows and popups that are not inside another, topmost first.
+		static List<BaseObject> visible()
+		{
+			var shown = ProjectContext.windowManager.shown;
+			shown.RemoveAll(o => !o.isAlive());
+			return shown.AsEnumerable().Reverse().Where(o => o.isActiveDeeply() && !inside(o.transform.parent, shown)).ToList();
+		}
+
+		static bool inside(Transform t, List<BaseObject> shown)
+		{
+			return t != null && (shown.Contains(t.GetComponent<BaseObject>()) || inside(t.parent, shown));
+		}
+
+		// Down to the first modal one.
+		static IEnumerable<BaseObject> reachable()
+		{
+			foreach (var o in visible())
+			{
+				yield return o;
+				if ((o as UIWindowBaseObject)?.isModal == true)
+				{
+					yield break;
+				}
+			}
+		}
+
+		static T find<T>(string name) where T : BaseObject
+		{
+			foreach (var o in reachable())
+			{
+				T found = null;
+				o.forEachChildren<T>(delegate (BaseObject child)
+				{
+					if (found == null && child.name == name && child.isActiveDeeply())
+					{
+						found = (T)child;
+					}
+					return true;
+				});
+				if (found != null)
+				{
+					return found;
+				}
+			}
+			return null;
+		}
+
+		public static bool click(string name)
+		{
+			ProjectContext.eventHandler.fireEvent(new MouseClickEvent());
+			var button = find<NIButtonBaseMesh>(name);
+			if (button != null)
+			{
+				return button.click();
+			}
+			return !reachable().Any(o => (o as UIWindowBaseObject)?.isModal == true) && entityClick != null && entityClick(name);
+		}
+
+		public static bool hover(string name) { return hover(name, true); }
+		public static bool leave(string name) { return hover(name, false); }
+
+		static bool hover(string name, bool enter)
+		{
+			var target = find<MeshAnimatorObject>(name);
+			if (target is NIButtonBaseMesh button)
+			{
+				button.hover(enter);
+				return true;
+			}
+			if (target != null)
+			{
+				target.hover(enter);
+				return true;
+			}
+			return entityHover != null && entityHover(name, enter);
+		}
+
+		public static bool key(string name)
+		{
+			return name == "Escape" && ProjectContext.getBootManager().openPauseMenu();
+		}
+
+		// One block per shown window or popup: its texts and buttons, each on a line.
+		public static string describe()
+		{
+			var text = new StringBuilder();
+			foreach (var o in visible())
+			{
+				text.Append("[" + o.name + ((o as UIWindowBaseObject)?.isModal == true ? "] (modal)\n" : "]\n"));
+				o.forEachChildren<BaseObject>(delegate (BaseObject child)
+				{
+					if (child.isActiveDeeply())
+					{
+						if (child is TextObjectTMP label && label.getText() != "")
+						{
+							text.Append("  " + child.name + ": " + label.getText() + "\n");
+						}
+						if (child is NIButtonBaseMesh button)
+						{
+							text.Append("  " + child.name + " (button" + (button.isEnabled() ? "" : ", disabled") + ")" + (button.text == "" ? "" : ": " + button.text) + "\n");
+						}
+					}
+					return true;
+				});
+			}
+			return text.ToString();
+		}
+	}
+}

@@ -1,0 +1,146 @@
+// Stand-in for the framework: info popups and text tooltips.
+namespace ni.ui
+{
+	public class InfoPopupBase : BaseObject
+	{
+		protected NITextContainer myTitleHolder;
+		protected Multiline myMultilineBack;
+		protected Str myBackTexture;
+		float myHorizontalIndent = 0.2f, myVerticalIndent = 0.2f;
+
+		protected void initBackInfo(Str texture) { myBackTexture = texture; }
+		protected void setHorizontalIndent(float indent) { myHorizontalIndent = indent; }
+		protected void setVerticalIndent(float indent) { myVerticalIndent = indent; }
+
+		protected virtual void createControls()
+		{
+			myMultilineBack = BaseObject.createObject<Multiline>("Back");
+			addChild(myMultilineBack);
+			myTitleHolder = BaseObject.createObject<NITextContainer>("Title");
+			addChild(myTitleHolder);
+		}
+
+		public void initialize(int showTimeout, int hideTimeout) { initialize(showTimeout, hideTimeout, 0.2f); }
+
+		public virtual void initialize(int showTimeout, int hideTimeout, float showTweenDuration)
+		{
+			createControls();
+			setActive(false);
+		}
+
+		public virtual void layout()
+		{
+			var text = myTitleHolder.Text;
+			myMultilineBack.setPartWidth(0, text.getTextWidth() + 2 * myHorizontalIndent);
+			myMultilineBack.setPartHeight(0, text.getTextHeight() + 2 * myVerticalIndent);
+			myMultilineBack.applyModifications();
+		}
+
+		public virtual void setPosition(Vector3 position, float minX, float maxX)
+		{
+			float half = myMultilineBack.getWindowWidth() / 2;
+			transform.position = new Vector3(Math.Clamp(position.x, minX + half, Math.Max(minX + half, maxX - half)), position.y, position.z);
+		}
+
+		public void showPopup(Vector3 position, int delay)
+		{
+			layout();
+			setPosition(position, CameraUtils.getMinX(), CameraUtils.getMaxX());
+			setActive(true);
+			ProjectContext.windowManager.raise(this);
+		}
+
+		public void hidePopup(bool immediately = false) { setActive(false); }
+	}
+
+	public class MapInfoPopup : InfoPopupBase
+	{
+		public void setTexts(int levelNum) { myTitleHolder.Text.setText(EELevelObject.getLevelTitle(levelNum).ToString()); }
+	}
+
+	// Shows what an entity provides; the level manager's hover calls showForEntity.
+	public class LevelInfoPopup : InfoPopupBase
+	{
+		protected static readonly Str str_Green = Str.create("green");
+		readonly List<NITextContainer> myLabels = new List<NITextContainer>();
+		readonly List<FormattedLine> myLines = new List<FormattedLine>();
+		Transform myTarget;
+
+		protected virtual bool fillBasicResourceProvidesLine(FeatureComponent gameObjectDescriptorComponent, int filledLines) { return false; }
+
+		protected NITextContainer getLabel(int index)
+		{
+			while (myLabels.Count <= index)
+			{
+				var label = BaseObject.createObject<NITextContainer>("Label" + myLabels.Count);
+				addChild(label);
+				myLabels.Add(label);
+			}
+			return myLabels[index];
+		}
+
+		protected FormattedLine getLine(int index)
+		{
+			while (myLines.Count <= index)
+			{
+				var line = BaseObject.createObject<FormattedLine>("Line" + myLines.Count);
+				addChild(line);
+				myLines.Add(line);
+			}
+			return myLines[index];
+		}
+
+		public void showForEntity(Entity entity, BaseObject view)
+		{
+			foreach (var l in myLabels)
+			{
+				l.Text.setTextAsIs("");
+			}
+			foreach (var l in myLines)
+			{
+				l.setTextAsIs("");
+			}
+			var features = entity.getComponent<FeatureComponent>(FeatureComponent.ID);
+			if (features != null && fillBasicResourceProvidesLine(features, 0))
+			{
+				myTarget = view.transform;
+				showPopup(myTarget.position, 0);
+			}
+			else
+			{
+				hidePopup(true);
+			}
+		}
+
+		public void reposition(bool animated)
+		{
+			if (myTarget != null)
+			{
+				setPosition(myTarget.position, CameraUtils.getMinX(), CameraUtils.getMaxX());
+			}
+		}
+	}
+
+	// The content layout holds a Multiline "TooltipMainWindow" and a TextObjectTMP "Text".
+	public class TextTooltip : UIWindowBaseObject
+	{
+		protected string myText;
+		protected TextObjectTMP myTextObject;
+		BaseObject myContent;
+
+		protected virtual BaseObject getContent() { return null; }
+		protected virtual void resizeTooltip() { }
+		protected Multiline getTooltipMainWindow() { return myContent.getChildByName<Multiline>("TooltipMainWindow"); }
+		protected void applyModifications() { getTooltipMainWindow().applyModifications(); }
+
+		protected void onSetup(BaseObject owner)
+		{
+			myContent = getContent();
+			addChild(myContent);
+			myTextObject = myContent.getChildByName<TextObjectTMP>("Text");
+			myTextObject?.setText(myText);
+			resizeTooltip();
+			ProjectContext.windowManager.raise(this);
+		}
+	}
+}
