@@ -25,10 +25,6 @@ namespace hermes
 			myWorkerRunSpeedTanatosCoeff = 1;
 			myWorkerJobSpeedTanatosCoeff = 1;
 			base.onLoaded();
-			if (EditTimeHelper.IsEditMode())
-			{
-				return;
-			}
 			EnemyKillSystem.onLevelLoaded();
 			addDestroyHandler(delegate
 			{

@@ -3,7 +3,7 @@ namespace ni.game.logic
 {
 	public static class BootManager
 	{
-		public static ni.game.logic.EventHandler eventManager => ProjectContext.eventHandler;
+		public static EventHandler eventManager => ProjectContext.eventHandler;
 		public static UserProfileManager userProfile => ProjectContext.userProfileManager;
 		public static LocaleTable localeTable => ProjectContext.localeTable;
 		public static readonly ResourceManager resourceManager = new ResourceManager();

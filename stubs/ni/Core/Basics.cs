@@ -39,7 +39,7 @@ namespace ni.utils.str
 
 	public static class NIMathUtils
 	{
-		public static readonly System.Random random = new System.Random();
+		static readonly System.Random random = new System.Random();
 		public static int ParseToInt(string s) => int.TryParse(s?.Trim(), out var i) ? i : 0;
 		public static int randomNormal(int min, int max) => random.Next(min, max + 1);
 		public static float roundXdigits(float v, int digits) => (float)Math.Round(v, digits);
@@ -141,8 +141,8 @@ namespace ni.utils.coll
 namespace ni.game.logic
 {
 	public class Cmap<K, V> : HashMap<K, V> { }
-	public enum LogLevel { Debug, Info, Warning, Error }
-	public enum LogGroups { Gameplay, UI, System }
+	public enum LogLevel { Debug, Error }
+	public enum LogGroups { Gameplay }
 
 	public class Logger
 	{
@@ -175,8 +175,7 @@ namespace ni.debug
 	// Debug switches; none are set in a normal run.
 	public static class DebugConfig
 	{
-		public static readonly Dictionary<string, bool> values = new Dictionary<string, bool>();
-		public static bool getBool(string key, bool def) => values.TryGetValue(key, out var v) ? v : def;
+		public static bool getBool(string key, bool def) => def;
 	}
 }
 namespace ni.serialization
@@ -209,7 +208,6 @@ namespace ni.serialization
 		internal static string text(JsonNode n) => n == null ? null : n.GetValueKind() == JsonValueKind.String ? n.GetValue<string>() : n.ToJsonString();
 		internal static double? number(JsonNode n) => double.TryParse(text(n), NumberStyles.Float, CultureInfo.InvariantCulture, out var d) ? d : null;
 
-		public bool has(string key) => node.ContainsKey(key);
 		public List<string> keys() => node.Select(p => p.Key).ToList();
 		public string getString(string key, string def = null) => text(node[key]) ?? def;
 		public Str getStr(string key, Str def = null) => Str.create(getString(key)) ?? def;
@@ -241,9 +239,7 @@ namespace ni.serialization
 
 			public int size() => node.Count;
 			public JsonSerializer getItem(int i) => node[i] is JsonObject o ? new JsonSerializer(o) : null;
-			public string getString(int i) => text(node[i]);
 			public Str getStr(int i) => Str.create(text(node[i]));
-			public float getFloat(int i) => (float)(number(node[i]) ?? 0);
 			public void addItem(JsonSerializer item) => node.Add(item.node);
 		}
 	}

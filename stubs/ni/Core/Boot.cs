@@ -33,6 +33,10 @@ namespace ni.game.logic
 			myMode = 0;
 			GameTimer.reset();
 			GeneralUtils.setGamePaused(false);
+			windowManager = new WindowManager();
+			ourEntities = null;
+			ourScene = null;
+			ourLevels = null;
 		}
 
 		public static BaseBootManager getBootManager() => bootManager;
@@ -167,7 +171,7 @@ namespace ni.game.logic
 		{
 			myLevelId = id;
 			GeneralUtils.setGamePaused(false);
-			ProjectContext.levelManager.loadLevelOrWindow(Str.create("Data/Levels/level" + id), 0);
+			ProjectContext.levelManager.loadLevelOrWindow(Str.create("Data/Levels/level" + id), NIMathUtils.ParseToInt(id));
 		}
 
 		public void replayLevel() => playLevel(myLevelId ?? LogicHelper.getLevelToPlay().ToString());

@@ -98,7 +98,6 @@ namespace ni.game.logic
 		public static readonly FastList<OnEventFrameListener> frameListeners = new FastList<OnEventFrameListener>();
 
 		public static void addFrameListener(OnEventFrameListener listener) => frameListeners.add(listener);
-		public static void removeFrameListener(OnEventFrameListener listener) => frameListeners.remove(listener);
 
 		public static void reset()
 		{

@@ -55,7 +55,7 @@ namespace ni.utils.calc
 	{
 		public delegate void Listener(CalcVar calcVar, float oldValue, float newValue);
 		public CalcVar(Str name, float value) : base(name, value) { }
-		public ulong addValueListener(Listener listener) => addValueListener((v, o, n) => listener(this, o, n));
+		public ulong addValueListener(Listener listener) => addValueListener(new SetValueListener((v, o, n) => listener(this, o, n)));
 	}
 
 	public class CalcVarInt : CalcVar
@@ -155,16 +155,6 @@ namespace ni.game.logic
 		{
 			myOnline = true;
 			ProjectContext.eventHandler.fireEvent(new FinishUserAuthorisationEvent());
-		}
-
-		public void deletePlayer(string name)
-		{
-			myPlayers.Remove(name);
-			if (myLastPlayer == name)
-			{
-				myLastPlayer = myPlayer = null;
-			}
-			save();
 		}
 
 		public List<string> getPlayers() => myPlayers.Keys.ToList();

@@ -3,7 +3,7 @@ namespace ni.game.logic
 {
 	public delegate void EventCallback<T>(T evt);
 
-	public partial class EventCallback
+	public class EventCallback
 	{
 		public delegate void EventHandler();
 	}

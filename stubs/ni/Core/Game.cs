@@ -71,7 +71,7 @@ namespace ni.game.logic
 		public static void setExtraMode(bool isExtra) => ProjectContext.globalData.setVariableValue(SystemStrings.str_extraModeFlag, isExtra ? 1 : 0);
 		// Extra mode opens when every level of the mode is passed, or in a collector's build.
 		public static bool isExtraModeAvailable() => ConfigurationContext.isCollectorsBuild() || getFirstNotPassedLevel() > Math.Max(1, getLevelsCount());
-		public static void setTutorialsPermissions() => ManuscriptEngine.enableScriptsForType(SystemStrings.str_tutorial, !profile.getBool("TUTORIALS_OFF"));
+		public static void setTutorialsPermissions() => ManuscriptEngine.enableScriptsForType(SystemStrings.str_tutorial, true);
 		public static Str getIcon2Name(Str resource) => Str.create(resource + "Icon");
 
 		public static void writeLevelInfoToProfile(string mode, int level, int seconds)

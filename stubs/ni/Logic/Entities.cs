@@ -1,13 +1,13 @@
 // Stand-in for the framework: entities, their components, labels, roles and the entity helpers.
 namespace ni.game.logic
 {
-	public partial interface IEntity
+	public interface IEntity
 	{
 		T getComponent<T>(object id = null) where T : class;
 		object getEntity();
 	}
 
-	public partial class Entity : IEntity
+	public class Entity : IEntity
 	{
 		public readonly List<object> myComponents = new List<object>();
 		public BaseObject obj;
@@ -37,14 +37,13 @@ namespace ni.game.logic
 		}
 	}
 
-	public partial class GameEntity : Entity
+	public class GameEntity : Entity
 	{
 		readonly Dictionary<Type, object> myHolders = new Dictionary<Type, object>();
 		public GameEntity(BaseObject o)
 		{
 			obj = o;
-			TransformDataComponent t = o != null ? o.TransformDataComponent : new TransformDataComponent();
-			add(t);
+			add(o != null ? o.TransformDataComponent : new TransformDataComponent());
 			add(new RendererComponent()).animator = o as MeshAnimator;
 			add(new LabelComponent());
 			add(new FeatureComponent());
@@ -87,7 +86,7 @@ namespace ni.game.logic
 		public bool getBool(Str k) { return get(k) is bool b && b; }
 	}
 
-	public partial class TransformComponent : EntityComponent
+	public class TransformComponent : EntityComponent
 	{
 		public BaseObject obj;
 		public bool updateTransform = true;
@@ -107,7 +106,7 @@ namespace ni.game.logic
 		public int getSortingOrder() { return (int)z; }
 	}
 
-	public partial class ADBasedPropertyComponent : Wr
+	public class ADBasedPropertyComponent : Wr
 	{
 		public int objectLayer;
 		public float myParallaxOffset;
@@ -121,18 +120,18 @@ namespace ni.game.logic
 		public void setScale(float sx, float sy) { if (obj != null) obj.transform.localScale = new Vector3(sx, sy, 1); }
 	}
 
-	public partial class Wr : TransformComponent
+	public class Wr : TransformComponent
 	{
 		public BaseObject GetParent() { return obj; }
 	}
 
-	public partial class MeshComponent : EntityComponent
+	public class MeshComponent : EntityComponent
 	{
 		public MeshAnimator animator;
 		public MeshAnimator getAnimator() { return animator; }
 	}
 
-	public partial class LabelComponent : EntityComponent
+	public class LabelComponent : EntityComponent
 	{
 		public readonly List<Str> labels = new List<Str>();
 		public void addLabel(Str l)
@@ -150,15 +149,15 @@ namespace ni.game.logic
 		public void clearLabels() { foreach (Str l in labels.ToArray()) removeLabel(l); }
 	}
 
-	public partial class ColorComponent : EntityComponent { public bool shouldAdoptColor; }
-	public partial class BlackboardComponent : EntityComponent { public DataMap data = new DataMap(); }
-	public partial class TweenComponent : EntityComponent
+	public class ColorComponent : EntityComponent { public bool shouldAdoptColor; }
+	public class BlackboardComponent : EntityComponent { public DataMap data = new DataMap(); }
+	public class TweenComponent : EntityComponent
 	{
 		public DataMap tweens = new DataMap();
 		public void addTween(Str name, object tween) { tweens.put(name, tween); }
 	}
 
-	public partial class ClickActionComponent : EntityComponent
+	public class ClickActionComponent : EntityComponent
 	{
 		public bool enabled = true;
 		public DataMap data = new DataMap();
@@ -166,26 +165,25 @@ namespace ni.game.logic
 		public void setEnabled(bool b) { enabled = b; }
 	}
 
-	public partial class PathComponent : EntityComponent
+	public class PathComponent : EntityComponent
 	{
 		public bool isMoving;
 		public List<Vector3> path = new List<Vector3>();
 		public void clearPath() { path.Clear(); }
 	}
 
-	public partial class WorkComponent : EntityComponent
+	public class WorkComponent : EntityComponent
 	{
-		public ni.game.logic.workqueue.AddEntityToQueueEvent currentWork;
+		public AddEntityToQueueEvent currentWork;
 		public bool isWorkFinished;
 	}
 
-	public partial class AIComponent : EntityComponent { public Blackboard blackboard; }
+	public class AIComponent : EntityComponent { public Blackboard blackboard; }
 
-	public partial class Blackboard
+	public class Blackboard
 	{
-		public Entity owner;
 		public object root;
-		public Blackboard(Entity e, object parent) { owner = e; }
+		public Blackboard(Entity e, object parent) { }
 		public void setRootTask(object tree) { root = tree; }
 	}
 
@@ -197,25 +195,25 @@ namespace ni.game.logic
 		public float getValue(Str k) { myValues.TryGetValue(k, out float v); return v; }
 	}
 
-	public partial class DotComponent : EntityComponent
+	public class DotComponent : EntityComponent
 	{
-		public List<ni.game.spots.Dot> dots { get { return entity.descriptor?.dots ?? new List<ni.game.spots.Dot>(); } }
-		public void getDots(Str name, FastList<ni.game.spots.Dot> list)
+		public List<Dot> dots { get { return entity.descriptor?.dots ?? new List<Dot>(); } }
+		public void getDots(Str name, FastList<Dot> list)
 		{
-			foreach (ni.game.spots.Dot d in dots)
+			foreach (Dot d in dots)
 				if (Str.isNullOrEmpty(name) || d.name == name)
 					list.add(d);
 		}
-		public static ni.game.spots.Dot findDot(Entity e, Str name) { return e.getComponent<DotComponent>().dots.Find(d => Str.isNullOrEmpty(name) || d.name == name); }
+		public static Dot findDot(Entity e, Str name) { return e.getComponent<DotComponent>().dots.Find(d => Str.isNullOrEmpty(name) || d.name == name); }
 		public static Vector3 getDotPosition(IEntity e, Str name) { Entity en = (Entity)e.getEntity(); return getDotWorldPosition(en, findDot(en, name), null); }
-		public static Vector3 getDotWorldPosition(Entity e, ni.game.spots.Dot d, object x)
+		public static Vector3 getDotWorldPosition(Entity e, Dot d, object x)
 		{
 			Vector3 p = e.getComponent<TransformDataComponent>().getPosition();
-			return d == null ? p : new Vector3(p.x + d.myPosition.x, p.y + d.myPosition.y, p.z + d.myPosition.z);
+			return d == null ? p : p + d.myPosition;
 		}
 	}
 
-	public partial class EntityRegistry
+	public class EntityRegistry
 	{
 		public static readonly List<GameEntity> all = new List<GameEntity>();
 		public static List<GameEntity> live { get { all.RemoveAll(e => !e.isAlive()); return all; } }
@@ -223,7 +221,7 @@ namespace ni.game.logic
 		public object getComponentType<T>() { return typeof(T); }
 	}
 
-	public partial class EntityLabels
+	public class EntityLabels
 	{
 		public static List<Entity> getEntitiesWithLabel(Str l) { return live(e => e.getComponent<LabelComponent>().labels.Contains(l)); }
 		public static List<Entity> live(Predicate<Entity> p) { return EntityRegistry.live.FindAll(p).ConvertAll(e => (Entity)e); }
@@ -231,7 +229,7 @@ namespace ni.game.logic
 }
 namespace ni.game.logic.features
 {
-	public partial class FeatureComponent : EntityComponent
+	public class FeatureComponent : EntityComponent
 	{
 		public GameObjectDescriptor entityFeatures;
 		public GameObjectDescriptor feature { get { return entityFeatures; } }
@@ -239,13 +237,13 @@ namespace ni.game.logic.features
 }
 namespace ni.game.logic.features.components
 {
-	public partial class SetupDescriptorNameComponent : EntityComponent
+	public class SetupDescriptorNameComponent : EntityComponent
 	{
 		public Str getCommonDescriptorName() { return entity.descriptor?.common; }
 		public Str getDescriptorName() { return entity.descriptor?.objName; }
 	}
 
-	public partial class JobsSetComponent : EntityComponent
+	public class JobsSetComponent : EntityComponent
 	{
 		public object rbClickListener;
 		public Vector3 pressedJob;
@@ -254,13 +252,13 @@ namespace ni.game.logic.features.components
 		public void setJobButtonPressed(Vector3 p) { pressedJob = p; }
 	}
 
-	public partial class TaskComponent : EntityComponent
+	public class TaskComponent : EntityComponent
 	{
 		public int current;
 		public List<Vector3> getWorkPositions()
 		{
 			List<Vector3> r = new List<Vector3>();
-			foreach (ni.game.spots.Dot d in entity.getComponent<DotComponent>().dots)
+			foreach (Dot d in entity.getComponent<DotComponent>().dots)
 				r.Add(DotComponent.getDotWorldPosition(entity, d, null));
 			return r;
 		}
@@ -269,35 +267,35 @@ namespace ni.game.logic.features.components
 }
 namespace ni.game.based
 {
-	public partial class TransformDataComponent : ADBasedPropertyComponent
+	public class TransformDataComponent : ADBasedPropertyComponent
 	{
 		public void setAngle(float a) { if (obj != null) obj.transform.eulerAngles = new Vector3(0, 0, a); }
 		public void setLocalPosition(Vector3 p) { pos = p; }
 		public Vector3 getPosition() { return pos; }
 		public void applyTransform() { pos = pos; }
 	}
-	public partial class RendererComponent : ni.animation.mesh.MeshAnimatorComponent
+	public class RendererComponent : MeshAnimatorComponent
 	{
 		public MeshAnimator getMeshAnimator() { return animator; }
 	}
 }
 namespace ni.animation.mesh
 {
-	public partial class MeshAnimatorComponent : MeshComponent { }
+	public class MeshAnimatorComponent : MeshComponent { }
 }
 namespace ni.ui
 {
-	public partial class PopupComponent : EntityComponent { public DataMap popupDetails = new DataMap(); }
+	public class PopupComponent : EntityComponent { public DataMap popupDetails = new DataMap(); }
 }
 namespace ni.game.spots
 {
-	public partial class Dot
+	public class Dot
 	{
 		public Str name;
 		public Vector3 myPosition;
 	}
-	public partial class SpotNode { public Vector3 position; }
-	public partial class SpotManager
+	public class SpotNode { public Vector3 position; }
+	public class SpotManager
 	{
 		public static readonly List<SpotNode> spots = new List<SpotNode>();
 		public static SpotNode findNearestSpot(Vector3 p)
@@ -306,7 +304,7 @@ namespace ni.game.spots
 			float bd = float.MaxValue;
 			foreach (SpotNode s in spots)
 			{
-				float d = (s.position.x - p.x) * (s.position.x - p.x) + (s.position.y - p.y) * (s.position.y - p.y);
+				float d = new Vector2(s.position.x - p.x, s.position.y - p.y).magnitude;
 				if (d < bd) { bd = d; best = s; }
 			}
 			return best;

@@ -1,7 +1,7 @@
 // Stand-in for the framework: actions, features, their fabrics, conditions and the framework's own actions.
 namespace ni.game.logic.actions
 {
-	public partial class ActionBase
+	public class ActionBase
 	{
 		public Str myType;
 		public List<JsonSerializer> myConditions = new List<JsonSerializer>();
@@ -58,9 +58,7 @@ namespace ni.game.logic.actions
 					ok = ProjectContext.userProfileManager.getInt(key) >= int.Parse(c.getString("value", "0"));
 				}
 				else if (t == SystemStrings.str_extraModeAvailable.String)
-					ok = LogicHelper.isExtraMode();
-				else if (t == "checkVariable")
-					ok = ProjectContext.gameData.getVariable(c.getStr("variable")).getValue() >= c.getFloat("value", 0);
+					ok = LogicHelper.isExtraModeAvailable();
 				if (ok == c.getBool("revert", false))
 					return false;
 			}
@@ -87,7 +85,7 @@ namespace ni.game.logic.actions
 		public override void process(FeatureBase feature, Entity entity, OnEventAction complete) { complete(); }
 	}
 
-	public class FireEventAction : PlainAction
+	public class FireEventAction : ActionBase
 	{
 		public AbstractEvent myEvent;
 		public override void process(FeatureBase feature, Entity entity, OnEventAction complete)
@@ -97,7 +95,7 @@ namespace ni.game.logic.actions
 		}
 	}
 
-	public partial class ChangeVariablesAction : ActionBase
+	public class ChangeVariablesAction : ActionBase
 	{
 		public List<CalcVarBase> myVariables = new List<CalcVarBase>();
 		public override void loadFromJson(JsonSerializer json)
@@ -114,7 +112,7 @@ namespace ni.game.logic.actions
 		}
 	}
 
-	public partial class CreateObjectAction : ActionBase
+	public class CreateObjectAction : ActionBase
 	{
 		Str myDescriptor;
 		public override void loadFromJson(JsonSerializer json)
@@ -136,25 +134,25 @@ namespace ni.game.logic.actions
 		}
 	}
 
-	public partial class DelayProgressbarAction : PlainAction
+	public class DelayProgressbarAction : PlainAction
 	{
 		public DelayProgressbarAction(int delay) { }
 	}
-	public partial class RepeaterAction : PlainAction { }
-	public partial class SendWorkerAction : PlainAction { }
-	public partial class TraderCounterAction : PlainAction { }
-	public partial class LimitedRotateToTargetAction : PlainAction { }
-	public partial class RunAroundAction : PlainAction { }
-	public partial class WorkerRunAndWorkCoefficientAction : PlainAction { }
-	public partial class SaveDotPositionsToBlackBoardAction : PlainAction { }
-	public partial class ChangePartAction : PlainAction { }
+	public class RepeaterAction : PlainAction { }
+	public class SendWorkerAction : PlainAction { }
+	public class TraderCounterAction : PlainAction { }
+	public class LimitedRotateToTargetAction : PlainAction { }
+	public class RunAroundAction : PlainAction { }
+	public class WorkerRunAndWorkCoefficientAction : PlainAction { }
+	public class SaveDotPositionsToBlackBoardAction : PlainAction { }
+	public class ChangePartAction : PlainAction { }
 }
 namespace ni.game.logic
 {
-	public partial class SetSelectorByObjName : PlainAction { }
-	public partial class CreateBaseOfWorker : PlainAction { }
-	public partial class ThrowObject : PlainAction { }
-	public partial class InsertBrain : PlainAction
+	public class SetSelectorByObjName : PlainAction { }
+	public class CreateBaseOfWorker : PlainAction { }
+	public class ThrowObject : PlainAction { }
+	public class InsertBrain : PlainAction
 	{
 		Str myBrain;
 		public override void loadFromJson(JsonSerializer json)
@@ -164,17 +162,17 @@ namespace ni.game.logic
 		}
 		public override void process(FeatureBase feature, Entity entity, OnEventAction complete)
 		{
-			ni.game.units.UnitsManager.insertBrain(entity, ni.ai.b3.AIEngine.getBTree(myBrain));
+			UnitsManager.insertBrain(entity, AIEngine.getBTree(myBrain));
 			complete();
 		}
 	}
 
-	public partial class GameObjectDescriptor
+	public class GameObjectDescriptor
 	{
 		public Str name, common, objName, role, roleType, mesh, sequence;
 		public List<Str> labels = new List<Str>();
 		public List<FeatureBase> features = new List<FeatureBase>();
-		public List<ni.game.spots.Dot> dots = new List<ni.game.spots.Dot>();
+		public List<Dot> dots = new List<Dot>();
 		public void unSerialize(JsonSerializer json)
 		{
 			name = json.getStr("name");
@@ -192,16 +190,16 @@ namespace ni.game.logic
 			for (int i = 0; a != null && i < a.size(); i++)
 			{
 				JsonSerializer d = a.getItem(i);
-				dots.Add(new ni.game.spots.Dot { name = d.getStr("name"), myPosition = new Vector3(d.getFloat("x", 0), d.getFloat("y", 0), d.getFloat("z", 0)) });
+				dots.Add(new Dot { name = d.getStr("name"), myPosition = new Vector3(d.getFloat("x", 0), d.getFloat("y", 0), d.getFloat("z", 0)) });
 			}
 		}
 		public static Str or(Str a, Str b) { return Str.isNullOrEmpty(a) ? b : a; }
 		public static List<Str> strs(JsonSerializer json, string key)
 		{
 			List<Str> r = new List<Str>();
-			foreach (string s in json.getString(key, "").Split(','))
-				if (s.Trim().Length > 0)
-					r.Add(Str.create(s.Trim()));
+			JsonSerializer.Array a = json.getArray(key);
+			for (int i = 0; a != null && i < a.size(); i++)
+				r.Add(a.getStr(i));
 			return r;
 		}
 		public List<FeatureBase> getAllFeatures() { return features; }
@@ -225,7 +223,7 @@ namespace ni.game.logic
 	}
 
 	// The one entity and descriptor service (ProjectContext.entityManager and descriptorManager).
-	public partial class GameObjectDescriptorManager
+	public class GameObjectDescriptorManager
 	{
 		public delegate Entity EntityFabric();
 		public static Action<GameEntity> bindHook, unbindHook;
@@ -277,7 +275,7 @@ namespace ni.game.logic
 			if (a != null && !Str.isNullOrEmpty(seq))
 				a.setSequence(seq);
 			if (p.Length > 1)
-				ni.game.units.UnitsManager.insertBrain(e, ni.ai.b3.AIEngine.getBTree(Str.create(p[1])));
+				UnitsManager.insertBrain(e, AIEngine.getBTree(Str.create(p[1])));
 			d.bind(e);
 			ProjectContext.gameSceneController.onBind((GameEntity)e);
 			bindHook?.Invoke((GameEntity)e);
@@ -309,7 +307,7 @@ namespace ni.game.logic
 		public void setIsOpenByUser(bool b) { isOpenByUser = b; }
 	}
 
-	public partial class TimerTween
+	public class TimerTween
 	{
 		public float baseTime, time;
 		public float getBaseTime() { return baseTime; }
@@ -318,11 +316,11 @@ namespace ni.game.logic
 }
 namespace ni.game.logic.features
 {
-	public partial class FeatureBase
+	public class FeatureBase
 	{
 		public static Func<IEntity, FeatureBase, bool, bool> myClickConditionHook;
 		public Str myName, myIcon;
-		public bool myClick;
+		public bool myClick, myOnlyInExtraMode;
 		public GameObjectDescriptor myDescriptor;
 		public TimerTween myTimer;
 		public List<JsonSerializer> conditions = new List<JsonSerializer>();
@@ -330,12 +328,13 @@ namespace ni.game.logic.features
 		public Str getName() { return myName; }
 		public Str getIconName() { return myIcon; }
 		public bool hasActions() { return myActions.count() > 0; }
-		public bool checkConditions() { return ActionBase.checkConditions(conditions); }
+		public bool checkConditions() { return (!myOnlyInExtraMode || LogicHelper.isExtraMode()) && ActionBase.checkConditions(conditions); }
 		public virtual void loadFromJson(JsonSerializer json)
 		{
 			myName = json.getStr("name");
 			myIcon = json.getStr("icon");
 			myClick = json.getBool("click", this is FeaturesMenuFeature);
+			myOnlyInExtraMode = json.getBool("onlyInExtraMode", false);
 			float t = json.getFloat("time", -1);
 			if (t >= 0)
 				myTimer = new TimerTween { baseTime = t, time = t };
@@ -358,7 +357,7 @@ namespace ni.game.logic.features
 		public ActionBase getActionByType(Str type) { List<ActionBase> r = getActionsByType(type); return r.Count > 0 ? r[0] : null; }
 	}
 
-	public partial class FeaturesMenuFeature : FeatureBase
+	public class FeaturesMenuFeature : FeatureBase
 	{
 		public List<FeatureBase> featuresInMenu = new List<FeatureBase>();
 		public override void loadFromJson(JsonSerializer json)
@@ -373,13 +372,14 @@ namespace ni.game.logic.features
 		// The menu's first work that may be done is chosen and queued.
 		public override void onClick(Entity entity)
 		{
-			ActorWorkFeature w = (ActorWorkFeature)getValidFeatures().Find(f => f is ActorWorkFeature);
-			if (w != null)
-				ProjectContext.eventHandler.fireEvent(new ni.game.logic.workqueue.AddEntityToQueueEvent(w, entity));
+			ProjectContext.eventHandler.fireEvent(new FeaturesMenuEvent(entity, true));
+			if (getValidFeatures().Find(f => f is ActorWorkFeature) is ActorWorkFeature w)
+				ProjectContext.eventHandler.fireEvent(new AddEntityToQueueEvent(w, entity));
+			ProjectContext.eventHandler.fireEvent(new FeaturesMenuEvent(entity, false));
 		}
 	}
 
-	public partial class ActorWorkFeature : FeatureBase
+	public class ActorWorkFeature : FeatureBase
 	{
 		List<CalcVarBase> myCost = new List<CalcVarBase>();
 		public float workTime;
@@ -398,7 +398,7 @@ namespace ni.game.logic.features
 		public FeatureBase getReturnedToBaseFeature() { return myDescriptor?.getFeature(SystemStrings.str_returnedToBase); }
 	}
 
-	public partial class ReturnToBaseFeature : FeatureBase
+	public class ReturnToBaseFeature : FeatureBase
 	{
 		public bool HideInPopup;
 		string myPresentationName;
@@ -431,7 +431,7 @@ namespace ni.game.logic.features
 }
 namespace ni.game.based
 {
-	public partial class ActionFabric
+	public class ActionFabric
 	{
 		static readonly Dictionary<Str, ActionBase> ourActions = new Dictionary<Str, ActionBase>
 		{
@@ -454,7 +454,7 @@ namespace ni.game.based
 }
 namespace ni.ui
 {
-	public partial class FeatureFabric
+	public class FeatureFabric
 	{
 		static readonly Dictionary<Str, Func<FeatureBase>> ourFabrics = new Dictionary<Str, Func<FeatureBase>>
 		{

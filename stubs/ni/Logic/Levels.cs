@@ -8,19 +8,26 @@ namespace ni.game.logic
 		static GameObjectDescriptorManager ourEntities;
 		static GameSceneController ourScene;
 		static LevelManager ourLevels;
-		public static GameObjectDescriptorManager entityManager { get { return ourEntities ??= new GameObjectDescriptorManager(); } }
-		public static GameObjectDescriptorManager descriptorManager { get { return entityManager; } }
-		public static GameSceneController gameSceneController { get { return ourScene ??= new GameSceneController(); } }
-		public static LevelManager levelManager { get { return ourLevels ??= new LevelManager(); } }
-		public static void resetLogic()
+		static object ourBoot;
+		// A new boot (fresh event board) starts the logic services clean too.
+		static T logic<T>(ref T service) where T : class, new()
 		{
-			UnitWorkQueue.clear();
-			EntityRegistry.all.Clear();
-			ManuscriptEngine.reset();
-			ourEntities = null;
-			ourScene = null;
-			ourLevels = null;
+			if (ourBoot != eventHandler)
+			{
+				ourBoot = eventHandler;
+				UnitWorkQueue.clear();
+				EntityRegistry.all.Clear();
+				ManuscriptEngine.reset();
+				ourEntities = null;
+				ourScene = null;
+				ourLevels = null;
+			}
+			return service ??= new T();
 		}
+		public static GameObjectDescriptorManager entityManager { get { return logic(ref ourEntities); } }
+		public static GameObjectDescriptorManager descriptorManager { get { return entityManager; } }
+		public static GameSceneController gameSceneController { get { return logic(ref ourScene); } }
+		public static LevelManager levelManager { get { return logic(ref ourLevels); } }
 	}
 
 	public class LevelManager
@@ -37,11 +44,13 @@ namespace ni.game.logic
 		public void loadLevelOrWindow(Str path, int n)
 		{
 			unload();
-			if (ProjectContext.windowManager.hasWindowFabric(path))
+			ProjectContext.loadWindow = ProjectContext.windowManager.hasWindowFabric(path);
+			if (ProjectContext.loadWindow)
 			{
 				ProjectContext.windowManager.openScreen(path);
 				return;
 			}
+			ProjectContext.windowManager.closeScreen();
 			current = (LevelObject)Activator.CreateInstance(myTypes.TryGetValue(path, out Type t) ? t : myType);
 			current.name = path.String;
 			current.load(JsonSerializer.createFromTextFile(path, false) ?? new JsonSerializer(), n);
@@ -72,16 +81,15 @@ namespace ni.game.logic
 		}
 	}
 
-	public partial class LevelObject : BaseObject
+	public class LevelObject : BaseObject
 	{
 		public GridgroundLayer GridgroundLayer;
 		JsonSerializer myJson;
 		int myLevelNum;
-		bool myCompleted;
+		public bool completed;
 		public static LevelObject getLevelObject() { return ProjectContext.levelManager.current; }
 		public int getLevelNum() { return myLevelNum; }
-		public void setCompleted(bool b) { myCompleted = b; }
-		public bool isCompleted() { return myCompleted; }
+		public void setCompleted(bool b) { completed = b; }
 		public Str getWindowName() { return myJson.getStr("window"); }
 		public Str getLevelString(Str key) { return GameObjectDescriptor.or(myJson.getStr(key.String), Str.Empty); }
 		public Str getStrSourceConstant(string key) { return getLevelString(Str.create(key)); }
@@ -92,8 +100,7 @@ namespace ni.game.logic
 		{
 			if (GridgroundLayer != null)
 				return;
-			GridgroundLayer = BaseObject.createObject<GridgroundLayer>(null, true);
-			GridgroundLayer.name = "GridgroundLayer";
+			GridgroundLayer = createObject<GridgroundLayer>("GridgroundLayer");
 			addChild(GridgroundLayer, Vector3.zero, false);
 		}
 		public virtual void prepareForEditor(int xSize, int ySize) { }
@@ -109,19 +116,15 @@ namespace ni.game.logic
 			ProjectContext.addToContentRoot(this);
 			prepareStructure(json);
 			EELevelObject.myEntitiesForBinding.Clear();
-			ni.game.spots.SpotManager.spots.Clear();
+			SpotManager.spots.Clear();
 			JsonSerializer.Array a = json.getArray("spots");
 			for (int i = 0; a != null && i < a.size(); i++)
-				ni.game.spots.SpotManager.spots.Add(new ni.game.spots.SpotNode { position = new Vector3(a.getItem(i).getFloat("x", 0), a.getItem(i).getFloat("y", 0), 0) });
+				SpotManager.spots.Add(new SpotNode { position = new Vector3(a.getItem(i).getFloat("x", 0), a.getItem(i).getFloat("y", 0), 0) });
 			a = json.getArray("variables");
 			for (int i = 0; a != null && i < a.size(); i++)
 			{
 				JsonSerializer v = a.getItem(i);
-				CalcVarBase var = ProjectContext.gameData.tryGetVariable(v.getStr("name"));
-				if (var != null)
-					var.setValue(v.getInt("value", 0));
-				else
-					ProjectContext.gameData.addVariableInt(v.getStr("name"), GameObjectDescriptor.or(v.getStr("tags"), Str.Empty), v.getInt("value", 0));
+				ProjectContext.gameData.addVariableInt(v.getStr("name"), v.getStr("tags"), v.getInt("value", 0));
 			}
 			UnitWorkQueue.start();
 			a = json.getArray("entities");
@@ -142,28 +145,23 @@ namespace ni.game.logic
 		}
 	}
 
-	public partial class GridgroundLayer : BaseObject { }
+	public class GridgroundLayer : BaseObject { }
 
-	public partial class ObjectSelector
+	public class ObjectSelector
 	{
 		public static void addObjectSelector(Str name, Entity e, Str selector) { EntityUtils.setBlackboardValue(e, name, selector); }
 		public static void removeObjectSelector(Str name, Entity e) { e.getComponent<BlackboardComponent>().data.remove(name); }
 	}
 
-	public partial class ProgressBarControl : BaseObject
+	public class ProgressBarControl : BaseObject
 	{
 		public const float PROGRESSBAR_Z = -0.1f;
 		static readonly Stack<ProgressBarControl> ourPool = new Stack<ProgressBarControl>();
 		public float value;
 		public static ProgressBarControl getFromPool(Str name)
 		{
-			ProgressBarControl p = null;
-			while (ourPool.Count > 0 && (p == null || !p.isAlive()))
-				p = ourPool.Pop();
-			if (p == null || !p.isAlive())
-				p = BaseObject.createObject<ProgressBarControl>(null, true);
-			p.name = name.String;
-			return p;
+			ProgressBarControl p = ourPool.Count > 0 ? ourPool.Pop() : null;
+			return p != null && p.isAlive() ? p : createObject<ProgressBarControl>(name.String);
 		}
 		public static void pushToPool(ProgressBarControl p) { ourPool.Push(p); }
 		public void setValue(float v, bool animate = true) { value = v; }
@@ -171,31 +169,31 @@ namespace ni.game.logic
 
 	public enum PartTypeEnum { indicator }
 
-	public partial class WorkerSettings
+	public class WorkerSettings
 	{
 		public static int spawnAmount = 1;
 		public static int getSpawnAmount() { return spawnAmount; }
 	}
 
-	public partial class WorkerRunningToEntity : AbstractEvent
+	public class WorkerRunningToEntity : AbstractEvent
 	{
 		public Entity myWorker, myTarget;
 		public WorkerRunningToEntity(Entity worker, Entity target) { myWorker = worker; myTarget = target; }
 	}
 
 	// Workers of each role, the queue of works waiting for one, and the works under way.
-	public partial class UnitWorkQueue
+	public class UnitWorkQueue
 	{
 		static readonly Dictionary<Str, List<Entity>> ourWorkers = new Dictionary<Str, List<Entity>>();
 		static readonly HashSet<Entity> ourAtBase = new HashSet<Entity>();
-		static readonly List<ni.game.logic.workqueue.AddEntityToQueueEvent> ourQueue = new List<ni.game.logic.workqueue.AddEntityToQueueEvent>();
+		static readonly List<AddEntityToQueueEvent> ourQueue = new List<AddEntityToQueueEvent>();
 		static readonly Dictionary<Entity, Job> ourWork = new Dictionary<Entity, Job>();
 		static IListenerHolder ourListener;
 
 		public static void start()
 		{
 			clear();
-			ourListener = ProjectContext.eventHandler.registerListener<ni.game.logic.workqueue.AddEntityToQueueEvent>(add);
+			ourListener = ProjectContext.eventHandler.registerListener<AddEntityToQueueEvent>(add);
 		}
 		public static void clear()
 		{
@@ -238,7 +236,7 @@ namespace ni.game.logic
 		public static bool isWorkedOn(Entity e) { return ourWork.ContainsKey(e); }
 		public static bool isMarked(Entity e) { return isWorkedOn(e) || ourQueue.Exists(q => q.myEntity == e); }
 
-		static void add(ni.game.logic.workqueue.AddEntityToQueueEvent q)
+		static void add(AddEntityToQueueEvent q)
 		{
 			if (isMarked(q.myEntity))
 				return;
@@ -259,7 +257,7 @@ namespace ni.game.logic
 		{
 			for (int i = 0; i < ourQueue.Count; i++)
 			{
-				ni.game.logic.workqueue.AddEntityToQueueEvent q = ourQueue[i];
+				AddEntityToQueueEvent q = ourQueue[i];
 				Entity w = workers(q.myFeature.myWorkerRole).Find(ourAtBase.Contains);
 				if (w == null)
 					continue;
@@ -273,13 +271,13 @@ namespace ni.game.logic
 				ProjectContext.eventHandler.fireEvent(new StartWorkOnItemEvent(q.myEntity));
 				// The work goes on from the progress already shown (a resumed work starts part done).
 				float done = q.myEntity.getComponent<ProgressBarComponent>().getValue(SystemStrings.str_workPercentage);
-				Func<float> mod = ((GameEntity)w).getFeature<ni.game.logic.features.CalcModifiersHolder>(null).workTimeModifier;
+				Func<float> mod = ((GameEntity)w).getFeature<CalcModifiersHolder>(null).workTimeModifier;
 				float time = q.myFeature.workTime * (1 - done) * (mod != null ? mod() : 1);
 				ourWork[q.myEntity] = ProjectContext.jobProcessor.addJob((int)time, new R(() => finish(q, w)), "WorkJob", false, 0);
 			}
 		}
 
-		static void finish(ni.game.logic.workqueue.AddEntityToQueueEvent q, Entity w)
+		static void finish(AddEntityToQueueEvent q, Entity w)
 		{
 			Entity e = q.myEntity;
 			ourWork.Remove(e);
@@ -324,16 +322,16 @@ namespace ni.game.logic
 }
 namespace ni.game.logic.workqueue
 {
-	public partial class AddEntityToQueueEvent : AbstractEvent
+	public class AddEntityToQueueEvent : AbstractEvent
 	{
-		public ni.game.logic.features.ActorWorkFeature myFeature;
+		public ActorWorkFeature myFeature;
 		public Entity myEntity;
-		public AddEntityToQueueEvent(ni.game.logic.features.ActorWorkFeature feature, Entity entity) { myFeature = feature; myEntity = entity; }
+		public AddEntityToQueueEvent(ActorWorkFeature feature, Entity entity) { myFeature = feature; myEntity = entity; }
 	}
 }
 namespace ni.game.based
 {
-	public partial class EELevelObject : LevelObject
+	public class EELevelObject : LevelObject
 	{
 		public static float myWorkerRunSpeedCoeff = 1, myWorkerJobSpeedCoeff = 1, myCharacterRunSpeedCoeff = 1, myCharacterJobSpeedCoeff = 1;
 		public static bool myWaitForFirstClick;
@@ -365,7 +363,7 @@ namespace ni.game.units
 }
 namespace ni.ai.b3
 {
-	public partial class AIEngine
+	public class AIEngine
 	{
 		// A behaviour tree is known by its name; nothing runs it here.
 		public static object getBTree(Str name) { return name; }
@@ -373,13 +371,13 @@ namespace ni.ai.b3
 }
 namespace ni.manuscript
 {
-	public partial class Manuscript
+	public class Manuscript
 	{
 		public static readonly List<object> factories = new List<object>();
 		public static void addFactoryClass(object f) { factories.Add(f); }
 	}
 
-	public partial class ManuscriptEngine
+	public class ManuscriptEngine
 	{
 		static readonly HashSet<Str> ourDisabled = new HashSet<Str>();
 		public static bool executionAllowed = true;
@@ -391,7 +389,7 @@ namespace ni.manuscript
 }
 namespace ni.utils
 {
-	public partial class EntityUtils
+	public class EntityUtils
 	{
 		static readonly Str str_highlighted = Str.create("highlighted");
 		public static void addTweenToTweenComponent(Entity e, Str name, object tween, bool x) { e.getComponent<TweenComponent>().addTween(name, tween); }
@@ -407,15 +405,15 @@ namespace ni.utils
 		public static void disableClickActions(Entity e) { e.getComponent<ClickActionComponent>().setEnabled(false); }
 		public static void enableClickActions(Entity e) { e.getComponent<ClickActionComponent>().setEnabled(true); }
 		public static bool isClickActionsDisabled(IEntity e) { return !e.getComponent<ClickActionComponent>().enabled; }
-		public static ni.game.logic.features.ActorWorkFeature getActorWorkFeature(IEntity e)
+		public static ActorWorkFeature getActorWorkFeature(IEntity e)
 		{
 			GameObjectDescriptor d = ((Entity)e.getEntity()).descriptor;
-			return d == null ? null : getFirstActorWorkFeatureInMenu(d) ?? (ni.game.logic.features.ActorWorkFeature)d.features.Find(f => f is ni.game.logic.features.ActorWorkFeature);
+			return d == null ? null : getFirstActorWorkFeatureInMenu(d) ?? (ActorWorkFeature)d.features.Find(f => f is ActorWorkFeature);
 		}
-		public static ni.game.logic.features.ActorWorkFeature getFirstActorWorkFeatureInMenu(GameObjectDescriptor d)
+		public static ActorWorkFeature getFirstActorWorkFeatureInMenu(GameObjectDescriptor d)
 		{
 			foreach (FeatureBase f in d.features)
-				if (f is FeaturesMenuFeature m && m.featuresInMenu.Find(x => x is ni.game.logic.features.ActorWorkFeature) is ni.game.logic.features.ActorWorkFeature w)
+				if (f is FeaturesMenuFeature m && m.featuresInMenu.Find(x => x is ActorWorkFeature) is ActorWorkFeature w)
 					return w;
 			return null;
 		}

@@ -6,9 +6,8 @@ namespace ni.ui
 {
 	public static class PlayerInput
 	{
-		// Set by the level logic: click or hover an entity by name; true when one was found.
+		// Set by the level logic: clicks an entity by name; true when one was found.
 		public static Func<string, bool> entityClick;
-		public static Func<string, bool, bool> entityHover;
 
 		// Shown windows and popups that are not inside another, topmost first.
 		static List<BaseObject> visible()
@@ -65,8 +64,10 @@ namespace ni.ui
 			{
 				return button.click();
 			}
-			return !reachable().Any(o => (o as UIWindowBaseObject)?.isModal == true) && entityClick != null && entityClick(name);
+			return !blocked() && entityClick != null && entityClick(name);
 		}
+
+		static bool blocked() { return reachable().Any(o => (o as UIWindowBaseObject)?.isModal == true); }
 
 		public static bool hover(string name) { return hover(name, true); }
 		public static bool leave(string name) { return hover(name, false); }
@@ -84,7 +85,22 @@ namespace ni.ui
 				target.hover(enter);
 				return true;
 			}
-			return entityHover != null && entityHover(name, enter);
+			// An entity shows what it provides in the level info popup.
+			var entity = blocked() ? null : EntityRegistry.live.Find(e => e.obj != null && e.name == name && e.obj.isActiveDeeply());
+			var popup = ProjectContext.windowManager.shown.OfType<LevelInfoPopup>().LastOrDefault(p => p.isAlive());
+			if (entity == null || popup == null)
+			{
+				return false;
+			}
+			if (enter)
+			{
+				popup.showForEntity(entity);
+			}
+			else
+			{
+				popup.hidePopup();
+			}
+			return true;
 		}
 
 		public static bool key(string name)

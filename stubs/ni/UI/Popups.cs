@@ -26,6 +26,7 @@ namespace ni.ui
 		{
 			createControls();
 			setActive(false);
+			ProjectContext.windowManager.raise(this);
 		}
 
 		public virtual void layout()
@@ -58,7 +59,7 @@ namespace ni.ui
 		public void setTexts(int levelNum) { myTitleHolder.Text.setText(EELevelObject.getLevelTitle(levelNum).ToString()); }
 	}
 
-	// Shows what an entity provides; the level manager's hover calls showForEntity.
+	// Shows what an entity provides, on the player's hover over it.
 	public class LevelInfoPopup : InfoPopupBase
 	{
 		protected static readonly Str str_Green = Str.create("green");
@@ -90,7 +91,7 @@ namespace ni.ui
 			return myLines[index];
 		}
 
-		public void showForEntity(Entity entity, BaseObject view)
+		public void showForEntity(Entity entity)
 		{
 			foreach (var l in myLabels)
 			{
@@ -103,7 +104,7 @@ namespace ni.ui
 			var features = entity.getComponent<FeatureComponent>(FeatureComponent.ID);
 			if (features != null && fillBasicResourceProvidesLine(features, 0))
 			{
-				myTarget = view.transform;
+				myTarget = entity.obj.transform;
 				showPopup(myTarget.position, 0);
 			}
 			else
