@@ -1,0 +1,43 @@
+using System;
+using System.IO;
+using System.Text;
+using start;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace tests
+{
+	// Boots the game the way start/ does, with a profile folder of its own, and acts through the same typed lines.
+	public class GameSession : IDisposable
+	{
+		public readonly Host host;
+		readonly string myFolder = Path.Combine(Path.GetTempPath(), "hermes-test-" + Guid.NewGuid().ToString("N"));
+
+		public GameSession()
+		{
+			host = new Host(myFolder);
+			host.boot();
+		}
+
+		public string run(params string[] lines)
+		{
+			StringBuilder output = new StringBuilder();
+			foreach (string line in lines)
+			{
+				output.Append(host.run(line));
+			}
+			return output.ToString();
+		}
+
+		public string show() { return host.run("show"); }
+
+		public void Dispose()
+		{
+			if (Directory.Exists(myFolder))
+			{
+				Directory.Delete(myFolder, true);
+			}
+		}
+	}
+}
