@@ -12,8 +12,6 @@ namespace hermes
 		public static GameData globalVariables { get { return ProjectContext.gameData; } }
 		public static UserProfileManager savedValues { get { return ProjectContext.userProfileManager; } }
 		public static GameObjectDescriptorManager entityManager { get { return ProjectContext.entityManager; } }
-		// Profile keys of a level's progress start with the gameplay mode.
-		public static Str getLevelName() { return ProjectContext.getGameplayMode(); }
 		public static LevelObject getLevelObject() { return LevelObject.getLevelObject(); }
 		public static void addObject(BaseObject obj) { ProjectContext.addToContentRoot(obj); }
 		public static EntityRegistry componentRegistry { get; } = new EntityRegistry();

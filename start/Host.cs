@@ -59,7 +59,11 @@ namespace start
 				case "leave": PlayerInput.leave(arg); break;
 				case "key": PlayerInput.key(arg); break;
 				case "wait": wait(int.Parse(arg)); break;
-				case "trigger": ProjectContext.eventHandler.fireEvent(new TriggerCompletedEvent(arg, null)); break;
+				// trigger NAME [VALUE]: the level goal's parameter, a number when it reads as one.
+				case "trigger":
+					string[] t = arg.Split(' ', 2);
+					ProjectContext.eventHandler.fireEvent(new TriggerCompletedEvent(t[0], t.Length < 2 ? null : int.TryParse(t[1], out int n) ? n : t[1]));
+					break;
 				case "show": output = PlayerInput.describe(); break;
 				case "quit": quitRequested = true; break;
 				case "": break;

@@ -34,6 +34,8 @@ namespace tests
 
 		public void Dispose()
 		{
+			// The game ends: the level goes, so level systems held in statics start clean in the next one.
+			ni.game.logic.ProjectContext.levelManager.unload();
 			if (Directory.Exists(myFolder))
 			{
 				Directory.Delete(myFolder, true);

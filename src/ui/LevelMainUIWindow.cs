@@ -58,7 +58,7 @@ namespace hermes.ui
 			addChild(boosterPanel, new Vector3(CameraUtils.getMaxX() - 1.6f, 0));
 			boosterPanel.initialize();
 
-			myHermesLevelInfoPopup = (HermesLevelInfoPopup)ProjectContext.getBootManager().createLevelInfoPopup();
+			myHermesLevelInfoPopup = (HermesLevelInfoPopup)ProjectContext.getBootManager().getLevelInfoPopup(true);
 			myHermesLevelInfoPopup.initialize(ScreenSizeHelper.getSizeX(), ScreenSizeHelper.getSizeY());
 			addChild(myHermesLevelInfoPopup, Vector3.zero);
 

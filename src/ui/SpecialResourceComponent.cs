@@ -22,11 +22,27 @@ namespace hermes.ui
 			{
 				ProjectContext.eventHandler.fireEvent(new SpecialResourceIconClickEvent(myIcon, myVarName));
 			});
+			// A hoverable icon names its resource in a tooltip.
+			InfoTooltip tooltip = null;
+			myIcon.addOnHoverEnterDelegate(delegate
+			{
+				if (myIcon.isEnabled())
+				{
+					tooltip = createObject<InfoTooltip>();
+					tooltip.initialize("%" + myVarName + "%", myIcon);
+				}
+			});
+			myIcon.addOnHoverLeaveDelegate(delegate
+			{
+				tooltip?.destroy();
+				tooltip = null;
+			});
 		}
 
 		public void setIcon(Str iconName, bool isHoverable)
 		{
 			myIcon.setMesh(iconName);
+			myIcon.name = iconName.String;
 			myIcon.setEnabled(isHoverable);
 		}
 

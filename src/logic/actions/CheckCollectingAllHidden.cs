@@ -28,8 +28,8 @@ namespace hermes.logic.actions
         public override void process(FeatureBase feature, Entity entity, OnEventAction complete)
         {
             base.process(feature, entity, complete);
-            // The save key is made per level; a null level name gives the key with no prefix.
-            var savedCount = Hermes.savedValues.getInt(Hermes.getLevelName()?.ToString() + "_TOTAL_EGGS_COUNT_");
+            // The level-completed handler keeps the total under the gameplay mode.
+            var savedCount = Hermes.savedValues.getInt(ProjectContext.getGameplayMode()?.ToString() + "_TOTAL_EGGS_COUNT_");
             var collectedCount = HermesBootManager.getCollectedEggsCount();
             // Exact equality means a total above 90 does not increment.
             if (savedCount + collectedCount == hiddenObjectsCount)

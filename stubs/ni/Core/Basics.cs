@@ -210,7 +210,8 @@ namespace ni.serialization
 
 		public List<string> keys() => node.Select(p => p.Key).ToList();
 		public string getString(string key, string def = null) => text(node[key]) ?? def;
-		public Str getStr(string key, Str def = null) => Str.create(getString(key)) ?? def;
+		// A missing key reads as Str.Empty unless a default is given.
+		public Str getStr(string key, Str def = null) => Str.create(getString(key)) ?? def ?? Str.Empty;
 		public int getInt(string key, int def = 0) => (int)(number(node[key]) ?? def);
 		public float getFloat(string key, float def = 0) => (float)(number(node[key]) ?? def);
 		public bool getBool(string key, bool def = false) => node[key] == null ? def : text(node[key]) is "true" or "1";

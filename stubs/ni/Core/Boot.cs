@@ -120,10 +120,11 @@ namespace ni.game.logic
 			events.registerListener<LevelLoadedEvent>(onLevelLoadedHandler);
 			events.registerListener<LevelUnLoadedEvent>(onLevelUnLoadedHandler);
 			onSetupEnumerations();
+			// The game's actions and features are registered before the descriptors that use them are read.
+			onStartBeginProcess();
 			DataModel model = createDataModel();
 			model.loadFromFiles();
 			onProcessDataModel(model);
-			onStartBeginProcess();
 			onStartEndProcess();
 			for (int i = 0; i < myLoadingJobs.Count; i++)
 			{
@@ -159,11 +160,7 @@ namespace ni.game.logic
 
 		protected virtual void onSetGameplayModeHandler(GameplayModeEvent evt) => GameplayCoefficientsManager.reload();
 
-		protected virtual void onLevelLoadedHandler(LevelLoadedEvent anEvent)
-		{
-			GameTimer.startStopwatch();
-			ProjectContext.eventHandler.fireEvent(new ShopUpdateEvent());
-		}
+		protected virtual void onLevelLoadedHandler(LevelLoadedEvent anEvent) => GameTimer.startStopwatch();
 
 		protected virtual void onLevelUnLoadedHandler(LevelUnLoadedEvent anEvent) => GameTimer.stopStopwatch(false);
 
@@ -176,8 +173,16 @@ namespace ni.game.logic
 
 		public void replayLevel() => playLevel(myLevelId ?? LogicHelper.getLevelToPlay().ToString());
 		public void playNextLevel() => playLevel((NIMathUtils.ParseToInt(myLevelId) + 1).ToString());
-		// Briefing comics and afterwords have no pictures here: the story goes straight on.
-		public void loadAndRunBriefing(Str name, ACallable callback) => callback();
+		// A briefing is the comics window Data/Briefings/<name>; its Continue (BACK) closes it and the story goes on.
+		public void loadAndRunBriefing(Str name, ACallable callback)
+		{
+			Comics.isActive = true;
+			var comics = ProjectContext.windowManager.openWindow<UIWindowBase>(Str.create("Data/Briefings/" + name), WindowType.System);
+			comics.addDestroyHandler(delegate { Comics.isActive = false; });
+			comics.setClosedDelegate(delegate { callback(); });
+		}
+
+		// Afterwords have no pictures here: the story goes straight on.
 		public void processAfterword(Str windowName, ACallable callback) => callback();
 		public static void quit() => quitRequested = true;
 		public static void loadCameraFilterIfNecessary() { }
@@ -203,6 +208,9 @@ namespace ni.game.logic
 		public virtual Str getStrSourceConstant(string key) => Str.Empty;
 		public virtual BaseDialogWindow createDialogWindow() => null;
 		public virtual LevelInfoPopup createLevelInfoPopup() => null;
+		LevelInfoPopup myLevelInfoPopup;
+		// The level's one info popup, made by createLevelInfoPopup when first asked for; the entity hover shows it.
+		public LevelInfoPopup getLevelInfoPopup(bool create) => create ? myLevelInfoPopup ??= createLevelInfoPopup() : myLevelInfoPopup;
 	}
 
 	public static class ConfigurationContext

@@ -178,7 +178,7 @@ namespace ni.game.logic
 		public bool isWorkFinished;
 	}
 
-	public class AIComponent : EntityComponent { public Blackboard blackboard; }
+	public class AIComponent : EntityComponent { public Blackboard blackboard = new Blackboard(null, null); }
 
 	public class Blackboard
 	{

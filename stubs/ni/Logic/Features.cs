@@ -95,6 +95,42 @@ namespace ni.game.logic.actions
 		}
 	}
 
+	// The framework's booster item: starts the booster and ends it when its "time" (s) is over; a restart gives the full time again.
+	public class BoosterAction : ActionBase
+	{
+		static readonly Dictionary<Str, Job> ourEnds = new Dictionary<Str, Job>();
+		Str myBooster;
+		int myTime;
+		public override void loadFromJson(JsonSerializer json)
+		{
+			base.loadFromJson(json);
+			myBooster = json.getStr("booster");
+			myTime = json.getInt("time", 15);
+		}
+		public override void process(FeatureBase feature, Entity entity, OnEventAction complete)
+		{
+			ProjectContext.jobProcessor.cancelJob(ourEnds.GetValueOrDefault(myBooster));
+			ProjectContext.eventHandler.fireEvent(new BoosterEvent(myBooster, true));
+			ourEnds[myBooster] = ProjectContext.jobProcessor.addJob(myTime * 1000, () => ProjectContext.eventHandler.fireEvent(new BoosterEvent(myBooster, false)));
+			complete();
+		}
+	}
+
+	public class TutorialAction : ActionBase
+	{
+		string myText;
+		public override void loadFromJson(JsonSerializer json)
+		{
+			base.loadFromJson(json);
+			myText = json.getString("text", "");
+		}
+		public override void process(FeatureBase feature, Entity entity, OnEventAction complete)
+		{
+			ni.game.tutorial.TutorialManager.showTutorial(myText);
+			complete();
+		}
+	}
+
 	public class ChangeVariablesAction : ActionBase
 	{
 		public List<CalcVarBase> myVariables = new List<CalcVarBase>();
@@ -115,10 +151,12 @@ namespace ni.game.logic.actions
 	public class CreateObjectAction : ActionBase
 	{
 		Str myDescriptor;
+		bool myReplace;
 		public override void loadFromJson(JsonSerializer json)
 		{
 			base.loadFromJson(json);
 			myDescriptor = json.getStr("descriptor");
+			myReplace = json.getBool("replace", false);
 		}
 		public Entity createAndSetupNewEntity(Entity old)
 		{
@@ -130,6 +168,18 @@ namespace ni.game.logic.actions
 		public override void process(FeatureBase feature, Entity entity, OnEventAction complete)
 		{
 			createAndSetupNewEntity(entity);
+			if (myReplace)
+				EntityUtils.destroyGameplayEntity(entity);
+			complete();
+		}
+	}
+
+	// Removes the entity from the level (a picked-up egg or collectible).
+	public class DestroyObjectAction : ActionBase
+	{
+		public override void process(FeatureBase feature, Entity entity, OnEventAction complete)
+		{
+			EntityUtils.destroyGameplayEntity(entity);
 			complete();
 		}
 	}
@@ -150,7 +200,18 @@ namespace ni.game.logic.actions
 namespace ni.game.logic
 {
 	public class SetSelectorByObjName : PlainAction { }
-	public class CreateBaseOfWorker : PlainAction { }
+	// The entity becomes the level's worker base: new workers stand there and it owns the building's icons.
+	public class CreateBaseOfWorker : ActionBase
+	{
+		static readonly Str str_buildingOwner = Str.create("buildingOwner");
+		public override void process(FeatureBase feature, Entity entity, OnEventAction complete)
+		{
+			if (LevelObject.getLevelObject() is EELevelObject level)
+				level.myWorkerBase = entity;
+			EntityUtils.setBlackboardValue(entity, str_buildingOwner, entity);
+			complete();
+		}
+	}
 	public class ThrowObject : PlainAction { }
 	public class InsertBrain : PlainAction
 	{
@@ -171,7 +232,24 @@ namespace ni.game.logic
 	{
 		public Str name, common, objName, role, roleType, mesh, sequence;
 		public List<Str> labels = new List<Str>();
-		public List<FeatureBase> features = new List<FeatureBase>();
+		JsonSerializer myJson;
+		List<FeatureBase> myFeatures;
+		// Built when a level first uses them (again in each level), so '#' level constants are that level's.
+		public List<FeatureBase> features
+		{
+			get
+			{
+				if (myFeatures == null)
+				{
+					myFeatures = new List<FeatureBase>();
+					JsonSerializer.Array a = myJson?.getArray("features");
+					for (int i = 0; a != null && i < a.size(); i++)
+						myFeatures.Add(FeatureFabric.loadFromJson(a.getItem(i), this));
+				}
+				return myFeatures;
+			}
+		}
+		public void resetFeatures() { myFeatures = null; }
 		public List<Dot> dots = new List<Dot>();
 		public void unSerialize(JsonSerializer json)
 		{
@@ -179,14 +257,14 @@ namespace ni.game.logic
 			common = or(json.getStr("common"), name);
 			objName = or(json.getStr("objName"), name);
 			role = or(json.getStr("role"), common);
+			// "key" registers one of several descriptors that share a name (e.g. the buildplaces).
+			name = or(json.getStr("key"), name);
 			roleType = json.getStr("roleType");
 			mesh = or(json.getStr("mesh"), common);
 			sequence = json.getStr("sequence");
 			labels = strs(json, "labels");
-			JsonSerializer.Array a = json.getArray("features");
-			for (int i = 0; a != null && i < a.size(); i++)
-				features.Add(FeatureFabric.loadFromJson(a.getItem(i), this));
-			a = json.getArray("dots");
+			myJson = json;
+			JsonSerializer.Array a = json.getArray("dots");
 			for (int i = 0; a != null && i < a.size(); i++)
 			{
 				JsonSerializer d = a.getItem(i);
@@ -230,6 +308,7 @@ namespace ni.game.logic
 		readonly Dictionary<Str, GameObjectDescriptor> myDescriptors = new Dictionary<Str, GameObjectDescriptor>();
 		readonly Dictionary<Str, EntityFabric> myRoleFabrics = new Dictionary<Str, EntityFabric>();
 		public void registerDescriptor(GameObjectDescriptor d) { myDescriptors[d.name] = d; }
+		public void resetFeatures() { foreach (GameObjectDescriptor d in myDescriptors.Values) d.resetFeatures(); }
 		public GameObjectDescriptor getDescriptor(Str name) { return name != null && myDescriptors.TryGetValue(name, out GameObjectDescriptor d) ? d : null; }
 		public void registerRoleFabric(Str role, EntityFabric f) { myRoleFabrics[role] = f; }
 		public Entity createByRole(Str role)
@@ -437,6 +516,9 @@ namespace ni.game.based
 		{
 			[SystemStrings.str_changeVariables] = new ChangeVariablesAction(),
 			[SystemStrings.str_createObject] = new CreateObjectAction(),
+			[Str.create("booster")] = new BoosterAction(),
+			[Str.create("tutorial")] = new TutorialAction(),
+			[Str.create("destroyObject")] = new DestroyObjectAction(),
 		};
 		public static void registerAction(Str name, ActionBase action) { ourActions[name] = action; }
 		public static void registerAction(Str name, AbstractEvent evt) { ourActions[name] = new FireEventAction { myEvent = evt }; }

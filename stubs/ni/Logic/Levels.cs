@@ -35,7 +35,11 @@ namespace ni.game.logic
 		Type myType = typeof(LevelObject);
 		readonly Dictionary<Str, Type> myTypes = new Dictionary<Str, Type>();
 		public LevelObject current;
-		public LevelManager() { ni.ui.PlayerInput.entityClick = EntityUtils.click; }
+		public LevelManager()
+		{
+			ni.ui.PlayerInput.entityClick = EntityUtils.click;
+			GameTimer.addFrameListener(UnitWorkQueue.walk);
+		}
 		public void setLevelObjectType(Type t) { myType = t; }
 		public void setLevelObjectType(Str path, Type t) { myTypes[path] = t; }
 		public void createUnshadingTween(float time) { }
@@ -51,6 +55,8 @@ namespace ni.game.logic
 				return;
 			}
 			ProjectContext.windowManager.closeScreen();
+			// Pending shop upgrades count down before a level (the village) restores its buildings from them.
+			ProjectContext.eventHandler.fireEvent(new ShopUpdateEvent());
 			current = (LevelObject)Activator.CreateInstance(myTypes.TryGetValue(path, out Type t) ? t : myType);
 			current.name = path.String;
 			current.load(JsonSerializer.createFromTextFile(path, false) ?? new JsonSerializer(), n);
@@ -62,6 +68,8 @@ namespace ni.game.logic
 			if (l == null)
 				return;
 			ProjectContext.eventHandler.fireEvent(new LevelUnLoadedEvent());
+			foreach (GameEntity e in EntityRegistry.live)
+				e.descriptor?.unbind(e);
 			UnitWorkQueue.clear();
 			l.destroy();
 			current = null;
@@ -127,6 +135,7 @@ namespace ni.game.logic
 				ProjectContext.gameData.addVariableInt(v.getStr("name"), v.getStr("tags"), v.getInt("value", 0));
 			}
 			UnitWorkQueue.start();
+			ProjectContext.entityManager.resetFeatures();
 			a = json.getArray("entities");
 			for (int i = 0; a != null && i < a.size(); i++)
 			{
@@ -267,6 +276,10 @@ namespace ni.game.logic
 				wc.currentWork = q;
 				wc.isWorkFinished = false;
 				ourWork[q.myEntity] = null;
+				PathComponent path = w.getComponent<PathComponent>();
+				path.clearPath();
+				path.path.Add(q.myEntity.getComponent<TransformDataComponent>().getPosition());
+				path.isMoving = true;
 				ProjectContext.eventHandler.fireEvent(new WorkerRunningToEntity(w, q.myEntity));
 				ProjectContext.eventHandler.fireEvent(new StartWorkOnItemEvent(q.myEntity));
 				// The work goes on from the progress already shown (a resumed work starts part done).
@@ -288,6 +301,37 @@ namespace ni.game.logic
 			e.descriptor?.getFeature(SystemStrings.str_workCompleted)?.doActions(e);
 			q.myFeature.getReturnedToBaseFeature()?.doActions(e);
 			toBase(w);
+		}
+
+		// Entities on a path run along it at their run speed; at its end their actionsAtPlace run.
+		internal static void walk(float ms)
+		{
+			if (GeneralUtils.isGamePaused())
+				return;
+			foreach (GameEntity e in EntityRegistry.live.ToArray())
+			{
+				PathComponent p = e.getComponent<PathComponent>();
+				if (!p.isMoving || p.path.Count == 0)
+					continue;
+				TransformDataComponent t = e.getComponent<TransformDataComponent>();
+				Func<float> speed = e.getFeature<ActorMotionFeature>(null).runSpeedCalculator;
+				Vector2 at = new Vector2(t.x, t.y), to = p.path[0];
+				float step = (speed != null ? speed() : 1) * ms / 1000, d = (to - at).magnitude;
+				if (d > step)
+				{
+					at += (to - at) * (step / d);
+					t.setPosition(at.x, at.y);
+					continue;
+				}
+				t.setPosition(to.x, to.y);
+				p.path.RemoveAt(0);
+				if (p.path.Count > 0)
+					continue;
+				p.isMoving = false;
+				OnEventAction atPlace = EntityUtils.getObjectFromBlackboard(e, SystemStrings.str_actionsAtPlace) as OnEventAction;
+				e.getComponent<BlackboardComponent>().data.remove(SystemStrings.str_actionsAtPlace);
+				atPlace?.Invoke();
+			}
 		}
 
 		static void toBase(Entity w)
@@ -435,14 +479,14 @@ namespace ni.utils
 				t.obj.transform.localScale = new Vector3(Math.Abs(t.obj.transform.localScale.x) * (p.x < t.x ? -1 : 1), t.obj.transform.localScale.y, 1);
 		}
 
-		// A click on the active entity of that name: the click event, its animator's listeners and its click features.
+		// A click on the active entity of that name: its animator's listeners, the click event and its click features.
 		public static bool click(string name)
 		{
 			GameEntity e = EntityRegistry.live.Find(x => x.obj != null && x.name == name && x.obj.isActive());
 			if (e == null)
 				return false;
-			ProjectContext.eventHandler.fireEvent(new EntityClickEvent(e));
 			(e.obj as MeshAnimator)?.click();
+			ProjectContext.eventHandler.fireEvent(new EntityClickEvent(e));
 			if (!isClickActionsDisabled(e) && e.descriptor != null)
 				foreach (FeatureBase f in e.descriptor.features.ToArray())
 					if (f.myClick)

@@ -257,6 +257,14 @@ namespace ni.game.tutorial
 			}
 		}
 
+		// A tutorial text in the boot manager's tutorial box (Data/Windows/TutorialBox); its Continue button closes it.
+		public static BaseTutorialWindow showTutorial(string text)
+		{
+			var box = (BaseTutorialWindow)ProjectContext.windowManager.open(Str.create("Data/Windows/TutorialBox"), ProjectContext.getBootManager().getTutorialWindowClass(), WindowType.SystemTop, false, true, null);
+			box.setText(text);
+			return box;
+		}
+
 		public static void closeFogScreen()
 		{
 			var manager = ProjectContext.windowManager;

@@ -87,7 +87,7 @@ namespace ni.ui
 			}
 			// An entity shows what it provides in the level info popup.
 			var entity = blocked() ? null : EntityRegistry.live.Find(e => e.obj != null && e.name == name && e.obj.isActiveDeeply());
-			var popup = ProjectContext.windowManager.shown.OfType<LevelInfoPopup>().LastOrDefault(p => p.isAlive());
+			var popup = ProjectContext.getBootManager().getLevelInfoPopup(false);
 			if (entity == null || popup == null)
 			{
 				return false;
@@ -105,8 +105,10 @@ namespace ni.ui
 
 		public static bool key(string name)
 		{
-			return name == "Escape" && ProjectContext.getBootManager().openPauseMenu();
+			return name == "Escape" && !ProjectContext.isLoadWindow() && ProjectContext.getBootManager().openPauseMenu();
 		}
+
+		static readonly Str highlighted = Str.create("highlighted");
 
 		// One block per shown window or popup: its texts and buttons, each on a line.
 		public static string describe()
@@ -125,11 +127,45 @@ namespace ni.ui
 						}
 						if (child is NIButtonBaseMesh button)
 						{
-							text.Append("  " + child.name + " (button" + (button.isEnabled() ? "" : ", disabled") + ")" + (button.text == "" ? "" : ": " + button.text) + "\n");
+							text.Append("  " + child.name + " (button" + (button.isEnabled() ? "" : ", disabled") + ")" + (button.text == "" ? "" : ": " + button.text) + (button.resName == null ? "" : " <" + button.resName + ">") + "\n");
+						}
+						// An icon: its mesh, and its sequence and frame when not the first.
+						else if (child is MeshAnimatorObject icon && icon.resName != null)
+						{
+							text.Append("  " + child.name + ": <" + icon.resName + (icon.sequenceIndex > 0 ? " sequence " + icon.sequenceIndex : "") + (icon.frame > 0 ? " " + icon.frame : "") + ">\n");
 						}
 					}
 					return true;
 				});
+			}
+			// The level's entities as the player sees them: price tags and other texts, hp bars, highlights.
+			if (LevelObject.getLevelObject() != null)
+			{
+				text.Append("[level]\n");
+				foreach (var e in EntityRegistry.live.Where(e => e.obj != null && e.obj.isActiveDeeply()))
+				{
+					text.Append("  " + e.name);
+					var icons = new StringBuilder();
+					e.obj.forEachChildren<BaseObject>(delegate (BaseObject child)
+					{
+						if (child.isActiveDeeply() && child is TextObjectTMP label && label.getText() != "")
+						{
+							text.Append(" " + child.name + ": " + label.getText());
+						}
+						if (child.isActiveDeeply() && child is ProgressBarControl bar)
+						{
+							text.Append(" hp: " + (int)(bar.value * 100) + "%");
+						}
+						// Icons over it (needed resources, highlight circles, tags), on a line of their own.
+						if (child.isActiveDeeply() && child is MeshAnimator icon && icon.resName != null)
+						{
+							icons.Append(" " + child.name + " <" + icon.resName + ">");
+						}
+						return true;
+					});
+					text.Append(e.getComponent<BlackboardComponent>().data.getBool(highlighted) ? " (highlighted)\n" : "\n");
+					text.Append(icons.Length > 0 ? "  " + e.name + " icons:" + icons + "\n" : "");
+				}
 			}
 			return text.ToString();
 		}

@@ -65,6 +65,7 @@ namespace ni.ui
 
 		public void hideNow()
 		{
+			isShowingNow = false;
 			if (isActive())
 			{
 				setActive(false);
@@ -186,7 +187,7 @@ namespace ni.ui
 			}
 		}
 
-		UIWindowBaseObject open(Str path, Type type, WindowType windowType, bool withFog, bool isModal, WindowTweenFabric tween)
+		internal UIWindowBaseObject open(Str path, Type type, WindowType windowType, bool withFog, bool isModal, WindowTweenFabric tween)
 		{
 			if (withFog)
 			{
@@ -246,6 +247,15 @@ namespace ni.ui
 		{
 			JsonElement v;
 			return node.TryGetProperty(key, out v) ? v.EnumerateArray().Select(e => e.GetSingle()).ToArray() : null;
+		}
+
+		internal static void applyAnimator(MeshAnimator m)
+		{
+			string file = ResourcePaths.getResourcePath("Data/Animators/" + m.resName);
+			if (File.Exists(file))
+			{
+				apply(m, JsonDocument.Parse(File.ReadAllText(file)).RootElement, null);
+			}
 		}
 
 		internal static void apply(BaseObject o, JsonElement node, UIWindowBase owner)

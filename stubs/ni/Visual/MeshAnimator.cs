@@ -65,8 +65,8 @@ namespace ni.animation.mesh
 
 	public static class AnimatorRegistry
 	{
-		// Set by whoever builds an animator's children from data, if any.
-		public static Action<MeshAnimator> loader;
+		// Builds an animator's children from its layout file, Data/Animators/<name>.json, when there is one.
+		public static Action<MeshAnimator> loader = ni.ui.Layout.applyAnimator;
 
 		public static BaseObject createFromResource(Str name, bool a = false, bool b = false, bool c = false) => createFromResource<MeshAnimator>(name, a);
 

@@ -1,0 +1,106 @@
+using System;
+using System.Linq;
+using ni.events;
+using ni.game.logic;
+using Xunit;
+
+namespace tests
+{
+	public class KillSystemTests
+	{
+		// Level 4 as a map button's click starts it, its goal box clicked away.
+		public static GameSession level4()
+		{
+			GameSession game = new GameSession();
+			ProjectContext.eventHandler.fireEvent(new ActionEvent("PLAY_LEVEL_4", null));
+			game.run("wait 200", "click anywhere");
+			return game;
+		}
+
+		// The level's line of that entity in what the player sees, or null.
+		public static string line(string screen, string name)
+		{
+			return screen.Split('\n').FirstOrDefault(l => l.StartsWith("  " + name + " ") || l == "  " + name);
+		}
+
+		[Fact]
+		public void killingAMonsterSpendsItsPriceAndGrantsItsRewards()
+		{
+			using (GameSession game = level4())
+			{
+				Assert.Contains("KillButtonDark (button)", game.show());
+				game.run("click spring1", "click KillButton", "click harpy1");
+				string screen = game.show();
+				Assert.Contains("KillPowerCount: 2", screen);
+				Assert.Equal("  harpy1 hp: 100%", line(screen, "harpy1"));
+				game.run("click harpy1", "wait 200", "click harpy1");
+				Assert.Matches("harpy1 hp: [1-9]", game.show());
+				game.run("click harpy1", "click harpy1", "click harpy1", "click harpy1", "click harpy1", "click harpy1", "wait 1600");
+				screen = game.show();
+				Assert.Null(line(screen, "harpy1"));
+				Assert.Contains("FaithInGodsCount: 20", screen);
+				Assert.Equal(1, ProjectContext.gameData.getVariableValueAsInt(ni.utils.str.Str.create("killsystemActivations")));
+			}
+		}
+
+		[Theory]
+		[InlineData("harpy2", 10)]
+		[InlineData("cyclops1", 25)]
+		[InlineData("titan1", 200)]
+		public void eachKillLabelShowsItsPrice(string name, int price)
+		{
+			using (GameSession game = level4())
+			{
+				Assert.EndsWith("priceCount: " + price, line(game.show(), name));
+			}
+		}
+
+		[Fact]
+		public void aVictimLosesItsKillLabelAndTheShownCountStopsAt999()
+		{
+			using (GameSession game = level4())
+			{
+				game.run("click temple1", "click temple1", "click KillButton", "click harpy1", "click KillButton");
+				string screen = game.show();
+				Assert.DoesNotContain("highlighted", line(screen, "harpy1"));
+				Assert.EndsWith("(highlighted)", line(screen, "harpy2"));
+				Assert.Contains("KillPowerCount: 999", screen);
+			}
+		}
+
+		[Fact]
+		public void theSightMarksOnlyAffordableTargetsAndAnotherClickSwitchesItOff200msLater()
+		{
+			using (GameSession game = level4())
+			{
+				game.run("click spring1", "click KillButton");
+				string screen = game.show();
+				Assert.EndsWith("(highlighted)", line(screen, "harpy1"));
+				Assert.DoesNotContain("highlighted", line(screen, "cyclops1"));
+				Assert.Contains("ActiveEffect", screen);
+				game.run("click nowhere", "wait 100");
+				Assert.EndsWith("(highlighted)", line(game.show(), "harpy1"));
+				game.run("wait 120");
+				screen = game.show();
+				Assert.DoesNotContain("highlighted", line(screen, "harpy1"));
+				Assert.DoesNotContain("ActiveEffect", screen);
+			}
+		}
+
+		[Theory]
+		[InlineData(true)]
+		[InlineData(false)]
+		public void tagsStayWhileASoulIsAboutThoughNothingIsAffordable(bool soul)
+		{
+			using (GameSession game = level4())
+			{
+				if (soul)
+				{
+					game.run("click soulgate1", "click ContinueButton");
+				}
+				game.run("click spring1", "click KillButton", "click harpy1");
+				Assert.Equal(soul, line(game.show(), "cyclops1").Contains("priceCount: 25"));
+			}
+		}
+	}
+}

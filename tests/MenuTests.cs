@@ -1,0 +1,213 @@
+using hermes;
+using ni.game.achievements;
+using ni.game.logic;
+using ni.manuscript;
+using ni.utils;
+using ni.utils.str;
+using Xunit;
+
+namespace tests
+{
+	public class MenuTests
+	{
+		static UserProfileManager profile => ProjectContext.userProfileManager;
+
+		// The player has passed every level of the current mode and comes back to the menu from the map.
+		static string passAllLevelsAndReturnToMenu(GameSession game)
+		{
+			for (int i = 1; i <= LogicHelper.getLevelsCount(); i++)
+			{
+				profile.setInt(ProjectContext.getGameplayMode() + "_STARS_LEVEL_" + i, 3);
+			}
+			return game.run("click PlayButton", "click ContinueButton", "click MenuButton", "show");
+		}
+
+		[Fact]
+		public void mainMenuSetsTheModeShowsTooltipsAndPlays()
+		{
+			using (GameSession game = new GameSession())
+			{
+				Assert.Contains("GameplayModeText: Expert mode", game.run("click ChangeGameplayModeButton1", "show"));
+				Assert.Contains("Text: Relax mode: no hurry", game.run("hover RelaxModeButton", "show"));
+				string menu = game.run("click RelaxModeButton", "show");
+				Assert.Equal("relax", ProjectContext.getGameplayMode().String);
+				Assert.Contains("RelaxModeButton (button, disabled)", menu);
+				Assert.Contains("NewbieModeButton (button, disabled)", menu);
+				Assert.Contains("Text: Play the story levels", game.run("hover PlayButton", "show"));
+				string screen = game.run("click PlayButton", "show");
+				Assert.Contains("PlayButton (button, disabled)", screen);
+				Assert.False(LogicHelper.isExtraMode());
+				Assert.Contains("ComicsText: Hermes sets out", screen);
+				Assert.Contains("[map]", game.run("click ContinueButton", "show"));
+			}
+		}
+
+		[Fact]
+		public void modeArrowsWrapBothWays()
+		{
+			using (GameSession game = new GameSession())
+			{
+				Assert.Contains("GameplayModeText: Relax mode", game.run("click ChangeGameplayModeButton0", "show"));
+				Assert.Contains("GameplayModeText: Newbie mode", game.run("click ChangeGameplayModeButton1", "show"));
+				Assert.Equal("newbie", profile.getString("GAMEPLAY_MODE"));
+			}
+		}
+
+		[Fact]
+		public void exitQuitsOnlyOnYes()
+		{
+			using (GameSession game = new GameSession())
+			{
+				Assert.Contains("FirstText: Exit the game?", game.run("click ExitButton", "show"));
+				Assert.DoesNotContain("[exitGame]", game.run("click CancelButton", "show"));
+				Assert.False(BaseBootManager.quitRequested);
+				game.run("click ExitButton", "click ActionButton");
+				Assert.True(BaseBootManager.quitRequested);
+			}
+		}
+
+		[Fact]
+		public void extraModeUnlocksOncePerModeAfterTheTutorialBox()
+		{
+			using (GameSession game = new GameSession())
+			{
+				string locked = game.run("hover PlayButtonExtra", "click PlayButtonExtra", "show");
+				Assert.Contains("Text: Pass every level", locked);
+				Assert.DoesNotContain("ComicsText", locked);
+				string menu = passAllLevelsAndReturnToMenu(game);
+				Assert.Contains("TutorialText: The extra levels are open now!", menu);
+				Assert.Contains("PlayButtonExtraLocker: <locker>", game.run("wait 200", "click TutorialText", "wait 1000", "show"));
+				menu = game.run("wait 2100", "show");
+				Assert.DoesNotContain("PlayButtonExtraLocker", menu);
+				Assert.Contains("PlayButtonExtra (button): Play Extra", menu);
+				Assert.True(profile.getBool("newbie_EXTRA_UNLOCKING_SHOWN"));
+				Assert.DoesNotContain("TutorialText", game.run("click PlayButton", "click MenuButton", "show"));
+				game.run("click ChangeGameplayModeButton1");
+				Assert.Contains("TutorialText", passAllLevelsAndReturnToMenu(game));
+			}
+		}
+
+		[Fact]
+		public void navigationPlaysTheBriefingOnceAndReturnsToTheLastMap()
+		{
+			using (GameSession game = new GameSession())
+			{
+				Assert.Contains("[Map]", game.run("click PlayButton", "show"));
+				Assert.Contains("[map]", game.run("click ContinueButton", "show"));
+				Assert.True(profile.getBool("MAP_COMICS_PLAYED"));
+				Assert.Contains("[map]", game.run("click MenuButton", "click PlayButton", "show"));
+				game.run("click PlayLevelButton1");
+				Assert.Equal(1, LevelObject.getLevelObject().getLevelNum());
+				LevelObject first = LevelObject.getLevelObject();
+				game.run("key Escape", "click RestartButton");
+				Assert.NotSame(first, LevelObject.getLevelObject());
+				game.run("wait 400", "trigger levelCompleted", "wait 9000", "click NextButton");
+				Assert.Equal(2, LevelObject.getLevelObject().getLevelNum());
+				Assert.Contains("[map]", game.run("key Escape", "click MapButton", "show"));
+				Assert.Contains("[achieves]", game.run("click AchievesButton", "show"));
+				game.run("click BackButton", "click MenuButton");
+				Assert.Contains("AuthorsText: Made by", game.run("click ExtraButton", "click AuthorsButton", "show"));
+				Assert.Contains("NewPlayerButton", game.run("click BackButton", "click OptionsButton", "click ChangePlayerButton", "show"));
+			}
+		}
+
+		[Fact]
+		public void extraMapIsRememberedForReturnToMap()
+		{
+			using (GameSession game = new GameSession())
+			{
+				passAllLevelsAndReturnToMenu(game);
+				game.run("wait 200", "click TutorialText", "wait 3100");
+				Assert.Contains("ComicsText: New trials", game.run("click PlayButtonExtra", "show"));
+				Assert.True(LogicHelper.isExtraMode());
+				Assert.Contains("[mapExtra]", game.run("click ContinueButton", "show"));
+				game.run("click PlayLevelButton1", "key Escape", "click MapButton");
+				Assert.Contains("[mapExtra]", game.show());
+				Assert.True(profile.getBool("EXTRA_MAP_COMICS_PLAYED"));
+			}
+		}
+
+		[Theory]
+		[InlineData(false, "[mainMenuStandard]")]
+		[InlineData(true, "[mainMenuCollector]")]
+		public void menuFollowsTheBuild(bool collectors, string menu)
+		{
+			ConfigurationContext.collectorsBuild = collectors;
+			try
+			{
+				using (GameSession game = new GameSession())
+				{
+					Assert.Contains(menu, game.show());
+				}
+			}
+			finally
+			{
+				ConfigurationContext.collectorsBuild = false;
+			}
+		}
+
+		[Fact]
+		public void playerAndModeChangesReloadAchievementsAndShopLevels()
+		{
+			using (GameSession game = new GameSession())
+			{
+				game.run("trigger achieveCompleted 0");
+				profile.setInt("expertquestbuilding1_LEVEL", 2);
+				game.run("click ChangeGameplayModeButton1");
+				Assert.Equal(2, HermesBootManager.getShopBuildingLevel(Str.create("questbuilding1")));
+				Assert.Contains("Hello, <color=#16CDEA>Player2", game.run("click OptionsButton", "click ChangePlayerButton", "click NewPlayerButton", "show"));
+				Assert.Equal(0, AchieveManager.getCompletedAchievesCount());
+				Assert.Equal(0, HermesBootManager.getShopBuildingLevel(Str.create("questbuilding1")));
+				game.run("click ChangePlayerButton", "click Player");
+				Assert.Equal(1, AchieveManager.getCompletedAchievesCount());
+				Assert.Equal(2, HermesBootManager.getShopBuildingLevel(Str.create("questbuilding1")));
+			}
+		}
+
+		[Fact]
+		public void restartGreetsTheLastPlayer()
+		{
+			using (GameSession game = new GameSession())
+			{
+				game.run("click OptionsButton", "click ChangePlayerButton", "click NewPlayerButton");
+				game.host.boot();
+				Assert.Contains("Hello, <color=#16CDEA>Player2", game.show());
+			}
+		}
+
+		static void toLevel(GameSession game)
+		{
+			game.run("click PlayButton", "click ContinueButton", "click PlayLevelButton1", "wait 400");
+		}
+
+		[Fact]
+		public void pauseStopsTheGameAndTutorialsAndOpensTheGuide()
+		{
+			using (GameSession game = new GameSession())
+			{
+				toLevel(game);
+				string screen = game.run("key Escape", "show");
+				Assert.Contains("[PauseGameBoxStandard] (modal)", screen);
+				Assert.True(GeneralUtils.isGamePaused());
+				Assert.False(ManuscriptEngine.isEnabledScriptsForType(SystemStrings.str_tutorial));
+				Assert.Contains("GuideText: Gather", game.run("click GuideButton", "show"));
+				Assert.DoesNotContain("Pause", game.run("click BackButton", "click ContinueButton", "show"));
+				Assert.False(GeneralUtils.isGamePaused());
+				Assert.True(ManuscriptEngine.isEnabledScriptsForType(SystemStrings.str_tutorial));
+			}
+		}
+
+		[Fact]
+		public void pauseOpensOnlyInALevelWithNothingInTheWay()
+		{
+			using (GameSession game = new GameSession())
+			{
+				Assert.DoesNotContain("Pause", game.run("key Escape", "show"));
+				toLevel(game);
+				Assert.Contains("[AchieveFound]", game.run("trigger achieveCompleted 0", "wait 2500", "key Escape", "show"));
+				Assert.DoesNotContain("Pause", game.show());
+				Assert.Contains("Pause", game.run("click OkButton", "key Escape", "show"));
+			}
+		}
+	}
+}

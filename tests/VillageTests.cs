@@ -1,0 +1,131 @@
+using ni.game.logic;
+using ni.game.logic.features;
+using ni.utils;
+using ni.utils.str;
+using Xunit;
+
+namespace tests
+{
+	// The Olympic village: shop deals on its buildings, upgrades in time, the village level and the bought coefficients.
+	public class VillageTests
+	{
+		static UserProfileManager profile { get { return ProjectContext.userProfileManager; } }
+		static float saved(string key) { return profile.getFloat("newbie" + key, -1); }
+		static GameEntity entity(string name) { return EntityRegistry.live.Find(e => e.name == name); }
+
+		// Levels 1-4 passed (the village opens), 1000 faith and the given newbie "key=value"s; the game restarts and the
+		// player goes from the menu through the map to the village.
+		static GameSession village(params string[] keys)
+		{
+			GameSession game = new GameSession();
+			profile.setBool("MAP_COMICS_PLAYED", true);
+			profile.setInt("newbie_GLOBAL_FAITH_IN_GODS", 1000);
+			for (int i = 1; i <= 4; i++)
+			{
+				profile.setInt("newbie_STARS_LEVEL_" + i, 1);
+			}
+			foreach (string pair in keys)
+			{
+				profile.setString("newbie" + pair.Split('=')[0], pair.Split('=')[1]);
+			}
+			game.host.boot();
+			game.run("click PlayButton", "click OlympicVillageButton");
+			return game;
+		}
+
+		[Fact]
+		public void buildingsCostTheirDealsFaithTakeItsTimeAndOpenByItsCondition()
+		{
+			using (GameSession game = village())
+			{
+				game.run("click questbuilding2");
+				Assert.Contains("FaithInGodsCount: 1000", game.show());
+				game.run("click questbuilding1", "wait 9800");
+				Assert.Contains("FaithInGodsCount: 950", game.show());
+				Assert.Equal(950, saved("_GLOBAL_FAITH_IN_GODS"));
+				Assert.Equal(-1, saved("questbuilding1_LEVEL"));
+				game.run("wait 300", "click questbuilding2");
+				Assert.Equal(1, saved("questbuilding1_LEVEL"));
+				Assert.Contains("FaithInGodsCount: 850", game.show());
+			}
+		}
+
+		[Theory]
+		[InlineData(9000, 0)]
+		[InlineData(11000, 1)]
+		public void upgradeLeftInTheVillageFinishesOnlyBelowZeroAndOnlyOnce(int ms, int level)
+		{
+			using (GameSession game = village())
+			{
+				game.run("click questbuilding1", "click MapButton");
+				Assert.Equal(10, saved("questbuilding1_REMAINING_TIME"));
+				game.run("wait " + ms, "click OlympicVillageButton");
+				Assert.Equal(level, profile.getInt("newbiequestbuilding1_LEVEL"));
+				Assert.Equal(level == 0, profile.isContain("newbiequestbuilding1_UPDATE_TIME"));
+				Assert.Contains("VillageLevelCount: " + level, game.show());
+				game.run("click MapButton", "wait 2000", "click OlympicVillageButton");
+				Assert.Equal(1, saved("questbuilding1_LEVEL"));
+				Assert.Equal(0.8f, GameplayCoefficientsManager.getCharacterWorkTimeCoefficient(SystemStrings.str_worker), 3);
+			}
+		}
+
+		[Fact]
+		public void playerChangeRecordsTheTimeWithoutSpendingIt()
+		{
+			using (GameSession game = village())
+			{
+				game.run("click questbuilding1", "click MapButton", "wait 5000", "click MenuButton", "click OptionsButton", "click ChangePlayerButton", "click Player");
+				Assert.Equal(10, saved("questbuilding1_REMAINING_TIME"));
+				Assert.True(saved("questbuilding1_UPDATE_TIME") > 5);
+			}
+		}
+
+		[Fact]
+		public void villageRestoresBuildingsAndResumesAPendingUpgradeForFree()
+		{
+			using (GameSession game = village("questbuilding1_LEVEL=2", "questbuilding2_REMAINING_TIME=4"))
+			{
+				Assert.Equal("questbuilding1_2_se", entity("questbuilding1").descriptor.name.String);
+				Assert.Equal(2, UnitWorkQueue.getTotalWorkersCount(SystemStrings.str_worker));
+				game.run("wait 100");
+				Assert.Equal(0.6, entity("questbuilding2").getComponent<ProgressBarComponent>().getValue(SystemStrings.str_workPercentage), 1);
+				Assert.Contains("VillageLevelCount: 2", game.show());
+				game.run("wait 3300");
+				Assert.Equal(1, saved("questbuilding2_LEVEL"));
+				Assert.Contains("VillageLevelCount: 3", game.show());
+				Assert.Contains("FaithInGodsCount: 1000", game.show());
+			}
+		}
+
+		[Fact]
+		public void boughtDealsShortenWorkAndCheapenBuildplaces()
+		{
+			using (GameSession game = village("questbuilding1_LEVEL=1"))
+			{
+				ActorWorkFeature work = EntityUtils.getActorWorkFeature(entity("questbuilding3"));
+				Assert.Same(work.getCost(), work.getCost());
+				game.run("click questbuilding2", "wait 8100");
+				Assert.Equal(1, saved("questbuilding2_LEVEL"));
+				Assert.NotSame(work.getCost(), work.getCost());
+				game.run("click questbuilding3");
+				Assert.Contains("FaithInGodsCount: 780", game.show());
+			}
+		}
+
+		[Theory]
+		[InlineData("questbuilding3", 3, true)]
+		[InlineData("questbuilding4", 3, true)]
+		[InlineData("questbuilding5", 1, true)]
+		[InlineData("questbuilding3", 2, false)]
+		public void exclusiveDealsWaitForTheExtraMode(string building, int level, bool exclusive)
+		{
+			using (GameSession game = village(building + "_LEVEL=" + level))
+			{
+				FeatureBase menu = entity(building).descriptor.getFeature(SystemStrings.str_featuresMenu);
+				Assert.Equal(exclusive, menu.myOnlyInExtraMode && menu.conditions.Exists(c => c.getString("type") == "extraModeAvailable"));
+				game.run("click " + building);
+				Assert.Equal(exclusive, saved("_GLOBAL_FAITH_IN_GODS") == 1000);
+			}
+		}
+	}
+}
