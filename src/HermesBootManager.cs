@@ -1347,12 +1347,6 @@ namespace hermes
 				ProjectContext.userProfileManager.delete(gameMode.String + buildingName.String + "_UPDATE_TIME");
 				ProjectContext.userProfileManager.delete(remainingTimeKey);
 				
-				// Another mode's upgrade raises only that mode's saved level: the cache and the coefficients are the current mode's.
-				if (gameMode != ProjectContext.getGameplayMode())
-				{
-					ProjectContext.userProfileManager.setInt(gameMode.String + buildingName.String + "_LEVEL", ProjectContext.userProfileManager.getInt(gameMode.String + buildingName.String + "_LEVEL") + 1);
-					return;
-				}
 				ShopManager.getShopItem(getShopBuildingNextDealName(buildingName)).applyModifiers();
 
 				//++level for this building
