@@ -69,26 +69,19 @@ namespace ni.ui
 
 		protected virtual bool fillBasicResourceProvidesLine(FeatureComponent gameObjectDescriptorComponent, int filledLines) { return false; }
 
-		protected NITextContainer getLabel(int index)
-		{
-			while (myLabels.Count <= index)
-			{
-				var label = BaseObject.createObject<NITextContainer>("Label" + myLabels.Count);
-				addChild(label);
-				myLabels.Add(label);
-			}
-			return myLabels[index];
-		}
+		protected NITextContainer getLabel(int index) { return getPart(myLabels, "Label", index); }
 
-		protected FormattedLine getLine(int index)
+		protected FormattedLine getLine(int index) { return getPart(myLines, "Line", index); }
+
+		T getPart<T>(List<T> parts, string name, int index) where T : BaseObject, new()
 		{
-			while (myLines.Count <= index)
+			while (parts.Count <= index)
 			{
-				var line = BaseObject.createObject<FormattedLine>("Line" + myLines.Count);
-				addChild(line);
-				myLines.Add(line);
+				var part = BaseObject.createObject<T>(name + parts.Count);
+				addChild(part);
+				parts.Add(part);
 			}
-			return myLines[index];
+			return parts[index];
 		}
 
 		public void showForEntity(Entity entity)
