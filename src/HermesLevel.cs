@@ -22,8 +22,6 @@ namespace hermes
 
 		public override void onLoaded()
 		{
-			myWorkerRunSpeedTanatosCoeff = 1;
-			myWorkerJobSpeedTanatosCoeff = 1;
 			base.onLoaded();
 			EnemyKillSystem.onLevelLoaded();
 			addDestroyHandler(delegate

@@ -92,5 +92,3 @@ global using ni.utils.str;
 global using ni.utils.tween;
 global using ni.utils.uniqueid;
 global using Object = UnityEngine.Object;
-global using Random = UnityEngine.Random;
-global using Debug = UnityEngine.Debug;

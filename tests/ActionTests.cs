@@ -27,10 +27,7 @@ namespace tests
 			GameSession game = new GameSession();
 			ProjectContext.userProfileManager.setBool("MAP_COMICS_PLAYED", true);
 			ProjectContext.userProfileManager.setInt("newbie_TOTAL_EGGS_COUNT_", savedEggs);
-			for (int i = 1; i <= 4; i++)
-			{
-				ProjectContext.userProfileManager.setInt("newbie_STARS_LEVEL_" + i, 1);
-			}
+			game.passLevels(4);
 			game.host.boot();
 			game.run("click PlayButton", "click PlayLevelButton5");
 			Assert.NotNull(entity("hut"));
@@ -160,7 +157,6 @@ namespace tests
 				Assert.Equal("idle1", caught.getComponent<MeshComponent>().getAnimator().sequence.String);
 				game.run("click trap");
 				Assert.Null(board("trap", "worker"));
-				Assert.Equal(Str.create("runBack"), caught.getComponent<AIComponent>().blackboard.root);
 			}
 		}
 

@@ -32,6 +32,15 @@ namespace tests
 
 		public string show() { return host.run("show"); }
 
+		// Levels 1..count won with the given stars in the current mode, as the profile holds them after play.
+		public void passLevels(int count, int stars = 1)
+		{
+			for (int i = 1; i <= count; i++)
+			{
+				ni.game.logic.ProjectContext.userProfileManager.setInt(ni.game.logic.ProjectContext.getGameplayMode().String + "_STARS_LEVEL_" + i, stars);
+			}
+		}
+
 		public void Dispose()
 		{
 			// The game ends: the level goes, so level systems held in statics start clean in the next one.

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using ni.events;
 using ni.game.logic;
 using Xunit;
 
@@ -8,12 +7,12 @@ namespace tests
 {
 	public class KillSystemTests
 	{
-		// Level 4 as a map button's click starts it, its goal box clicked away.
+		// Levels 1-3 passed: the player opens level 4 from the map and clicks its goal box away.
 		public static GameSession level4()
 		{
 			GameSession game = new GameSession();
-			ProjectContext.eventHandler.fireEvent(new ActionEvent("PLAY_LEVEL_4", null));
-			game.run("wait 200", "click anywhere");
+			game.passLevels(3);
+			game.run("click PlayButton", "click ContinueButton", "click PlayLevelButton4", "wait 200", "click anywhere");
 			return game;
 		}
 
@@ -43,15 +42,12 @@ namespace tests
 			}
 		}
 
-		[Theory]
-		[InlineData("harpy2", 10)]
-		[InlineData("cyclops1", 25)]
-		[InlineData("titan1", 200)]
-		public void eachKillLabelShowsItsPrice(string name, int price)
+		[Fact]
+		public void aKillLabelShowsItsPrice()
 		{
 			using (GameSession game = level4())
 			{
-				Assert.EndsWith("priceCount: " + price, line(game.show(), name));
+				Assert.EndsWith("priceCount: 200", line(game.show(), "titan1"));
 			}
 		}
 

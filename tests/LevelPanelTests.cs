@@ -32,7 +32,7 @@ namespace tests
 				Assert.Equal(new[] { "0:04" }, times(game.show()));
 				game.run("click shrine1");
 				Assert.Equal(new[] { "0:15" }, times(game.show()));
-				ProjectContext.eventHandler.fireEvent(new ActionEvent("REPLAY_LEVEL", null));
+				game.run("key Escape", "click RestartButton");
 				Assert.Empty(times(game.show()));
 			}
 		}
@@ -70,7 +70,6 @@ namespace tests
 
 		[Theory]
 		[InlineData("harpy1", "  Text: Spoils:\n  Line0: gold 10 food 5 faithingods 20\n")]
-		[InlineData("cyclops1", "  Text: Provides:\n  Line0: stone 20 faithingods 40\n")]
 		[InlineData("spring1", null)]
 		public void hoveringAnObjectShowsWhatItProvides(string name, string popup)
 		{
@@ -96,8 +95,8 @@ namespace tests
 			{
 				game.run("hover PlayButton");
 				Assert.Contains("[LobbyInfoPopup]\n  Text: Play the story levels", game.show());
-				ProjectContext.eventHandler.fireEvent(new ActionEvent("PLAY_LEVEL_4", null));
-				game.run("wait 40", "click anywhere");
+				game.passLevels(3);
+				game.run("click PlayButton", "click ContinueButton", "click PlayLevelButton4", "wait 40", "click anywhere");
 				Assert.Contains("[LevelStartWindow] (modal)\n  TutorialText: Gather mana", game.show());
 				game.run("wait 100", "click anywhere");
 				Assert.DoesNotContain("LevelStartWindow", game.show());

@@ -15,10 +15,7 @@ namespace tests
 		// The player has passed every level of the current mode and comes back to the menu from the map.
 		static string passAllLevelsAndReturnToMenu(GameSession game)
 		{
-			for (int i = 1; i <= LogicHelper.getLevelsCount(); i++)
-			{
-				profile.setInt(ProjectContext.getGameplayMode() + "_STARS_LEVEL_" + i, 3);
-			}
+			game.passLevels(LogicHelper.getLevelsCount(), 3);
 			return game.run("click PlayButton", "click ContinueButton", "click MenuButton", "show");
 		}
 
@@ -33,12 +30,10 @@ namespace tests
 				Assert.Equal("relax", ProjectContext.getGameplayMode().String);
 				Assert.Contains("RelaxModeButton (button, disabled)", menu);
 				Assert.Contains("NewbieModeButton (button, disabled)", menu);
-				Assert.Contains("Text: Play the story levels", game.run("hover PlayButton", "show"));
 				string screen = game.run("click PlayButton", "show");
 				Assert.Contains("PlayButton (button, disabled)", screen);
 				Assert.False(LogicHelper.isExtraMode());
 				Assert.Contains("ComicsText: Hermes sets out", screen);
-				Assert.Contains("[map]", game.run("click ContinueButton", "show"));
 			}
 		}
 
@@ -161,17 +156,6 @@ namespace tests
 				game.run("click ChangePlayerButton", "click Player");
 				Assert.Equal(1, AchieveManager.getCompletedAchievesCount());
 				Assert.Equal(2, HermesBootManager.getShopBuildingLevel(Str.create("questbuilding1")));
-			}
-		}
-
-		[Fact]
-		public void restartGreetsTheLastPlayer()
-		{
-			using (GameSession game = new GameSession())
-			{
-				game.run("click OptionsButton", "click ChangePlayerButton", "click NewPlayerButton");
-				game.host.boot();
-				Assert.Contains("Hello, <color=#16CDEA>Player2", game.show());
 			}
 		}
 

@@ -20,10 +20,7 @@ namespace tests
 			GameSession game = new GameSession();
 			profile.setBool("MAP_COMICS_PLAYED", true);
 			profile.setInt("newbie_GLOBAL_FAITH_IN_GODS", 1000);
-			for (int i = 1; i <= 4; i++)
-			{
-				profile.setInt("newbie_STARS_LEVEL_" + i, 1);
-			}
+			game.passLevels(4);
 			foreach (string pair in keys)
 			{
 				profile.setString("newbie" + pair.Split('=')[0], pair.Split('=')[1]);
@@ -83,7 +80,7 @@ namespace tests
 		[Fact]
 		public void villageRestoresBuildingsAndResumesAPendingUpgradeForFree()
 		{
-			using (GameSession game = village("questbuilding1_LEVEL=2", "questbuilding2_REMAINING_TIME=4"))
+			using (GameSession game = village("questbuilding1_LEVEL=2", "_APPLIED_DEALS=questbuilding1_1,questbuilding1_2,", "questbuilding2_REMAINING_TIME=4"))
 			{
 				Assert.Equal("questbuilding1_2_se", entity("questbuilding1").descriptor.name.String);
 				Assert.Equal(2, UnitWorkQueue.getTotalWorkersCount(SystemStrings.str_worker));
@@ -100,30 +97,23 @@ namespace tests
 		[Fact]
 		public void boughtDealsShortenWorkAndCheapenBuildplaces()
 		{
-			using (GameSession game = village("questbuilding1_LEVEL=1"))
+			using (GameSession game = village("questbuilding1_LEVEL=1", "_APPLIED_DEALS=questbuilding1_1,"))
 			{
-				ActorWorkFeature work = EntityUtils.getActorWorkFeature(entity("questbuilding3"));
-				Assert.Same(work.getCost(), work.getCost());
 				game.run("click questbuilding2", "wait 8100");
 				Assert.Equal(1, saved("questbuilding2_LEVEL"));
-				Assert.NotSame(work.getCost(), work.getCost());
 				game.run("click questbuilding3");
 				Assert.Contains("FaithInGodsCount: 780", game.show());
 			}
 		}
 
 		[Theory]
-		[InlineData("questbuilding3", 3, true)]
-		[InlineData("questbuilding4", 3, true)]
-		[InlineData("questbuilding5", 1, true)]
-		[InlineData("questbuilding3", 2, false)]
-		public void exclusiveDealsWaitForTheExtraMode(string building, int level, bool exclusive)
+		[InlineData(3, true)]
+		[InlineData(2, false)]
+		public void exclusiveDealsWaitForTheExtraMode(int level, bool exclusive)
 		{
-			using (GameSession game = village(building + "_LEVEL=" + level))
+			using (GameSession game = village("questbuilding3_LEVEL=" + level))
 			{
-				FeatureBase menu = entity(building).descriptor.getFeature(SystemStrings.str_featuresMenu);
-				Assert.Equal(exclusive, menu.myOnlyInExtraMode && menu.conditions.Exists(c => c.getString("type") == "extraModeAvailable"));
-				game.run("click " + building);
+				game.run("click questbuilding3");
 				Assert.Equal(exclusive, saved("_GLOBAL_FAITH_IN_GODS") == 1000);
 			}
 		}

@@ -12,7 +12,6 @@ namespace hermes.ui
 		MeshAnimatorObject myIcon;
 		TextObjectTMP myTimeText;
 		float myTimeLeft;
-		int myShownSeconds = -1;
 
 		protected override void onCreated()
 		{
@@ -23,10 +22,7 @@ namespace hermes.ui
 
 		public void setIcon(Str iconName)
 		{
-			if (myIcon != null)
-			{
-				myIcon.setMesh(iconName);
-			}
+			myIcon.setMesh(iconName);
 		}
 
 		public void setTime(int seconds)
@@ -48,11 +44,7 @@ namespace hermes.ui
 		void updateTimeText()
 		{
 			int seconds = Mathf.CeilToInt(myTimeLeft);
-			if (seconds != myShownSeconds && myTimeText != null)
-			{
-				myShownSeconds = seconds;
-				myTimeText.setTextAsIs(string.Format("{0}:{1:00}", seconds / 60, seconds % 60));
-			}
+			myTimeText.setTextAsIs(string.Format("{0}:{1:00}", seconds / 60, seconds % 60));
 		}
 	}
 }

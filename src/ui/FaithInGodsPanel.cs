@@ -19,10 +19,7 @@ namespace hermes.ui
 
 		public void setFaithInGodsValue(string value)
 		{
-			if (myFaithInGodsCount != null)
-			{
-				myFaithInGodsCount.setTextAsIs(value);
-			}
+			myFaithInGodsCount.setTextAsIs(value);
 		}
 
 		public void setPosition()

@@ -1,6 +1,4 @@
-using ni.events;
 using ni.game.based;
-using ni.game.logic;
 using ni.ui;
 using ni.utils;
 using ni.utils.str;
@@ -19,14 +17,6 @@ namespace hermes.ui
 			base.onCreated();
 			myFaithInGodsCount = getChildByName<TextObjectTMP>("FaithInGodsCount");
 			myVillageLevelCount = getChildByName<TextObjectTMP>("VillageLevelCount");
-			NIButtonMesh mapButton = getChildByName<NIButtonMesh>("MapButton");
-			if (mapButton != null)
-			{
-				mapButton.addListener(delegate(NIButtonBaseMesh btn)
-				{
-					ProjectContext.eventHandler.fireEvent(new ActionEvent("RETURN_TO_MAP"));
-				});
-			}
 		}
 
 		public void initialize()
@@ -46,10 +36,7 @@ namespace hermes.ui
 
 		public void setFaithInGodsValue(int value)
 		{
-			if (myFaithInGodsCount != null)
-			{
-				myFaithInGodsCount.setTextAsIs(StringUtils.formatInt(value));
-			}
+			myFaithInGodsCount.setTextAsIs(StringUtils.formatInt(value));
 		}
 
 		public void increaseByOne()
@@ -60,10 +47,7 @@ namespace hermes.ui
 
 		void updateVillageLevel()
 		{
-			if (myVillageLevelCount != null)
-			{
-				myVillageLevelCount.setTextAsIs(StringUtils.formatInt(myVillageLevel));
-			}
+			myVillageLevelCount.setTextAsIs(StringUtils.formatInt(myVillageLevel));
 		}
 	}
 }

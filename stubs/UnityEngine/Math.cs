@@ -43,6 +43,4 @@ namespace UnityEngine
 		public static int Clamp(int v, int a, int b) => Math.Clamp(v, a, b);
 		public static int CeilToInt(float f) => (int)Math.Ceiling(f);
 	}
-	public static class Random { }
-	public static class Debug { }
 }

@@ -11,7 +11,7 @@ namespace hermes.ui.extra
 			base.onCreated();
 			TextObjectTMP guideText = getChildByName<TextObjectTMP>("GuideText");
 			LevelObject level = LevelObject.getLevelObject();
-			if (guideText != null && level != null)
+			if (level != null)
 			{
 				guideText.setText("%guide_level_" + level.getLevelNum() + "%");
 			}

@@ -21,6 +21,9 @@ namespace ni.game.logic
 		// Fresh framework services for a new boot in the same process.
 		public static void reset()
 		{
+			UnitWorkQueue.clear();
+			EntityRegistry.all.Clear();
+			ManuscriptEngine.reset();
 			eventHandler = new EventHandler();
 			jobProcessor = new JobProcessor();
 			jobUIProcessor = new JobProcessor();
@@ -34,6 +37,7 @@ namespace ni.game.logic
 			GameTimer.reset();
 			GeneralUtils.setGamePaused(false);
 			windowManager = new WindowManager();
+			Comics.isActive = Dialog.isActive = false;
 			ourEntities = null;
 			ourScene = null;
 			ourLevels = null;

@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace ni.game.logic
 {
-	// Loads the shop, achievements, starting variables (Config/variables) and descriptors (Config/descriptors).
+	// Loads the shop, achievements and descriptors (Config/descriptors).
 	public class DataModel
 	{
 		public string descriptorsPath = "Config/Descriptors/";
@@ -15,14 +15,8 @@ namespace ni.game.logic
 		{
 			ShopManager.load();
 			AchieveManager.loadConfig("achieve");
-			var vars = JsonSerializer.createFromTextFile(Str.create("Config/variables"), false) ?? new JsonSerializer();
-			foreach (var k in vars.keys())
-			{
-				var o = vars.getObject(k);
-				(o?.getBool("global") == true ? ProjectContext.globalData : ProjectContext.gameData).addVariable(Str.create(k), o?.getStr("tags"), o?.getFloat("value") ?? vars.getFloat(k));
-			}
-			var files = JsonSerializer.createFromTextFile(Str.create("Config/descriptors"), false)?.getArray("gameObjectsDescriptors");
-			for (int i = 0; i < (files?.size() ?? 0); i++)
+			var files = JsonSerializer.createFromTextFile(Str.create("Config/descriptors")).getArray("gameObjectsDescriptors");
+			for (int i = 0; i < files.size(); i++)
 			{
 				string file = files.getItem(i).getString("file");
 				var roles = JsonSerializer.createFromTextFile(Str.create(descriptorsPath + file)).getArray("roles");
@@ -95,7 +89,16 @@ namespace ni.game.logic
 		public float myTime;
 		public JsonSerializer.Array myModifiers;
 
+		// Applies the deal's multipliers and records it for the current mode, so that they apply again after a restart.
 		public void applyModifiers()
+		{
+			multiplyCoefficients();
+			var profile = ProjectContext.userProfileManager;
+			string key = PrefixData.getCurrent() + "_APPLIED_DEALS";
+			profile.setString(key, profile.getString(key, "") + myName + ",");
+		}
+
+		internal void multiplyCoefficients()
 		{
 			for (int i = 0; i < (myModifiers?.size() ?? 0); i++)
 			{
@@ -112,8 +115,8 @@ namespace ni.game.logic
 		public static void load()
 		{
 			myItems.Clear();
-			var items = JsonSerializer.createFromTextFile(Str.create("Config/shop"), false)?.getArray("items");
-			for (int i = 0; i < (items?.size() ?? 0); i++)
+			var items = JsonSerializer.createFromTextFile(Str.create("Config/shop")).getArray("items");
+			for (int i = 0; i < items.size(); i++)
 			{
 				var j = items.getItem(i);
 				var item = new ShopItem { myName = j.getStr("name"), myCost = j.getInt("cost"), myTime = j.getFloat("time"), myConditions = j.getStr("conditions"), myModifiers = j.getArray("modifiers") };
@@ -122,7 +125,6 @@ namespace ni.game.logic
 		}
 
 		public static ShopItem getShopItem(Str name) => name != null && myItems.TryGetValue(name, out var i) ? i : null;
-		public static IEnumerable<ShopItem> getItems() => myItems.Values;
 	}
 
 	// Multipliers by kind (speed, workTime, cost, productionTime) and role; 1 when none applies.
@@ -136,18 +138,13 @@ namespace ni.game.logic
 		public static float getCostCoefficient(Str role) => get("cost", role);
 		public static float getProductionTimeCoefficient(Str role) => get("productionTime", role);
 
-		// Applies again the deals the player has bought in the current mode.
+		// Applies again the deals recorded for the current mode.
 		public static void reload()
 		{
 			myValues.Clear();
-			foreach (var item in ShopManager.getItems())
+			foreach (string name in ProjectContext.userProfileManager.getString(PrefixData.getCurrent() + "_APPLIED_DEALS", "").Split(',', StringSplitOptions.RemoveEmptyEntries))
 			{
-				string name = item.myName.String;
-				int cut = name.LastIndexOf('_');
-				if (cut > 0 && NIMathUtils.ParseToInt(name.Substring(cut + 1)) <= ProjectContext.userProfileManager.getInt(PrefixData.getCurrent() + name.Substring(0, cut) + "_LEVEL"))
-				{
-					item.applyModifiers();
-				}
+				ShopManager.getShopItem(Str.create(name)).multiplyCoefficients();
 			}
 		}
 	}
@@ -177,8 +174,8 @@ namespace ni.game.achievements
 		public static void loadConfig(string name)
 		{
 			myAchieves.Clear();
-			var list = JsonSerializer.createFromTextFile(Str.create("Config/" + name), false)?.getArray("achieves");
-			for (int i = 0; i < (list?.size() ?? 0); i++)
+			var list = JsonSerializer.createFromTextFile(Str.create("Config/" + name)).getArray("achieves");
+			for (int i = 0; i < list.size(); i++)
 			{
 				var j = list.getItem(i);
 				myAchieves.Add(new Achieve { id = i, name = j.getString("name"), description = j.getString("description"), icon = j.getStr("icon") });

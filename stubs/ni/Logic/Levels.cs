@@ -8,26 +8,10 @@ namespace ni.game.logic
 		static GameObjectDescriptorManager ourEntities;
 		static GameSceneController ourScene;
 		static LevelManager ourLevels;
-		static object ourBoot;
-		// A new boot (fresh event board) starts the logic services clean too.
-		static T logic<T>(ref T service) where T : class, new()
-		{
-			if (ourBoot != eventHandler)
-			{
-				ourBoot = eventHandler;
-				UnitWorkQueue.clear();
-				EntityRegistry.all.Clear();
-				ManuscriptEngine.reset();
-				ourEntities = null;
-				ourScene = null;
-				ourLevels = null;
-			}
-			return service ??= new T();
-		}
-		public static GameObjectDescriptorManager entityManager { get { return logic(ref ourEntities); } }
+		public static GameObjectDescriptorManager entityManager { get { return ourEntities ??= new GameObjectDescriptorManager(); } }
 		public static GameObjectDescriptorManager descriptorManager { get { return entityManager; } }
-		public static GameSceneController gameSceneController { get { return logic(ref ourScene); } }
-		public static LevelManager levelManager { get { return logic(ref ourLevels); } }
+		public static GameSceneController gameSceneController { get { return ourScene ??= new GameSceneController(); } }
+		public static LevelManager levelManager { get { return ourLevels ??= new LevelManager(); } }
 	}
 
 	public class LevelManager
@@ -55,7 +39,7 @@ namespace ni.game.logic
 				return;
 			}
 			ProjectContext.windowManager.closeScreen();
-			// Pending shop upgrades count down before a level (the village) restores its buildings from them.
+			// The shop is brought up to date before every level loads, so a level reads the shop's current state.
 			ProjectContext.eventHandler.fireEvent(new ShopUpdateEvent());
 			current = (LevelObject)Activator.CreateInstance(myTypes.TryGetValue(path, out Type t) ? t : myType);
 			current.name = path.String;
@@ -479,10 +463,13 @@ namespace ni.utils
 				t.obj.transform.localScale = new Vector3(Math.Abs(t.obj.transform.localScale.x) * (p.x < t.x ? -1 : 1), t.obj.transform.localScale.y, 1);
 		}
 
+		// The live entity of that name whose object is shown (active with its parents); null when none.
+		public static GameEntity findShownEntity(string name) { return EntityRegistry.live.Find(x => x.obj != null && x.name == name && x.obj.isActiveDeeply()); }
+
 		// A click on the active entity of that name: its animator's listeners, the click event and its click features.
 		public static bool click(string name)
 		{
-			GameEntity e = EntityRegistry.live.Find(x => x.obj != null && x.name == name && x.obj.isActive());
+			GameEntity e = findShownEntity(name);
 			if (e == null)
 				return false;
 			(e.obj as MeshAnimator)?.click();

@@ -15,7 +15,6 @@ namespace ni.ui
 		bool myEnabled = true;
 		NIButtonStates myState;
 		readonly List<Action<NIButtonBaseMesh>> myListeners = new List<Action<NIButtonBaseMesh>>();
-		readonly List<EventCallback.EventHandler> myEnter = new List<EventCallback.EventHandler>(), myLeave = new List<EventCallback.EventHandler>();
 		ButtonStateDelegate myOnSetState;
 
 		public void addListener(Action<NIButtonBaseMesh> listener) { myListeners.Add(listener); }
@@ -25,9 +24,6 @@ namespace ni.ui
 		public void clearHoverCollider() { }
 		public void addOnSetStateDelegate(ButtonStateDelegate d) { myOnSetState += d; }
 		public int getFrame() { return frame; }
-		public new void addOnHoverEnterDelegate(EventCallback.EventHandler d) { myEnter.Add(d); }
-		public new void addOnHoverLeaveDelegate(EventCallback.EventHandler d) { myLeave.Add(d); }
-		public void removeOnHoverEnterDelegate(EventCallback.EventHandler d) { myEnter.Remove(d); }
 
 		public void setEnabled(bool enabled)
 		{
@@ -68,17 +64,13 @@ namespace ni.ui
 			return true;
 		}
 
-		public new void hover(bool enter)
+		public override void hover(bool enter)
 		{
-			base.hover(enter);
 			if (myEnabled)
 			{
 				setState(enter ? NIButtonStates.Hover : NIButtonStates.Normal);
 			}
-			foreach (var d in (enter ? myEnter : myLeave).ToArray())
-			{
-				d();
-			}
+			base.hover(enter);
 		}
 	}
 

@@ -75,18 +75,13 @@ namespace ni.ui
 		static bool hover(string name, bool enter)
 		{
 			var target = find<MeshAnimatorObject>(name);
-			if (target is NIButtonBaseMesh button)
-			{
-				button.hover(enter);
-				return true;
-			}
 			if (target != null)
 			{
 				target.hover(enter);
 				return true;
 			}
 			// An entity shows what it provides in the level info popup.
-			var entity = blocked() ? null : EntityRegistry.live.Find(e => e.obj != null && e.name == name && e.obj.isActiveDeeply());
+			var entity = blocked() ? null : EntityUtils.findShownEntity(name);
 			var popup = ProjectContext.getBootManager().getLevelInfoPopup(false);
 			if (entity == null || popup == null)
 			{

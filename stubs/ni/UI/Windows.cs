@@ -130,8 +130,6 @@ namespace ni.ui
 		int screenStart = -1;
 		internal FogScreen tutorialFog;
 
-		public WindowManager() { Comics.isActive = Dialog.isActive = false; }
-
 		internal void raise(BaseObject o)
 		{
 			shown.Remove(o);
@@ -213,28 +211,40 @@ namespace ni.ui
 	// "text":..,"action":..,"mesh":..,"active":false,"enabled":false,"layout":..,"children":[..]}]}.
 	static class Layout
 	{
-		static Dictionary<string, Type> types;
+		static readonly Dictionary<System.Reflection.Assembly, Dictionary<string, Type>> types = new Dictionary<System.Reflection.Assembly, Dictionary<string, Type>>();
 
 		internal static BaseObject create(Type type, string name)
 		{
 			return (BaseObject)typeof(BaseObject).GetMethod("createObject").MakeGenericMethod(type).Invoke(null, new object[] { name, true });
 		}
 
+		// A layout type is the framework's (this assembly) or the game's (its boot manager's assembly).
 		static Type find(string name)
 		{
-			if (types == null)
+			foreach (var assembly in new[] { typeof(BaseObject).Assembly, ProjectContext.getBootManager()?.GetType().Assembly })
 			{
-				types = new Dictionary<string, Type>();
-				foreach (var t in AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes()))
+				if (name != null && assembly != null && typesOf(assembly).TryGetValue(name, out Type found))
+				{
+					return found;
+				}
+			}
+			return typeof(BaseObject);
+		}
+
+		static Dictionary<string, Type> typesOf(System.Reflection.Assembly assembly)
+		{
+			if (!types.TryGetValue(assembly, out var named))
+			{
+				types[assembly] = named = new Dictionary<string, Type>();
+				foreach (var t in assembly.GetTypes())
 				{
 					if (typeof(BaseObject).IsAssignableFrom(t) && !t.IsAbstract && !t.ContainsGenericParameters)
 					{
-						types.TryAdd(t.Name, t);
+						named.TryAdd(t.Name, t);
 					}
 				}
 			}
-			Type found;
-			return name != null && types.TryGetValue(name, out found) ? found : typeof(BaseObject);
+			return named;
 		}
 
 		static string str(JsonElement node, string key)

@@ -142,9 +142,10 @@ namespace ni.game.based
 		public Str getResName() => resName;
 		public void addOnHoverEnterDelegate(EventCallback.EventHandler d) => myHoverEnter.Add(d);
 		public void addOnHoverLeaveDelegate(EventCallback.EventHandler d) => myHoverLeave.Add(d);
+		public void removeOnHoverEnterDelegate(EventCallback.EventHandler d) => myHoverEnter.Remove(d);
 
 		// The host's pointer entering (true) or leaving (false) this object.
-		public void hover(bool enter)
+		public virtual void hover(bool enter)
 		{
 			foreach (var d in (enter ? myHoverEnter : myHoverLeave).ToArray())
 				d();
