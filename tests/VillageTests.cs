@@ -106,6 +106,17 @@ namespace tests
 			}
 		}
 
+		// The goldmine produces every 10 s; the bought deal scales that from its base time to 8 s.
+		[Fact]
+		public void boughtDealScalesProductionTime()
+		{
+			using (GameSession game = village("_APPLIED_DEALS=questbuilding4_2,"))
+			{
+				game.run("wait 16500");
+				Assert.Equal(2, ProjectContext.gameData.getVariableValueAsInt(Str.create("gold")));
+			}
+		}
+
 		[Theory]
 		[InlineData(3, true)]
 		[InlineData(2, false)]

@@ -436,6 +436,16 @@ namespace ni.game.logic.features
 		public ActionBase getActionByType(Str type) { List<ActionBase> r = getActionsByType(type); return r.Count > 0 ? r[0] : null; }
 	}
 
+	// Production: the feature's actions run each time its timer runs out, while the entity is bound. The timer is
+	// read as each round starts, so a time set on binding applies from the first round.
+	public class AutoproductionFeature : FeatureBase
+	{
+		readonly Dictionary<Entity, ADisposable> myJobs = new Dictionary<Entity, ADisposable>();
+		public override void bind(Entity entity) { myJobs[entity] = ProjectContext.jobProcessor.addJob(0, delegate { nextRound(entity); }); }
+		public override void unbind(Entity entity) { ProjectContext.jobProcessor.cancelJob(myJobs[entity]); myJobs.Remove(entity); }
+		void nextRound(Entity entity) { myJobs[entity] = ProjectContext.jobProcessor.addJob((int)myTimer.time, delegate { doActions(entity); nextRound(entity); }); }
+	}
+
 	public class FeaturesMenuFeature : FeatureBase
 	{
 		public List<FeatureBase> featuresInMenu = new List<FeatureBase>();
@@ -543,6 +553,7 @@ namespace ni.ui
 			[SystemStrings.str_featuresMenu] = () => new FeaturesMenuFeature(),
 			[SystemStrings.str_actorWork] = () => new ActorWorkFeature(),
 			[SystemStrings.str_returnedToBase] = () => new ReturnToBaseFeature(),
+			[SystemStrings.str_autoproduction] = () => new AutoproductionFeature(),
 		};
 		public static void registerFeatureFabric(Str name, Func<FeatureBase> f) { ourFabrics[name] = f; }
 		public static FeatureBase loadFromJson(JsonSerializer json, GameObjectDescriptor d)
