@@ -131,5 +131,17 @@ namespace tests
 				Assert.Contains("icon: <extracollection7 sequence 1>", screen);
 			}
 		}
+
+		[Fact]
+		public void aCollectibleOfOneModeIsNotFoundInTheNextModesLevels()
+		{
+			using (GameSession game = cornucopiaFound())
+			{
+				game.run("click NextButton", "wait 500", "click helmet1", "trigger levelCompleted", "wait 8500", "click MapButton", "wait 500", "click MenuButton", "wait 500");
+				game.run("click ChangeGameplayModeButton1", "click PlayButton", "wait 500", "click PlayButton", "wait 500", "trigger levelCompleted", "wait 8500");
+				game.run("click NextButton", "wait 500", "trigger levelCompleted", "wait 8500", "click MapButton", "wait 500", "click MenuButton", "wait 500");
+				Assert.Contains("subTitle: Found: 0/12", game.run("click ExtraButton", "click CollectiblesButton", "show"));
+			}
+		}
 	}
 }

@@ -129,6 +129,7 @@ namespace ni.game.logic
 			DataModel model = createDataModel();
 			model.loadFromFiles();
 			onProcessDataModel(model);
+			ProjectContext.gameData.keepModelVariables();
 			onStartEndProcess();
 			for (int i = 0; i < myLoadingJobs.Count; i++)
 			{

@@ -70,6 +70,11 @@ namespace ni.game.logic
 	public class GameData
 	{
 		readonly Dictionary<Str, CalcVar> myVars = new Dictionary<Str, CalcVar>();
+		HashSet<Str> myModelVars = new HashSet<Str>();
+
+		// The data model's variables stay for the whole game; every other one goes when a level unloads.
+		public void keepModelVariables() => myModelVars = new HashSet<Str>(myVars.Keys);
+		public void removeLevelVariables() => myVars.Keys.Where(n => !myModelVars.Contains(n)).ToList().ForEach(n => myVars.Remove(n));
 
 		public CalcVar addVariable(Str name, Str tags, float value, bool isInt = false)
 		{

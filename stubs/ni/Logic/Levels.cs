@@ -56,6 +56,7 @@ namespace ni.game.logic
 				e.descriptor?.unbind(e);
 			UnitWorkQueue.clear();
 			l.destroy();
+			ProjectContext.gameData.removeLevelVariables();
 			current = null;
 			EntityRegistry.all.Clear();
 		}
