@@ -95,6 +95,17 @@ namespace tests
 		}
 
 		[Fact]
+		public void resumedUpgradeFinishesAsTheLevelItWasQueuedFor()
+		{
+			using (GameSession game = village("questbuilding1_LEVEL=2"))
+			{
+				game.run("click questbuilding1", "wait 1000", "click MapButton", "wait 2000", "click OlympicVillageButton", "wait 30000");
+				Assert.Contains("VillageLevelCount: 3", game.show());
+				Assert.Contains("FaithInGodsCount: 650", game.run("click questbuilding1", "show"));
+			}
+		}
+
+		[Fact]
 		public void boughtDealsShortenWorkAndCheapenBuildplaces()
 		{
 			using (GameSession game = village("questbuilding1_LEVEL=1", "_APPLIED_DEALS=questbuilding1_1,"))

@@ -283,7 +283,8 @@ namespace ni.game.logic
 			wc.isWorkFinished = true;
 			e.getComponent<ProgressBarComponent>().setValue(SystemStrings.str_workPercentage, 0);
 			ProjectContext.eventHandler.fireEvent(new FinishWorkOnItemEvent(e));
-			e.descriptor?.getFeature(SystemStrings.str_workCompleted)?.doActions(e);
+			// The completion of the descriptor whose work was queued, which a resumed work need not be bound to.
+			q.myFeature.myDescriptor?.getFeature(SystemStrings.str_workCompleted)?.doActions(e);
 			q.myFeature.getReturnedToBaseFeature()?.doActions(e);
 			toBase(w);
 		}
