@@ -83,6 +83,22 @@ namespace tests
 			}
 		}
 
+		[Fact]
+		public void aSoulFromTheGateCanBeChosenAndKilled()
+		{
+			using (GameSession game = level4())
+			{
+				game.run("click spring1", "click soulgate1", "click ContinueButton", "click KillButton", "click soul1");
+				string screen = game.show();
+				Assert.Contains("KillPowerCount: 7", screen);
+				Assert.Equal("  soul1 hp: 100%", line(screen, "soul1"));
+				game.run("click soul1", "click soul1", "click soul1", "click soul1", "click soul1", "click soul1", "click soul1", "click soul1", "wait 1600");
+				screen = game.show();
+				Assert.Null(line(screen, "soul1"));
+				Assert.Contains("FaithInGodsCount: 5", screen);
+			}
+		}
+
 		[Theory]
 		[InlineData(true)]
 		[InlineData(false)]

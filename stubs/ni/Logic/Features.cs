@@ -161,8 +161,11 @@ namespace ni.game.logic.actions
 		public Entity createAndSetupNewEntity(Entity old)
 		{
 			Entity e = ProjectContext.levelManager.createEntity(myDescriptor, old.getComponent<TransformDataComponent>().getPosition());
-			if (e != null && e.obj != null && old.obj != null)
-				e.obj.name = old.obj.name;
+			// A replacing entity takes the old one's name; another is named after its descriptor and numbered, as levels name them.
+			int n = 1;
+			while (!myReplace && EntityRegistry.live.Exists(x => x.name == e.obj.name + n))
+				n++;
+			e.obj.name = myReplace ? old.obj.name : e.obj.name + n;
 			return e;
 		}
 		public override void process(FeatureBase feature, Entity entity, OnEventAction complete)
