@@ -83,6 +83,21 @@ namespace tests
 		}
 
 		[Fact]
+		public void theUnlockBoxLiesAboveTheMenuAndBlocksItTillClickedAway()
+		{
+			using (GameSession game = new GameSession())
+			{
+				string menu = passAllLevelsAndReturnToMenu(game);
+				Assert.True(menu.IndexOf("[LikeTutorialBox] (modal)") < menu.IndexOf("[mainMenuStandard]"));
+				Assert.Equal("nothing to click: OptionsButton\n", game.run("click OptionsButton"));
+				Assert.Contains("TutorialText", game.show());
+				Assert.Equal("nothing to click: PlayButtonExtra\n", game.run("wait 200", "click PlayButtonExtra"));
+				Assert.Contains("PlayButtonExtraLocker: <locker>", game.show());
+				Assert.Contains("ComicsText: New trials", game.run("wait 3100", "click PlayButtonExtra", "show"));
+			}
+		}
+
+		[Fact]
 		public void navigationPlaysTheBriefingOnceAndReturnsToTheLastMap()
 		{
 			using (GameSession game = new GameSession())

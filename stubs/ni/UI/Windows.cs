@@ -53,11 +53,15 @@ namespace ni.ui
 			ProjectContext.jobUIProcessor.addJob(300, delegate { isShowingNow = false; }, "windowShowing");
 		}
 
+		// A hidden window comes up on top; a window just made keeps its place under those opened while it was made.
 		public void showNow()
 		{
+			if (!isActive() || !ProjectContext.windowManager.shown.Contains(this))
+			{
+				ProjectContext.windowManager.raise(this);
+			}
 			setActive(true);
 			isShowingNow = false;
-			ProjectContext.windowManager.raise(this);
 			onShow();
 		}
 
