@@ -135,7 +135,12 @@ namespace ni.game.logic
 			{
 				myLoadingJobs[i]();
 			}
-			ProjectContext.userProfileManager.loadOrCreateDefaultUserProfileIfNotExists();
+			// A profile that cannot be read stays unloaded: the game's main menu handler takes its error path.
+			try
+			{
+				ProjectContext.userProfileManager.loadOrCreateDefaultUserProfileIfNotExists();
+			}
+			catch (Exception) { }
 			events.fireEvent(new ActionEvent("GOTO_MENU"));
 		}
 
@@ -159,7 +164,6 @@ namespace ni.game.logic
 		{
 			var profile = ProjectContext.userProfileManager;
 			profile.setPlayer(evt.myPlayerName);
-			ProjectContext.setGameplayMode(profile.getStr("GAMEPLAY_MODE") ?? ProjectContext.getGameplayModeName(0));
 			profile.signIn();
 		}
 

@@ -145,7 +145,7 @@ namespace ni.game.logic
 			File.WriteAllText(file, Json.Serialize(new Saved { last = myLastPlayer, players = myPlayers }));
 		}
 
-		// Makes the player (new if unknown) the current one; the framework's sign-in follows.
+		// Makes the player (new if unknown) the current one in their saved mode; the framework's sign-in follows.
 		public void setPlayer(string name)
 		{
 			if (!myPlayers.ContainsKey(name))
@@ -154,6 +154,7 @@ namespace ni.game.logic
 			}
 			myPlayer = myLastPlayer = name;
 			save();
+			ProjectContext.setGameplayMode(getStr("GAMEPLAY_MODE") ?? ProjectContext.getGameplayModeName(0));
 		}
 
 		public void signIn()
