@@ -122,6 +122,18 @@ namespace tests
 		}
 
 		[Fact]
+		public void nextOnTheLastLevelLeadsBackToTheMap()
+		{
+			using (GameSession game = new GameSession())
+			{
+				game.passLevels(4);
+				game.run("click PlayButton", "click ContinueButton", "click PlayLevelButton5", "wait 200", "click anywhere", "trigger levelCompleted", "wait 9000");
+				Assert.Contains("[map]", game.run("click NextButton", "wait 500", "show"));
+				Assert.Null(LevelObject.getLevelObject());
+			}
+		}
+
+		[Fact]
 		public void extraMapIsRememberedForReturnToMap()
 		{
 			using (GameSession game = new GameSession())

@@ -181,7 +181,15 @@ namespace ni.game.logic
 		}
 
 		public void replayLevel() => playLevel(myLevelId ?? LogicHelper.getLevelToPlay().ToString());
-		public void playNextLevel() => playLevel((NIMathUtils.ParseToInt(myLevelId) + 1).ToString());
+		// There is no level after the last one: the player goes back to the map.
+		public void playNextLevel()
+		{
+			int next = NIMathUtils.ParseToInt(myLevelId) + 1;
+			if (next > LogicHelper.getLevelsCount())
+				ProjectContext.eventHandler.fireEvent(new ActionEvent("RETURN_TO_MAP"));
+			else
+				playLevel(next.ToString());
+		}
 		// A briefing is the comics window Data/Briefings/<name>; its Continue (BACK) closes it and the story goes on.
 		public void loadAndRunBriefing(Str name, ACallable callback)
 		{

@@ -29,11 +29,16 @@ namespace ni.game.logic
 		public void createUnshadingTween(float time) { }
 		public void fadingOn() { }
 
+		// A level whose data file is missing is not loaded: the screen stays as it is.
 		public void loadLevelOrWindow(Str path, int n)
 		{
+			bool window = ProjectContext.windowManager.hasWindowFabric(path);
+			JsonSerializer data = window ? null : JsonSerializer.createFromTextFile(path, false);
+			if (!window && data == null)
+				return;
 			unload();
-			ProjectContext.loadWindow = ProjectContext.windowManager.hasWindowFabric(path);
-			if (ProjectContext.loadWindow)
+			ProjectContext.loadWindow = window;
+			if (window)
 			{
 				ProjectContext.windowManager.openScreen(path);
 				return;
@@ -43,7 +48,7 @@ namespace ni.game.logic
 			ProjectContext.eventHandler.fireEvent(new ShopUpdateEvent());
 			current = (LevelObject)Activator.CreateInstance(myTypes.TryGetValue(path, out Type t) ? t : myType);
 			current.name = path.String;
-			current.load(JsonSerializer.createFromTextFile(path, false) ?? new JsonSerializer(), n);
+			current.load(data, n);
 		}
 
 		public void unload()
