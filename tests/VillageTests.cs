@@ -94,6 +94,16 @@ namespace tests
 			}
 		}
 
+		// Every level passed, the extra levels' unlock seen before.
+		[Fact]
+		public void theFourthBuildingIsSoldOnceTheLastLevelIsPassed()
+		{
+			using (GameSession game = village("_STARS_LEVEL_5=1", "_EXTRA_UNLOCKING_SHOWN=1"))
+			{
+				Assert.Contains("FaithInGodsCount: 800", game.run("click questbuilding4", "show"));
+			}
+		}
+
 		[Fact]
 		public void resumedUpgradeFinishesAsTheLevelItWasQueuedFor()
 		{
