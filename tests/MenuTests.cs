@@ -220,5 +220,18 @@ namespace tests
 				Assert.Contains("Pause", game.run("click OkButton", "key Escape", "show"));
 			}
 		}
+
+		[Fact]
+		public void aLevelsDialogKeepsThePauseMenuClosedTillItIsClosed()
+		{
+			using (GameSession game = new GameSession())
+			{
+				game.passLevels(2);
+				string screen = game.run("click PlayButton", "click ContinueButton", "click PlayLevelButton3", "wait 400", "show");
+				Assert.Contains("[DialogScreen]\n  DialogText: Hermes, Pandora's box is somewhere here", screen);
+				Assert.DoesNotContain("Pause", game.run("key Escape", "show"));
+				Assert.Contains("[PauseGameBoxStandard] (modal)", game.run("click ContinueButton", "key Escape", "show"));
+			}
+		}
 	}
 }

@@ -116,6 +116,23 @@ namespace ni.game.logic.actions
 		}
 	}
 
+	// The framework's dialog: the boot manager's dialog window shows the text, and the script goes on when it is closed.
+	public class DialogAction : ActionBase
+	{
+		string myText;
+		public override void loadFromJson(JsonSerializer json)
+		{
+			base.loadFromJson(json);
+			myText = json.getString("text", "");
+		}
+		public override void process(FeatureBase feature, Entity entity, OnEventAction complete)
+		{
+			BaseDialogWindow dialog = ProjectContext.getBootManager().createDialogWindow();
+			dialog.setText(myText);
+			dialog.setClosedDelegate(delegate { complete(); });
+		}
+	}
+
 	public class TutorialAction : ActionBase
 	{
 		string myText;
@@ -531,6 +548,7 @@ namespace ni.game.based
 			[SystemStrings.str_createObject] = new CreateObjectAction(),
 			[Str.create("booster")] = new BoosterAction(),
 			[Str.create("tutorial")] = new TutorialAction(),
+			[Str.create("dialog")] = new DialogAction(),
 			[Str.create("destroyObject")] = new DestroyObjectAction(),
 		};
 		public static void registerAction(Str name, ActionBase action) { ourActions[name] = action; }

@@ -141,6 +141,10 @@ namespace ni.game.logic
 			}
 			onLoaded();
 			ProjectContext.eventHandler.fireEvent(new LevelLoadedEvent());
+			// The level's script: its actions run one after another once the level is up.
+			FastList<ActionBase> script = new FastList<ActionBase>(4);
+			ActionBase.loadActionsFromJson(json, "script", script);
+			ActionBase.processAllActions(null, script, null, null);
 		}
 	}
 

@@ -181,6 +181,7 @@ namespace ni.ui
 		protected override bool hidesOnClose { get { return true; } }
 	}
 
+	// Children: "DialogText", and a button whose BACK closes it.
 	public class BaseDialogWindow : UIWindowBase
 	{
 		protected override void onCreated()
@@ -189,6 +190,8 @@ namespace ni.ui
 			Dialog.isActive = true;
 			addDestroyHandler(delegate { Dialog.isActive = false; });
 		}
+
+		public void setText(string text) { getChildByName<TextObjectTMP>("DialogText").setText(text); }
 	}
 }
 
