@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Text;
+using System.Text.Json.Nodes;
 using start;
 using Xunit;
 
@@ -14,8 +15,24 @@ namespace tests
 		public readonly Host host;
 		readonly string myFolder = Path.Combine(Path.GetTempPath(), "hermes-test-" + Guid.NewGuid().ToString("N"));
 
-		public GameSession()
+		static string buildFile => ni.utils.ResourcePaths.getResourcePath("Config/build");
+		string myBuild;
+		DateTime myBuildTime;
+
+		// The build settings file may have values changed first ("key=value"), as a player edits it before a start.
+		public GameSession(params string[] buildSettings)
 		{
+			if (buildSettings.Length > 0)
+			{
+				myBuild = File.ReadAllText(buildFile);
+				myBuildTime = File.GetLastWriteTimeUtc(buildFile);
+				JsonObject build = JsonNode.Parse(myBuild).AsObject();
+				foreach (string pair in buildSettings)
+				{
+					build[pair.Split('=')[0]] = JsonNode.Parse(pair.Split('=')[1]);
+				}
+				File.WriteAllText(buildFile, build.ToJsonString());
+			}
 			host = new Host(myFolder);
 			host.boot();
 		}
@@ -45,6 +62,11 @@ namespace tests
 		{
 			// The game ends: the level goes, so level systems held in statics start clean in the next one.
 			ni.game.logic.ProjectContext.levelManager.unload();
+			if (myBuild != null)
+			{
+				File.WriteAllText(buildFile, myBuild);
+				File.SetLastWriteTimeUtc(buildFile, myBuildTime);
+			}
 			if (Directory.Exists(myFolder))
 			{
 				Directory.Delete(myFolder, true);

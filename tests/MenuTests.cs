@@ -149,22 +149,21 @@ namespace tests
 			}
 		}
 
-		[Theory]
-		[InlineData(false, "[mainMenuStandard]")]
-		[InlineData(true, "[mainMenuCollector]")]
-		public void menuFollowsTheBuild(bool collectors, string menu)
+		[Fact]
+		public void theCollectorsBuildOpensItsOwnMenu()
 		{
-			ConfigurationContext.collectorsBuild = collectors;
-			try
+			using (GameSession game = new GameSession("collectorsBuild=true"))
 			{
-				using (GameSession game = new GameSession())
-				{
-					Assert.Contains(menu, game.show());
-				}
+				Assert.Contains("[mainMenuCollector]", game.show());
 			}
-			finally
+		}
+
+		[Fact]
+		public void aDevBuildPlaysItsAutostartLevelAtOnce()
+		{
+			using (GameSession game = new GameSession("devBuild=true", "autostartLevel=2"))
 			{
-				ConfigurationContext.collectorsBuild = false;
+				Assert.Contains("  helmet1", game.show());
 			}
 		}
 

@@ -172,10 +172,10 @@ namespace ni.debug
 		public static Str workerAnimator = Str.create("worker");
 	}
 
-	// Debug switches; none are set in a normal run.
+	// Debug switches, in the build settings beside the build's flags.
 	public static class DebugConfig
 	{
-		public static bool getBool(string key, bool def) => def;
+		public static bool getBool(string key, bool def) => ni.game.logic.ConfigurationContext.settings.getBool(key, def);
 	}
 }
 namespace ni.serialization

@@ -114,6 +114,7 @@ namespace ni.game.logic
 
 		public void Start()
 		{
+			ConfigurationContext.load();
 			ProjectContext.reset();
 			BaseObject.resetVisuals();
 			ProjectContext.bootManager = this;
@@ -230,26 +231,26 @@ namespace ni.game.logic
 		public LevelInfoPopup getLevelInfoPopup(bool create) => create ? myLevelInfoPopup ??= createLevelInfoPopup() : myLevelInfoPopup;
 	}
 
+	// The build's flags and debug settings, read once at boot from Config/build (shipped: the standard release build).
 	public static class ConfigurationContext
 	{
-		public static bool collectorsBuild, devBuild, specialEdition, allLevelsUnlocked, choseLevelWindowMode, aspect21x9;
-		public static int autostartLevel = -1, vsyncCount = 1, frameRate = 60;
-		public static bool isCollectorsBuild() => collectorsBuild;
-		public static bool isDevBuild() => devBuild;
-		public static bool isSpecialEdition() => specialEdition;
-		public static bool isAllLevelsUnlocked() => allLevelsUnlocked;
-		public static bool isChoseLevelWindowMode() => choseLevelWindowMode;
-		public static bool is21x9Aspect() => aspect21x9;
-		public static int getAutostartLevel() => autostartLevel;
-		public static int getVsyncCount() => vsyncCount;
-		public static int getFrameRate() => frameRate;
+		internal static JsonSerializer settings = new JsonSerializer();
+		internal static void load() => settings = JsonSerializer.createFromTextFile(Str.create("Config/build"));
+		public static bool isCollectorsBuild() => settings.getBool("collectorsBuild");
+		public static bool isDevBuild() => settings.getBool("devBuild");
+		public static bool isSpecialEdition() => settings.getBool("specialEdition");
+		public static bool isAllLevelsUnlocked() => settings.getBool("allLevelsUnlocked");
+		public static bool isChoseLevelWindowMode() => settings.getBool("choseLevelWindowMode");
+		public static bool is21x9Aspect() => settings.getBool("aspect21x9");
+		public static int getAutostartLevel() => settings.getInt("autostartLevel", -1);
+		public static int getVsyncCount() => settings.getInt("vsyncCount", 1);
+		public static int getFrameRate() => settings.getInt("frameRate", 60);
 	}
 
 	public static class BootManagerFactory
 	{
-		public static bool buildVersion = true, extraUnlockSkipped;
-		public static bool isBuildVersion() => buildVersion;
-		public static bool isExtraUnlockSkipped() => extraUnlockSkipped;
+		public static bool isBuildVersion() => ConfigurationContext.settings.getBool("buildVersion", true);
+		public static bool isExtraUnlockSkipped() => ConfigurationContext.settings.getBool("extraUnlockSkipped");
 		public static Str getExitGameWindowPath() => Str.create("Data/Windows/exitGame");
 		public static Str getLevelFailedWindowPath() => Str.create("Data/Windows/levelFailed");
 	}

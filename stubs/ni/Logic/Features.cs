@@ -117,6 +117,7 @@ namespace ni.game.logic.actions
 	}
 
 	// The framework's dialog: the boot manager's dialog window shows the text, and the script goes on when it is closed.
+	// A dev build skips it when its debug settings turn comics and dialogs off.
 	public class DialogAction : ActionBase
 	{
 		string myText;
@@ -127,6 +128,11 @@ namespace ni.game.logic.actions
 		}
 		public override void process(FeatureBase feature, Entity entity, OnEventAction complete)
 		{
+			if (ConfigurationContext.isDevBuild() && !ni.debug.DebugConfig.getBool("ShowComicsAndDialogs", true))
+			{
+				complete();
+				return;
+			}
 			BaseDialogWindow dialog = ProjectContext.getBootManager().createDialogWindow();
 			dialog.setText(myText);
 			dialog.setClosedDelegate(delegate { complete(); });
