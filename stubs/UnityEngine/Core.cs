@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: objects, components, transforms, the clock and settings.
+// Stand-in for the Unity engine: objects, components, transforms, the clock and settings, and the engine namespaces the game imports.
 namespace UnityEngine
 {
 	public class Object
@@ -72,7 +72,7 @@ namespace UnityEngine
 			get => myParent == null ? localPosition : myParent.position + localPosition;
 			set => localPosition = myParent == null ? value : value - myParent.position;
 		}
-		public Quaternion rotation { get => localRotation; set => localRotation = value; }
+		public Quaternion rotation { set => localRotation = value; }
 		public Vector3 eulerAngles { get => localRotation.eulerAngles; set => localRotation.eulerAngles = value; }
 	}
 	public class Camera : Behaviour { }
@@ -138,3 +138,5 @@ namespace TMPro
 		public Material fontSharedMaterial = new Material();
 	}
 }
+namespace UnityEngine.Events { internal static class NamespaceMarker { } }
+namespace Spine.Unity { internal static class NamespaceMarker { } }

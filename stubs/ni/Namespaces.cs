@@ -1,6 +1,4 @@
-// Stand-in for the framework and engine: the namespaces the game imports.
-namespace Spine.Unity { internal static class NamespaceMarker { } }
-namespace UnityEngine.Events { internal static class NamespaceMarker { } }
+// Stand-in for the framework: the namespaces the game imports.
 namespace core { internal static class NamespaceMarker { } }
 namespace game { internal static class NamespaceMarker { } }
 namespace game.based { internal static class NamespaceMarker { } }

@@ -208,15 +208,25 @@ namespace ni.serialization
 		internal static string text(JsonNode n) => n == null ? null : n.GetValueKind() == JsonValueKind.String ? n.GetValue<string>() : n.ToJsonString();
 		internal static double? number(JsonNode n) => double.TryParse(text(n), NumberStyles.Float, CultureInfo.InvariantCulture, out var d) ? d : null;
 
-		public List<string> keys() => node.Select(p => p.Key).ToList();
 		public string getString(string key, string def = null) => text(node[key]) ?? def;
 		// A missing key reads as Str.Empty unless a default is given.
 		public Str getStr(string key, Str def = null) => Str.create(getString(key)) ?? def ?? Str.Empty;
 		public int getInt(string key, int def = 0) => (int)(number(node[key]) ?? def);
 		public float getFloat(string key, float def = 0) => (float)(number(node[key]) ?? def);
 		public bool getBool(string key, bool def = false) => node[key] == null ? def : text(node[key]) is "true" or "1";
-		public JsonSerializer getObject(string key) => node[key] is JsonObject o ? new JsonSerializer(o) : null;
 		public Array getArray(string key) => node[key] is JsonArray a ? new Array(a) : null;
+
+		// The objects of an array, each made into an item; empty when the key is missing.
+		public List<T> getList<T>(string key, Func<JsonSerializer, T> item)
+		{
+			var a = getArray(key);
+			var list = new List<T>();
+			for (int i = 0; a != null && i < a.size(); i++)
+			{
+				list.Add(item(a.getItem(i)));
+			}
+			return list;
+		}
 
 		public void add(string key, object value) => node[key] = value switch
 		{

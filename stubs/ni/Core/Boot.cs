@@ -148,8 +148,7 @@ namespace ni.game.logic
 		public virtual void Update() => GameTimer.update(Time.deltaTime * 1000);
 
 		protected void addLoadingJob(ACallable job) => myLoadingJobs.Add(job);
-		public bool isStarted;
-		protected void started() => isStarted = true;
+		protected void started() { }
 		// Entity binding itself is the descriptor manager's; the boot manager adds nothing of its own.
 		protected void bindHandler(GameEntity entity) { }
 		protected void unbindHandler(GameEntity entity) { }

@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace ni.game.logic
 {
-	// Loads the shop, achievements and descriptors (Config/descriptors).
+	// Loads the shop and the descriptors (Config/descriptors).
 	public class DataModel
 	{
 		public string descriptorsPath = "Config/Descriptors/";
@@ -14,7 +14,6 @@ namespace ni.game.logic
 		public virtual void loadFromFiles()
 		{
 			ShopManager.load();
-			AchieveManager.loadConfig("achieve");
 			var files = JsonSerializer.createFromTextFile(Str.create("Config/descriptors")).getArray("gameObjectsDescriptors");
 			for (int i = 0; i < files.size(); i++)
 			{

@@ -245,11 +245,9 @@ namespace ni.game.logic.features.components
 
 	public class JobsSetComponent : EntityComponent
 	{
-		public object rbClickListener;
-		public Vector3 pressedJob;
 		public JobsSetComponent getClickListenerHolder() { return this; }
-		public void setRBClickListener(object l) { rbClickListener = l; }
-		public void setJobButtonPressed(Vector3 p) { pressedJob = p; }
+		public void setRBClickListener(object l) { }
+		public void setJobButtonPressed(Vector3 p) { }
 	}
 
 	public class TaskComponent : EntityComponent

@@ -13,13 +13,9 @@ namespace ni.game.logic.actions
 
 		public static void loadActionsFromJson(JsonSerializer json, string key, FastList<ActionBase> list)
 		{
-			JsonSerializer.Array a = json.getArray(key);
-			for (int i = 0; a != null && i < a.size(); i++)
-			{
-				ActionBase action = ActionFabric.loadFromJson(a.getItem(i));
+			foreach (ActionBase action in json.getList(key, ActionFabric.loadFromJson))
 				if (action != null)
 					list.add(action);
-			}
 		}
 
 		// Runs the actions one after another, each when the one before completes.
@@ -39,11 +35,7 @@ namespace ni.game.logic.actions
 
 		public static List<JsonSerializer> loadConditions(JsonSerializer json)
 		{
-			List<JsonSerializer> r = new List<JsonSerializer>();
-			JsonSerializer.Array a = json.getArray("conditions");
-			for (int i = 0; a != null && i < a.size(); i++)
-				r.Add(a.getItem(i));
-			return r;
+			return json.getList("conditions", c => c);
 		}
 
 		public static bool checkConditions(List<JsonSerializer> conditions)
@@ -105,7 +97,7 @@ namespace ni.game.logic.actions
 		{
 			base.loadFromJson(json);
 			myBooster = json.getStr("booster");
-			myTime = json.getInt("time", 15);
+			myTime = json.getInt("time");
 		}
 		public override void process(FeatureBase feature, Entity entity, OnEventAction complete)
 		{
@@ -265,14 +257,7 @@ namespace ni.game.logic
 		{
 			get
 			{
-				if (myFeatures == null)
-				{
-					myFeatures = new List<FeatureBase>();
-					JsonSerializer.Array a = myJson?.getArray("features");
-					for (int i = 0; a != null && i < a.size(); i++)
-						myFeatures.Add(FeatureFabric.loadFromJson(a.getItem(i), this));
-				}
-				return myFeatures;
+				return myFeatures ??= myJson == null ? new List<FeatureBase>() : myJson.getList("features", f => FeatureFabric.loadFromJson(f, this));
 			}
 		}
 		public void resetFeatures() { myFeatures = null; }
@@ -290,12 +275,7 @@ namespace ni.game.logic
 			sequence = json.getStr("sequence");
 			labels = strs(json, "labels");
 			myJson = json;
-			JsonSerializer.Array a = json.getArray("dots");
-			for (int i = 0; a != null && i < a.size(); i++)
-			{
-				JsonSerializer d = a.getItem(i);
-				dots.Add(new Dot { name = d.getStr("name"), myPosition = new Vector3(d.getFloat("x", 0), d.getFloat("y", 0), d.getFloat("z", 0)) });
-			}
+			dots = json.getList("dots", d => new Dot { name = d.getStr("name"), myPosition = new Vector3(d.getFloat("x", 0), d.getFloat("y", 0), d.getFloat("z", 0)) });
 		}
 		public static Str or(Str a, Str b) { return Str.isNullOrEmpty(a) ? b : a; }
 		public static List<Str> strs(JsonSerializer json, string key)
@@ -408,8 +388,7 @@ namespace ni.game.logic
 
 	public class CraftRecipe
 	{
-		public bool isOpenByUser;
-		public void setIsOpenByUser(bool b) { isOpenByUser = b; }
+		public void setIsOpenByUser(bool b) { }
 	}
 
 	public class TimerTween
@@ -478,9 +457,7 @@ namespace ni.game.logic.features
 		public override void loadFromJson(JsonSerializer json)
 		{
 			base.loadFromJson(json);
-			JsonSerializer.Array a = json.getArray("featuresInMenu");
-			for (int i = 0; a != null && i < a.size(); i++)
-				featuresInMenu.Add(FeatureFabric.loadFromJson(a.getItem(i), myDescriptor));
+			featuresInMenu = json.getList("featuresInMenu", f => FeatureFabric.loadFromJson(f, myDescriptor));
 		}
 		public List<FeatureBase> getValidFeatures() { return featuresInMenu.FindAll(f => f.checkConditions()); }
 

@@ -115,21 +115,13 @@ namespace ni.game.logic
 			prepareStructure(json);
 			EELevelObject.myEntitiesForBinding.Clear();
 			SpotManager.spots.Clear();
-			JsonSerializer.Array a = json.getArray("spots");
-			for (int i = 0; a != null && i < a.size(); i++)
-				SpotManager.spots.Add(new SpotNode { position = new Vector3(a.getItem(i).getFloat("x", 0), a.getItem(i).getFloat("y", 0), 0) });
-			a = json.getArray("variables");
-			for (int i = 0; a != null && i < a.size(); i++)
-			{
-				JsonSerializer v = a.getItem(i);
+			SpotManager.spots.AddRange(json.getList("spots", s => new SpotNode { position = new Vector3(s.getFloat("x", 0), s.getFloat("y", 0), 0) }));
+			foreach (JsonSerializer v in json.getList("variables", v => v))
 				ProjectContext.gameData.addVariableInt(v.getStr("name"), v.getStr("tags"), v.getInt("value", 0));
-			}
 			UnitWorkQueue.start();
 			ProjectContext.entityManager.resetFeatures();
-			a = json.getArray("entities");
-			for (int i = 0; a != null && i < a.size(); i++)
+			foreach (JsonSerializer j in json.getList("entities", j => j))
 			{
-				JsonSerializer j = a.getItem(i);
 				GameEntity e = ProjectContext.levelManager.createEntity(j.getStr("descriptor"), new Vector3(j.getFloat("x", 0), j.getFloat("y", 0), j.getFloat("z", 0)));
 				Str name = j.getStr("name");
 				if (!Str.isNullOrEmpty(name))
@@ -419,11 +411,10 @@ namespace ni.manuscript
 	public class ManuscriptEngine
 	{
 		static readonly HashSet<Str> ourDisabled = new HashSet<Str>();
-		public static bool executionAllowed = true;
 		public static void enableScriptsForType(Str type, bool on) { if (on) ourDisabled.Remove(type); else ourDisabled.Add(type); }
 		public static bool isEnabledScriptsForType(Str type) { return !ourDisabled.Contains(type); }
-		public static void allowExecution(bool b) { executionAllowed = b; }
-		public static void reset() { ourDisabled.Clear(); executionAllowed = true; }
+		public static void allowExecution(bool b) { }
+		public static void reset() { ourDisabled.Clear(); }
 	}
 }
 namespace ni.utils

@@ -42,7 +42,8 @@ namespace ni.ui
 			}
 		}
 
-		public bool click()
+		// A button's click takes the animator's place and tells whether the button took it.
+		public new bool click()
 		{
 			if (!myEnabled)
 			{

@@ -8,7 +8,6 @@ namespace ni.ui
 		protected int myFirstNotPassedLevel, myLevelToPlay;
 		MeshAnimatorObject myLayer;
 		Vector2 myLayerSize;
-		public bool isScrollLocked;
 
 		protected virtual Str mapIconOpen { get { return null; } }
 		protected virtual Str mapIconLocked { get { return null; } }
@@ -58,7 +57,7 @@ namespace ni.ui
 			myLayerSize = new Vector2(width, height);
 		}
 
-		protected void setScrollLocked(bool locked) { isScrollLocked = locked; }
+		protected void setScrollLocked(bool locked) { }
 
 		// The layer stays within its size around the camera's view.
 		protected void setScrollableLayerPosition(float x, float y)

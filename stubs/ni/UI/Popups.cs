@@ -5,10 +5,9 @@ namespace ni.ui
 	{
 		protected NITextContainer myTitleHolder;
 		protected Multiline myMultilineBack;
-		protected Str myBackTexture;
 		float myHorizontalIndent = 0.2f, myVerticalIndent = 0.2f;
 
-		protected void initBackInfo(Str texture) { myBackTexture = texture; }
+		protected void initBackInfo(Str texture) { }
 		protected void setHorizontalIndent(float indent) { myHorizontalIndent = indent; }
 		protected void setVerticalIndent(float indent) { myVerticalIndent = indent; }
 

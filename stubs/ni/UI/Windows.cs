@@ -65,8 +65,6 @@ namespace ni.ui
 			onShow();
 		}
 
-		public void hide() { hideNow(); }
-
 		public void hideNow()
 		{
 			isShowingNow = false;

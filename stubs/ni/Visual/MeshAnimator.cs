@@ -9,7 +9,6 @@ namespace ni.animation.mesh
 		readonly List<Action> myClickListeners = new List<Action>();
 		public Str resName, sequence;
 		public int sequenceIndex, frame, cameraIndex;
-		public bool hasCollider;
 		public Vector3 boundsSize = Vector3.one;
 
 		public Str getName() => resName;
@@ -51,7 +50,7 @@ namespace ni.animation.mesh
 			part.transform.parent = null;
 		}
 
-		public void addCollider(object collider) => hasCollider = true;
+		public void addCollider(object collider) { }
 		public void addLBClickListener(Action listener) => myClickListeners.Add(listener);
 		public void removeAllLBClickListeners() => myClickListeners.Clear();
 
