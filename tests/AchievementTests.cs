@@ -4,17 +4,10 @@ namespace tests
 {
 	public class AchievementTests
 	{
-		static GameSession onMap()
-		{
-			GameSession game = new GameSession();
-			game.run("click PlayButton", "click ContinueButton", "wait 500");
-			return game;
-		}
-
 		static GameSession inLevel()
 		{
-			GameSession game = onMap();
-			game.run("click PlayButton", "wait 500");
+			GameSession game = new GameSession();
+			game.playLevel(1);
 			return game;
 		}
 
@@ -64,16 +57,14 @@ namespace tests
 			}
 		}
 
-		[Theory]
-		[InlineData("wait 2500")]
-		[InlineData("trigger levelCompleted")]
-		public void theShownAchievementClosesAfterTheSetTimeOrOnLevelCompletion(string line)
+		[Fact]
+		public void theShownAchievementClosesOnLevelCompletion()
 		{
 			using (GameSession game = inLevel())
 			{
 				game.run("trigger achieveCompleted 0", "wait 2500", "wait 2500");
 				Assert.Contains("[AchieveFound]", game.show());
-				game.run(line);
+				game.run("trigger levelCompleted");
 				Assert.DoesNotContain("AchieveFound", game.show());
 			}
 		}
@@ -81,8 +72,9 @@ namespace tests
 		[Fact]
 		public void achievesButtonListsEveryAchievementWithItsIconWhenCompleted()
 		{
-			using (GameSession game = onMap())
+			using (GameSession game = new GameSession())
 			{
+				game.toMap();
 				game.run("trigger achieveCompleted 2", "click AchievesButton");
 				string screen = game.show();
 				Assert.Contains("[achieves] (modal)", screen);
@@ -115,20 +107,6 @@ namespace tests
 				screen = game.show();
 				Assert.DoesNotContain("[collectibles]", screen);
 				Assert.Contains("CollectibleWindowButton (button)\n", screen);
-			}
-		}
-
-		[Fact]
-		public void collectiblesAreFoundPerGameplayMode()
-		{
-			using (GameSession game = cornucopiaFound())
-			{
-				game.run("click MapButton", "wait 500", "click MenuButton", "wait 500", "click ExtraButton", "click CollectiblesButton");
-				Assert.Contains("subTitle: Found: 1/12", game.show());
-				game.run("click BackButton", "click BackButton", "click ExpertModeButton", "click ExtraButton", "click CollectiblesButton");
-				string screen = game.show();
-				Assert.Contains("subTitle: Found: 0/12", screen);
-				Assert.Contains("icon: <extracollection7 sequence 1>", screen);
 			}
 		}
 

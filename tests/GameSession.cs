@@ -49,6 +49,12 @@ namespace tests
 
 		public string show() { return host.run("show"); }
 
+		// From the main menu to the map, through its briefing the first time; returns what the map shows.
+		public string toMap() { return run("click PlayButton", "click ContinueButton", "show"); }
+
+		// From the main menu through the map into the level, its goal box (if any) clicked away.
+		public void playLevel(int level) { toMap(); run("click PlayLevelButton" + level, "wait 400", "click anywhere"); }
+
 		// Levels 1..count won with the given stars in the current mode, as the profile holds them after play.
 		public void passLevels(int count, int stars = 1)
 		{

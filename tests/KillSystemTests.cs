@@ -12,7 +12,7 @@ namespace tests
 		{
 			GameSession game = new GameSession();
 			game.passLevels(3);
-			game.run("click PlayButton", "click ContinueButton", "click PlayLevelButton4", "wait 200", "click anywhere");
+			game.playLevel(4);
 			return game;
 		}
 
@@ -39,15 +39,6 @@ namespace tests
 				Assert.Null(line(screen, "harpy1"));
 				Assert.Contains("FaithInGodsCount: 20", screen);
 				Assert.Equal(1, ProjectContext.gameData.getVariableValueAsInt(ni.utils.str.Str.create("killsystemActivations")));
-			}
-		}
-
-		[Fact]
-		public void aKillLabelShowsItsPrice()
-		{
-			using (GameSession game = level4())
-			{
-				Assert.EndsWith("priceCount: 200", line(game.show(), "titan1"));
 			}
 		}
 

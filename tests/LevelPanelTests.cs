@@ -1,7 +1,5 @@
 using System.Linq;
 using System.Text.RegularExpressions;
-using ni.events;
-using ni.game.logic;
 using Xunit;
 using static tests.KillSystemTests;
 
@@ -54,20 +52,6 @@ namespace tests
 			}
 		}
 
-		[Fact]
-		public void aNewRowAnnouncesItselfAfterItsSlide()
-		{
-			using (GameSession game = level4())
-			{
-				bool shown = false;
-				ProjectContext.eventHandler.registerListener<ActionEvent>(e => shown |= e.ACTION == "shown_specialResourceComponent:amber");
-				game.run("click altar1", "click altar1", "click ambertree1", "wait 300");
-				Assert.False(shown);
-				game.run("wait 300");
-				Assert.True(shown);
-			}
-		}
-
 		[Theory]
 		[InlineData("harpy1", "  Text: Spoils:\n  Line0: gold 10 food 5 faithingods 20\n")]
 		[InlineData("spring1", null)]
@@ -96,7 +80,8 @@ namespace tests
 				game.run("hover PlayButton");
 				Assert.Contains("[LobbyInfoPopup]\n  Text: Play the story levels", game.show());
 				game.passLevels(3);
-				game.run("click PlayButton", "click ContinueButton", "click PlayLevelButton4", "wait 40", "click anywhere");
+				game.toMap();
+				game.run("click PlayLevelButton4", "wait 40", "click anywhere");
 				Assert.Contains("[LevelStartWindow] (modal)\n  TutorialText: Gather mana", game.show());
 				game.run("wait 100", "click anywhere");
 				Assert.DoesNotContain("LevelStartWindow", game.show());

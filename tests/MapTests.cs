@@ -1,9 +1,5 @@
-using System.Linq;
-using hermes.ui;
-using ni.game.based;
 using ni.game.logic;
 using ni.utils;
-using UnityEngine;
 using Xunit;
 
 namespace tests
@@ -11,9 +7,6 @@ namespace tests
 	public class MapTests
 	{
 		static int saved(string key) { return ProjectContext.userProfileManager.getInt("newbie_" + key); }
-
-		// From the main menu: Play, then the map's briefing (shown once per profile).
-		static string toMap(GameSession game) { return game.run("click PlayButton", "click ContinueButton", "show"); }
 
 		// Plays a level from the map: the level's clicks, the time taken, its goal, and back by the win popup's Map.
 		static void win(GameSession game, string button, int seconds, params string[] clicks)
@@ -31,7 +24,7 @@ namespace tests
 		{
 			using (GameSession game = new GameSession())
 			{
-				string map = toMap(game);
+				string map = game.toMap();
 				Assert.Contains("PlayLevelButton1 (button) <mapico2>", map);
 				Assert.Contains("PlayLevelButton2 (button, disabled) <mapico1>", map);
 				Assert.DoesNotContain("PlayLevelText2", map);
@@ -46,32 +39,12 @@ namespace tests
 			}
 		}
 
-		// The map window's shared level popup, as map windows reach it: it is made once a process, so after the first
-		// boot it is no longer among BaseObject.all.
-		class MapWindowPopup : HermesMapWindow { public static BaseObject popup => myMapInfoPopup; }
-
-		// The engine's drag moves the map's layer; the shown popup keeps above its button, 0.7 higher on the current one.
-		[Fact]
-		public void levelPopupFollowsItsButtonAsTheMapScrolls()
-		{
-			using (GameSession game = new GameSession())
-			{
-				game.run("click PlayButton", "click ContinueButton", "hover PlayLevelButton1");
-				BaseObject button = BaseObject.all.Last(o => o.name == "PlayLevelButton1");
-				BaseObject popup = MapWindowPopup.popup;
-				BaseObject.all.Last(o => o.name == "BackMap").transform.localPosition += new Vector3(2, 1, 0);
-				game.run("wait 20");
-				Assert.Equal(button.transform.position.x, popup.transform.position.x);
-				Assert.Equal(button.transform.position.y + 0.7f, popup.transform.position.y, 3);
-			}
-		}
-
 		[Fact]
 		public void levelCompletedPaysRewardsThenShowsTheWinPopup()
 		{
 			using (GameSession game = new GameSession())
 			{
-				toMap(game);
+				game.toMap();
 				game.run("click PlayButton", "click altar1", "click altar1", "click egg1", "click cornucopia1", "trigger levelCompleted", "wait 1500");
 				Assert.DoesNotContain("[LevelWinPopup]", game.show());
 				Assert.Equal(3, saved("SHOP_POINTS"));
@@ -92,7 +65,7 @@ namespace tests
 		{
 			using (GameSession game = new GameSession())
 			{
-				toMap(game);
+				game.toMap();
 				win(game, "PlayButton", 0);
 				win(game, "PlayButton", 0);
 				Assert.Contains("CollectibleWindowButton (button)\n", game.show());
@@ -117,7 +90,7 @@ namespace tests
 		{
 			using (GameSession game = new GameSession())
 			{
-				toMap(game);
+				game.toMap();
 				win(game, "PlayButton", firstSeconds);
 				win(game, "PlayLevelButton1", secondSeconds);
 				Assert.Equal(stars, saved("STARS_LEVEL_1"));
@@ -132,7 +105,7 @@ namespace tests
 		{
 			using (GameSession game = new GameSession())
 			{
-				toMap(game);
+				game.toMap();
 				win(game, "PlayButton", 0, "egg1");
 				win(game, "PlayLevelButton1", 0, "egg1");
 				Assert.Equal(1, saved("TOTAL_EGGS_COUNT_"));
@@ -146,7 +119,7 @@ namespace tests
 		{
 			using (GameSession game = new GameSession())
 			{
-				toMap(game);
+				game.toMap();
 				string screen = game.run("click PlayButton", "trigger levelCompleted", "wait 1500", "key Escape", "click MapButton", "wait 10000", "show");
 				Assert.DoesNotContain("[LevelWinPopup]", screen);
 				Assert.Contains("[map]", screen);

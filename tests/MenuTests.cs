@@ -16,7 +16,8 @@ namespace tests
 		static string passAllLevelsAndReturnToMenu(GameSession game)
 		{
 			game.passLevels(LogicHelper.getLevelsCount(), 3);
-			return game.run("click PlayButton", "click ContinueButton", "click MenuButton", "show");
+			game.toMap();
+			return game.run("click MenuButton", "show");
 		}
 
 		[Fact]
@@ -127,7 +128,8 @@ namespace tests
 			using (GameSession game = new GameSession())
 			{
 				game.passLevels(4);
-				game.run("click PlayButton", "click ContinueButton", "click PlayLevelButton5", "wait 200", "click anywhere", "trigger levelCompleted", "wait 9000");
+				game.playLevel(5);
+				game.run("trigger levelCompleted", "wait 9000");
 				Assert.Contains("[map]", game.run("click NextButton", "wait 500", "show"));
 				Assert.Null(LevelObject.getLevelObject());
 			}
@@ -185,17 +187,12 @@ namespace tests
 			}
 		}
 
-		static void toLevel(GameSession game)
-		{
-			game.run("click PlayButton", "click ContinueButton", "click PlayLevelButton1", "wait 400");
-		}
-
 		[Fact]
 		public void pauseStopsTheGameAndTutorialsAndOpensTheGuide()
 		{
 			using (GameSession game = new GameSession())
 			{
-				toLevel(game);
+				game.playLevel(1);
 				string screen = game.run("key Escape", "show");
 				Assert.Contains("[PauseGameBoxStandard] (modal)", screen);
 				Assert.True(GeneralUtils.isGamePaused());
@@ -213,7 +210,7 @@ namespace tests
 			using (GameSession game = new GameSession())
 			{
 				Assert.DoesNotContain("Pause", game.run("key Escape", "show"));
-				toLevel(game);
+				game.playLevel(1);
 				Assert.Contains("[AchieveFound]", game.run("trigger achieveCompleted 0", "wait 2500", "key Escape", "show"));
 				Assert.DoesNotContain("Pause", game.show());
 				Assert.Contains("Pause", game.run("click OkButton", "key Escape", "show"));
@@ -226,7 +223,8 @@ namespace tests
 			using (GameSession game = new GameSession())
 			{
 				game.passLevels(2);
-				string screen = game.run("click PlayButton", "click ContinueButton", "click PlayLevelButton3", "wait 400", "show");
+				game.playLevel(3);
+				string screen = game.show();
 				Assert.Contains("[DialogScreen]\n  DialogText: Hermes, Pandora's box is somewhere here", screen);
 				Assert.DoesNotContain("Pause", game.run("key Escape", "show"));
 				Assert.Contains("[PauseGameBoxStandard] (modal)", game.run("click ContinueButton", "key Escape", "show"));

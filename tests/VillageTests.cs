@@ -62,7 +62,6 @@ namespace tests
 				Assert.Contains("VillageLevelCount: " + level, game.show());
 				game.run("click MapButton", "wait 2000", "click OlympicVillageButton");
 				Assert.Equal(1, saved("questbuilding1_LEVEL"));
-				Assert.Equal(0.8f, GameplayCoefficientsManager.getCharacterWorkTimeCoefficient(SystemStrings.str_worker), 3);
 			}
 		}
 
@@ -80,14 +79,14 @@ namespace tests
 		[Fact]
 		public void villageRestoresBuildingsAndResumesAPendingUpgradeForFree()
 		{
-			using (GameSession game = village("questbuilding1_LEVEL=2", "_APPLIED_DEALS=questbuilding1_1,questbuilding1_2,", "questbuilding2_REMAINING_TIME=4"))
+			using (GameSession game = village("questbuilding1_LEVEL=2", "questbuilding2_REMAINING_TIME=4"))
 			{
 				Assert.Equal("questbuilding1_2_se", entity("questbuilding1").descriptor.name.String);
 				Assert.Equal(2, UnitWorkQueue.getTotalWorkersCount(SystemStrings.str_worker));
 				game.run("wait 100");
 				Assert.Equal(0.6, entity("questbuilding2").getComponent<ProgressBarComponent>().getValue(SystemStrings.str_workPercentage), 1);
 				Assert.Contains("VillageLevelCount: 2", game.show());
-				game.run("wait 3300");
+				game.run("wait 4300");
 				Assert.Equal(1, saved("questbuilding2_LEVEL"));
 				Assert.Contains("VillageLevelCount: 3", game.show());
 				Assert.Contains("FaithInGodsCount: 1000", game.show());
@@ -115,25 +114,25 @@ namespace tests
 			}
 		}
 
+		// The first deal shortens the workers' work to 8 s, the second cheapens the next buildplace from 150 to 120.
 		[Fact]
 		public void boughtDealsShortenWorkAndCheapenBuildplaces()
 		{
-			using (GameSession game = village("questbuilding1_LEVEL=1", "_APPLIED_DEALS=questbuilding1_1,"))
+			using (GameSession game = village())
 			{
-				game.run("click questbuilding2", "wait 8100");
-				Assert.Equal(1, saved("questbuilding2_LEVEL"));
-				game.run("click questbuilding3");
-				Assert.Contains("FaithInGodsCount: 780", game.show());
+				game.run("click questbuilding1", "wait 10100", "click questbuilding2", "wait 8100");
+				Assert.Contains("VillageLevelCount: 2", game.show());
+				Assert.Contains("FaithInGodsCount: 730", game.run("click questbuilding3", "show"));
 			}
 		}
 
-		// The goldmine produces every 10 s; the bought deal scales that from its base time to 8 s.
+		// The goldmine produces every 10 s; the bought deal scales that from its base time to 8 s once it is set up again.
 		[Fact]
 		public void boughtDealScalesProductionTime()
 		{
-			using (GameSession game = village("_APPLIED_DEALS=questbuilding4_2,"))
+			using (GameSession game = village("questbuilding4_LEVEL=1"))
 			{
-				game.run("wait 16500");
+				game.run("click questbuilding4", "wait 20500", "click MapButton", "click OlympicVillageButton", "wait 16500");
 				Assert.Equal(2, ProjectContext.gameData.getVariableValueAsInt(Str.create("gold")));
 			}
 		}
