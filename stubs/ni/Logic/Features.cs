@@ -108,16 +108,10 @@ namespace ni.game.logic.actions
 		}
 	}
 
-	// The framework's dialog: the boot manager's dialog window shows the text, and the script goes on when it is closed.
-	// A dev build skips it when its debug settings turn comics and dialogs off.
-	public class DialogAction : ActionBase
+	// The framework's dialog, a text action like the tutorial: the boot manager's dialog window shows the text, and the
+	// script goes on when it is closed. A dev build skips it when its debug settings turn comics and dialogs off.
+	public class DialogAction : TutorialAction
 	{
-		string myText;
-		public override void loadFromJson(JsonSerializer json)
-		{
-			base.loadFromJson(json);
-			myText = json.getString("text", "");
-		}
 		public override void process(FeatureBase feature, Entity entity, OnEventAction complete)
 		{
 			if (ConfigurationContext.isDevBuild() && !ni.debug.DebugConfig.getBool("ShowComicsAndDialogs", true))
@@ -133,7 +127,7 @@ namespace ni.game.logic.actions
 
 	public class TutorialAction : ActionBase
 	{
-		string myText;
+		protected string myText;
 		public override void loadFromJson(JsonSerializer json)
 		{
 			base.loadFromJson(json);
