@@ -14,15 +14,13 @@ namespace ni.game.logic
 		public virtual void loadFromFiles()
 		{
 			ShopManager.load();
-			var files = JsonSerializer.createFromTextFile(Str.create("Config/descriptors")).getArray("gameObjectsDescriptors");
-			for (int i = 0; i < files.size(); i++)
+			foreach (var entry in JsonSerializer.createFromTextFile(Str.create("Config/descriptors")).getList("gameObjectsDescriptors", f => f))
 			{
-				string file = files.getItem(i).getString("file");
-				var roles = JsonSerializer.createFromTextFile(Str.create(descriptorsPath + file)).getArray("roles");
-				for (int j = 0; j < roles.size(); j++)
+				string file = entry.getString("file");
+				foreach (var role in JsonSerializer.createFromTextFile(Str.create(descriptorsPath + file)).getList("roles", r => r))
 				{
 					var d = new GameObjectDescriptor();
-					d.unSerialize(roles.getItem(j));
+					d.unSerialize(role);
 					ProjectContext.descriptorManager.registerDescriptor(d);
 					myGameObjectDescriptorFileMap.put(d, descriptorsFullPath + file);
 				}
@@ -86,7 +84,7 @@ namespace ni.game.logic
 		public Str myName, myConditions;
 		public int myCost;
 		public float myTime;
-		public JsonSerializer.Array myModifiers;
+		public List<JsonSerializer> myModifiers;
 
 		// Applies the deal's multipliers and records it for the current mode, so that they apply again after a restart.
 		public void applyModifiers()
@@ -99,9 +97,8 @@ namespace ni.game.logic
 
 		internal void multiplyCoefficients()
 		{
-			for (int i = 0; i < (myModifiers?.size() ?? 0); i++)
+			foreach (var m in myModifiers)
 			{
-				var m = myModifiers.getItem(i);
 				GameplayCoefficientsManager.multiply(m.getString("kind"), m.getStr("role"), m.getFloat("value", 1));
 			}
 		}
@@ -114,11 +111,9 @@ namespace ni.game.logic
 		public static void load()
 		{
 			myItems.Clear();
-			var items = JsonSerializer.createFromTextFile(Str.create("Config/shop")).getArray("items");
-			for (int i = 0; i < items.size(); i++)
+			foreach (var j in JsonSerializer.createFromTextFile(Str.create("Config/shop")).getList("items", i => i))
 			{
-				var j = items.getItem(i);
-				var item = new ShopItem { myName = j.getStr("name"), myCost = j.getInt("cost"), myTime = j.getFloat("time"), myConditions = j.getStr("conditions"), myModifiers = j.getArray("modifiers") };
+				var item = new ShopItem { myName = j.getStr("name"), myCost = j.getInt("cost"), myTime = j.getFloat("time"), myConditions = j.getStr("conditions"), myModifiers = j.getList("modifiers", m => m) };
 				myItems[item.myName] = item;
 			}
 		}
@@ -173,11 +168,9 @@ namespace ni.game.achievements
 		public static void loadConfig(string name)
 		{
 			myAchieves.Clear();
-			var list = JsonSerializer.createFromTextFile(Str.create("Config/" + name)).getArray("achieves");
-			for (int i = 0; i < list.size(); i++)
+			foreach (var j in JsonSerializer.createFromTextFile(Str.create("Config/" + name)).getList("achieves", a => a))
 			{
-				var j = list.getItem(i);
-				myAchieves.Add(new Achieve { id = i, name = j.getString("name"), description = j.getString("description"), icon = j.getStr("icon") });
+				myAchieves.Add(new Achieve { id = myAchieves.Count, name = j.getString("name"), description = j.getString("description"), icon = j.getStr("icon") });
 			}
 		}
 
