@@ -114,6 +114,20 @@ namespace tests
 			}
 		}
 
+		// Level 5 shows its win popup at once; its Map leaves before the rewards are paid a second after the win.
+		[Fact]
+		public void aLevelLeftByTheWinPopupsMapAtOnceKeepsItsFaith()
+		{
+			using (GameSession game = new GameSession())
+			{
+				game.passLevels(4);
+				game.playLevel(5);
+				Assert.Contains("[map]", game.run("click temple", "click temple", "trigger levelCompleted", "wait 100", "click MapButton", "show"));
+				game.run("wait 1500");
+				Assert.Equal(106, saved("GLOBAL_FAITH_IN_GODS"));
+			}
+		}
+
 		[Fact]
 		public void winPopupIsCancelledWhenTheLevelIsLeftFirst()
 		{

@@ -72,7 +72,7 @@ namespace ni.game.logic
 		readonly Dictionary<Str, CalcVar> myVars = new Dictionary<Str, CalcVar>();
 		HashSet<Str> myModelVars = new HashSet<Str>();
 
-		// The data model's variables stay for the whole game; every other one goes when a level unloads.
+		// The data model's variables stay for the whole game; a level's stay after it unloads and go when the next one loads.
 		public void keepModelVariables() => myModelVars = new HashSet<Str>(myVars.Keys);
 		public void removeLevelVariables() => myVars.Keys.Where(n => !myModelVars.Contains(n)).ToList().ForEach(n => myVars.Remove(n));
 

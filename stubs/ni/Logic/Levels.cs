@@ -61,7 +61,6 @@ namespace ni.game.logic
 				e.descriptor?.unbind(e);
 			UnitWorkQueue.clear();
 			l.destroy();
-			ProjectContext.gameData.removeLevelVariables();
 			current = null;
 			EntityRegistry.all.Clear();
 		}
@@ -116,6 +115,7 @@ namespace ni.game.logic
 			EELevelObject.myEntitiesForBinding.Clear();
 			SpotManager.spots.Clear();
 			SpotManager.spots.AddRange(json.getList("spots", s => new SpotNode { position = new Vector3(s.getFloat("x", 0), s.getFloat("y", 0), 0) }));
+			ProjectContext.gameData.removeLevelVariables();
 			foreach (JsonSerializer v in json.getList("variables", v => v))
 				ProjectContext.gameData.addVariableInt(v.getStr("name"), v.getStr("tags"), v.getInt("value", 0));
 			UnitWorkQueue.start();
