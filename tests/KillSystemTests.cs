@@ -43,6 +43,20 @@ namespace tests
 		}
 
 		[Fact]
+		public void shotsInFlightGoWithTheirLevelOnRestart()
+		{
+			using (GameSession game = level4())
+			{
+				game.run("click spring1", "click KillButton", "click harpy1");
+				game.run("click harpy1", "click harpy1", "click harpy1", "click harpy1", "click harpy1", "click harpy1", "click harpy1");
+				game.run("key Escape", "click RestartButton", "wait 400", "click anywhere", "wait 1600");
+				string screen = game.show();
+				Assert.Contains("FaithInGodsCount: 0", screen);
+				Assert.Equal(0, ProjectContext.gameData.getVariableValueAsInt(ni.utils.str.Str.create("gold")));
+			}
+		}
+
+		[Fact]
 		public void aVictimLosesItsKillLabelAndTheShownCountStopsAt999()
 		{
 			using (GameSession game = level4())

@@ -51,7 +51,8 @@ namespace ni.game.logic
 			add(new BlackboardComponent());
 			add(new PopupComponent());
 			add(new ClickActionComponent());
-			add(new TweenComponent());
+			// The tweens the entity holds end with it, as when its level unloads and destroys its objects.
+			o?.addDestroyHandler(add(new TweenComponent()).stop);
 			add(new SetupDescriptorNameComponent());
 			add(new DotComponent());
 			add(new ProgressBarComponent());
@@ -155,6 +156,12 @@ namespace ni.game.logic
 	{
 		public DataMap tweens = new DataMap();
 		public void addTween(Str name, object tween) { tweens.put(name, tween); }
+		public void stop()
+		{
+			foreach (object t in tweens.Values)
+				(t as ni.tween.Tween)?.destroy();
+			tweens.Clear();
+		}
 	}
 
 	public class ClickActionComponent : EntityComponent
