@@ -161,11 +161,14 @@ namespace tests
 		}
 
 		[Fact]
-		public void aDevBuildPlaysItsAutostartLevelAtOnce()
+		public void aDevBuildPlaysItsAutostartLevelAtOnceAndItsMapLeadsNowhereWithoutAMapEntered()
 		{
 			using (GameSession game = new GameSession("devBuild=true", "autostartLevel=2"))
 			{
 				Assert.Contains("  helmet1", game.show());
+				string screen = game.run("trigger levelCompleted", "wait 9000", "click MapButton", "show");
+				Assert.Contains("  helmet1", screen);
+				Assert.DoesNotContain("[map]", screen);
 			}
 		}
 

@@ -29,9 +29,11 @@ namespace ni.game.logic
 		public void createUnshadingTween(float time) { }
 		public void fadingOn() { }
 
-		// A level whose data file is missing is not loaded: the screen stays as it is.
+		// A path that names nothing, or a level whose data file is missing, is not loaded: the screen stays as it is.
 		public void loadLevelOrWindow(Str path, int n)
 		{
+			if (Str.isNullOrEmpty(path))
+				return;
 			bool window = ProjectContext.windowManager.hasWindowFabric(path);
 			JsonSerializer data = window ? null : JsonSerializer.createFromTextFile(path, false);
 			if (!window && data == null)
