@@ -190,8 +190,8 @@ namespace hermes {
 
 		public static void turnKillSightOn() {
 			isActive = true;
-			// Clears any disabling listener or pending switch-off job left from an earlier
-			// activation, so a second activation does not stack listeners.
+			// Clears any disabling or action listener and pending switch-off job left from an
+			// earlier activation, so a second activation does not stack listeners.
 			removeDisablingListener();
 			int killPower = (int)HermesBootManager.ourContext.getVarBoard().getVariable(HermesStrings.str_killPower).getValue();
 			// The labels are ordered by ascending price, so the loop can stop at the first price
@@ -235,12 +235,15 @@ namespace hermes {
 		private static ADisposable myDisablingJob;
 		private static IListenerHolder myActionListenerHolder;
 		/// <summary>
-		/// Any mouse click schedules the kill sight to switch off 200 later. A click on a valid
-		/// target is handled by the action listener, which switches off immediately. If the delayed
-		/// job has already been scheduled by then, turnKillSightOff removes it.
+		/// The first mouse click schedules the kill sight to switch off 200 later; later clicks
+		/// find that job pending. A click on a valid target is handled by the action listener,
+		/// which switches off immediately. If the delayed job has already been scheduled by then,
+		/// turnKillSightOff removes it.
 		/// </summary>
 		private static void registerDisablingListener() {
 			myDisablingListenerHolder = HermesBootManager.ourContext.getEventBoard().registerListener(delegate(MouseClickEvent evt) {
+				if (myDisablingJob != null)
+					return;
 				myDisablingJob = HermesBootManager.ourContext.getJobBoard().doLater(200, delegate() {
 					HermesBootManager.ourContext.getEventBoard().fireEvent(new KillSystemSwitchOffEvent());
 					turnKillSightOff();
@@ -256,6 +259,10 @@ namespace hermes {
 			if(myDisablingJob != null) {
 				HermesBootManager.ourContext.getJobBoard().removeJob(myDisablingJob);
 				myDisablingJob = null;
+			}
+			if (myActionListenerHolder != null) {
+				myActionListenerHolder.unlisten();
+				myActionListenerHolder = null;
 			}
 		}
 

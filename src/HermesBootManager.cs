@@ -1297,11 +1297,11 @@ namespace hermes
 				{
 					Str building = myShopBuildingNames[j];
 
-					// A missing key reads as -1, so buildings with no pending upgrade, or with
-					// exactly zero time left, are skipped.
+					// A missing key reads as -1, so buildings with no pending upgrade are
+					// skipped.
 					float remaining = ProjectContext.userProfileManager.getFloat(resource.String + building.String + "_REMAINING_TIME", -1);
 
-					if (remaining > 0)
+					if (remaining >= 0)
 					{
 						if (changeRemaining)
 						{
@@ -1347,11 +1347,15 @@ namespace hermes
 				ProjectContext.userProfileManager.delete(gameMode.String + buildingName.String + "_UPDATE_TIME");
 				ProjectContext.userProfileManager.delete(remainingTimeKey);
 				
-				ShopManager.getShopItem(getShopBuildingNextDealName(buildingName)).applyModifiers();
+				// The deal and level are the finished mode's own; the level cache holds the
+				// current mode's only.
+				int level = ProjectContext.userProfileManager.getInt(gameMode.String + buildingName.String + "_LEVEL") + 1;
+				ShopManager.getShopItem(Str.create(buildingName.String + "_" + level)).applyModifiers();
 
 				//++level for this building
-				myShopBuildingsLevels.set(buildingName, getShopBuildingLevel(buildingName) + 1);
-				ProjectContext.userProfileManager.setInt(gameMode.String + buildingName.String + "_LEVEL", myShopBuildingsLevels.get(buildingName));
+				if (gameMode == ProjectContext.getGameplayMode())
+					myShopBuildingsLevels.set(buildingName, level);
+				ProjectContext.userProfileManager.setInt(gameMode.String + buildingName.String + "_LEVEL", level);
 			}
 		}
 		#endregion

@@ -62,7 +62,7 @@ namespace hermes
             SetupDescriptorNameComponent getDescriptorsData = entity.getComponent<SetupDescriptorNameComponent>();
             if (EditTimeHelper.IsEditMode())
                 return;
-            if (getDescriptorsData.getCommonDescriptorName() == HermesStrings.str_herobase)                
+            if (getDescriptorsData != null && getDescriptorsData.getCommonDescriptorName() == HermesStrings.str_herobase)
                 myWorkerBase = entity;
             else updateUpgradeLevel(entity);
         }
@@ -359,6 +359,14 @@ namespace hermes
                         progBar.myProgrBarController.setValue(SystemStrings.str_workPercentage, percent);
                     }
                 });
+                // A level left before the work starts releases both listeners.
+                addDestroyHandler(new HookHandler(() =>
+                {
+                    if (workerRunningToEntityListener != null)
+                        workerRunningToEntityListener.unlisten();
+                    if (startWorkOnItemEventListener != null)
+                        startWorkOnItemEventListener.unlisten();
+                }), null);
 
                 // Queuing is deferred one job tick, after the listeners above are in place.
                 myApplication.myJobExecutor.execute(0, new R(() =>

@@ -22,14 +22,14 @@ namespace tests
 		}
 
 		[Fact]
-		public void aBoosterStartedAgainGetsFifteenSecondsAndTheLevelsUnloadClearsTheRows()
+		public void aBoosterStartedAgainGetsItsOwnTimeAgainAndTheLevelsUnloadClearsTheRows()
 		{
 			using (GameSession game = level4())
 			{
 				game.run("click shrine1", "wait 3000");
 				Assert.Equal(new[] { "0:04" }, times(game.show()));
 				game.run("click shrine1");
-				Assert.Equal(new[] { "0:15" }, times(game.show()));
+				Assert.Equal(new[] { "0:07" }, times(game.show()));
 				game.run("key Escape", "click RestartButton");
 				Assert.Empty(times(game.show()));
 			}

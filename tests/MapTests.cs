@@ -1,4 +1,6 @@
+using ni.events;
 using ni.game.logic;
+using ni.ui;
 using ni.utils;
 using Xunit;
 
@@ -24,7 +26,10 @@ namespace tests
 		{
 			using (GameSession game = new GameSession())
 			{
+				UIWindowBaseObject window = null;
+				ProjectContext.eventHandler.registerListener<UIWindowLoadedEvent>(evt => window = evt.windowPath.String == "Data/Windows/map" ? evt.windowObject : window);
 				string map = game.toMap();
+				Assert.Equal(window.getChildByName<Multiline>("ButtonsBack0").getWindowWidth() / 2, window.getChildByName("InfoText").transform.localPosition.x);
 				Assert.Contains("PlayLevelButton1 (button) <mapico2>", map);
 				Assert.Contains("PlayLevelButton2 (button, disabled) <mapico1>", map);
 				Assert.DoesNotContain("PlayLevelText2", map);

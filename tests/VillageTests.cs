@@ -76,6 +76,19 @@ namespace tests
 			}
 		}
 
+		// The expert mode holds the building at level 2; the newbie upgrade left pending finishes as newbie's level 1.
+		[Fact]
+		public void anUpgradeFinishesAtTheLevelOfItsOwnMode()
+		{
+			using (GameSession game = village())
+			{
+				profile.setInt("expertquestbuilding1_LEVEL", 2);
+				game.run("click questbuilding1", "click MapButton", "click MenuButton", "click ChangeGameplayModeButton1", "wait 11000", "click PlayButton", "click PlayButton");
+				Assert.Equal(1, profile.getInt("newbiequestbuilding1_LEVEL"));
+				Assert.Equal(2, hermes.HermesBootManager.getShopBuildingLevel(Str.create("questbuilding1")));
+			}
+		}
+
 		[Fact]
 		public void villageRestoresBuildingsAndResumesAPendingUpgradeForFree()
 		{

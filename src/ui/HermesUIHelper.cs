@@ -29,6 +29,7 @@ namespace hermes.ui
     public static class HermesUIHelper
     {
         static readonly Str str_otherCirclesRunnerJob = Str.create("otherCirclesRunnerJob");
+        static readonly Str str_circlesClickListener = Str.create("circlesClickListener");
 
         /// <summary>
         /// Hidden parent for pooled circles; created lazily on the first free and kept inactive so
@@ -160,12 +161,19 @@ namespace hermes.ui
         public static void removeCirclesEffect(Entity entity)
         {
             // Reads the job stored by addCirclesEffect; when only one circle was requested nothing
-            // was stored and nothing is removed.
+            // was stored and no job is removed.
             var oldCircleRunnerJob = (RunnerJob)EntityUtils.getObjectFromBlackboard(entity, str_otherCirclesRunnerJob);
 
             if (oldCircleRunnerJob != null)
             {
                 Manager.runners.removeRunnerJob(oldCircleRunnerJob);
+            }
+
+            // A stop-on-click listener goes with its effect, so it cannot remove a later one.
+            var oldClickListener = (IListenerHolder)EntityUtils.getObjectFromBlackboard(entity, str_circlesClickListener);
+            if (oldClickListener != null)
+            {
+                oldClickListener.unlisten();
             }
         }
 
@@ -210,6 +218,7 @@ namespace hermes.ui
                     mouseClickListener.unlisten();
                     removeCirclesEffect(entity);
                 });
+                EntityUtils.setBlackboardValue(entity, str_circlesClickListener, mouseClickListener);
             }
 
             // A single level-unload listener is registered for the whole process and never
@@ -385,7 +394,7 @@ namespace hermes.ui
                 infoText.transform.localPosition = infoText.transform.localPosition
                     .withX(background.getWindowWidth() / 2f);
 
-                infoText.TransformDataComponent.x = -background.getWindowWidth() / 2f;
+                infoText.TransformDataComponent.x = background.getWindowWidth() / 2f;
             }
         }
     }

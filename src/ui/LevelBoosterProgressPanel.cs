@@ -149,9 +149,9 @@ namespace hermes.ui
             }
             else
             {
-                // Starting a booster that is already shown resets its timer to 15 instead of
-                // adding a second row.
-                component.setTime(15);
+                // Starting a booster that is already shown resets its timer to its full time
+                // instead of adding a second row.
+                component.setTime(myBoosterToItemTimeMap.get(boosterName));
             }
         }
 

@@ -83,10 +83,12 @@ namespace hermes.ui {
                 }
             });
 
-            // A changed option can change the mode. The old fade is stopped and dropped so
-            // setupExtraMapLock builds a fresh one, and the mode label is refreshed.
+            // A changed option can change the mode. An old fade that has ended is stopped and
+            // dropped so setupExtraMapLock builds a fresh one; one still running is left to end, as
+            // its completion clears the flag, the fog and the scale tween. The mode label is
+            // refreshed.
             listenEvents<GameOptionsChangedEvent>(evt => {
-                if (myExtraUnlockingTween1 != null) {
+                if (myExtraUnlockingTween1 != null && !isShowingLockAnimation) {
                     QuickAnimationManager.forceStopAnimation(myExtraUnlockingTween1);
                     myExtraUnlockingTween1.destroy(false);
                     myExtraUnlockingTween1 = null;
