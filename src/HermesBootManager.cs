@@ -627,14 +627,14 @@ namespace hermes
 								int levelEggsCount = ProjectContext.userProfileManager.getInt(gameplayMode + "_EGGS_COUNT_ON_LVL_" + levelNum.ToString());
 								// Eggs are counted in the same way: only the count above this
 								// level's stored count is added to the mode-wide total.
-								int delta2 = eggsCount - levelEggsCount;
+								int eggsDelta = eggsCount - levelEggsCount;
 
-								if (delta2 > 0)
+								if (eggsDelta > 0)
 								{
 									ProjectContext.userProfileManager.setInt(gameplayMode + "_EGGS_COUNT_ON_LVL_" + levelNum.ToString(), eggsCount);
 
 									int totalEggs = ProjectContext.userProfileManager.getInt(gameplayMode + "_TOTAL_EGGS_COUNT_");
-									ProjectContext.userProfileManager.setInt(gameplayMode + "_TOTAL_EGGS_COUNT_", totalEggs + delta2);
+									ProjectContext.userProfileManager.setInt(gameplayMode + "_TOTAL_EGGS_COUNT_", totalEggs + eggsDelta);
 								}
 
 								checkForCollectibles(gameplayMode);
@@ -780,13 +780,13 @@ namespace hermes
 					{
 						modifiers = character.getFeature<CalcModifiersHolder>(ProjectContext.entityManager.getEntityByGUID<CalcModifiersHolder>());
 					}
-					ActorMotionFeature movieControllerRunSpeed = character.getFeature<ActorMotionFeature>(ActorMotionFeature.classGUID);
-					if (movieControllerRunSpeed == null)
+					ActorMotionFeature actorMotionFeature = character.getFeature<ActorMotionFeature>(ActorMotionFeature.classGUID);
+					if (actorMotionFeature == null)
 					{
-						movieControllerRunSpeed = character.getFeature<ActorMotionFeature>(ProjectContext.entityManager.getEntityByGUID<ActorMotionFeature>());
+						actorMotionFeature = character.getFeature<ActorMotionFeature>(ProjectContext.entityManager.getEntityByGUID<ActorMotionFeature>());
 					}
 			
-					movieControllerRunSpeed.runSpeedCalculator = delegate { return HermesSettings.getMovingCharSpeed() * ni.game.based.EELevelObject.myCharacterRunSpeedCoeff; };
+					actorMotionFeature.runSpeedCalculator = delegate { return HermesSettings.getMovingCharSpeed() * ni.game.based.EELevelObject.myCharacterRunSpeedCoeff; };
 					modifiers.workTimeModifier = delegate { return ni.game.based.EELevelObject.myCharacterJobSpeedCoeff; };
 				});
 		}
@@ -993,9 +993,8 @@ namespace hermes
 
 		public static AuthorsWindow openAuthorsWindow()
 		{
-			AuthorsWindow AuthorsWindowDeclinedVar = ProjectContext.windowManager.openWindowWithFog<AuthorsWindow>(
+			return ProjectContext.windowManager.openWindowWithFog<AuthorsWindow>(
 				str_DataWindows_authors, WindowType.System, TweenUtils.tweenWindowWithScale);
-			return AuthorsWindowDeclinedVar;
 		}
 
 		public static void openChangePlayerWindow()
@@ -1177,7 +1176,7 @@ namespace hermes
 
 		void onBindFeature(IEntity entity, FeatureBase feature)
 		{
-			GameEntity dEntity = (GameEntity) entity;
+			GameEntity gameEntity = (GameEntity) entity;
 			Str featureName = feature.getName();
 
 			// apply production time coefficient on production
@@ -1185,12 +1184,12 @@ namespace hermes
 				featureName == SystemStrings.str_itemProduction)
 			{
 				float productionCoefficient =
-					GameplayCoefficientsManager.getProductionTimeCoefficient(EntityUtils.getRole(dEntity));
+					GameplayCoefficientsManager.getProductionTimeCoefficient(EntityUtils.getRole(gameEntity));
 
 				// A coefficient of zero or less leaves the production timer at its base time.
 				if (productionCoefficient > 0)
 				{
-					TimerTween timer = EntityUtils.getTimerTween(dEntity, feature);
+					TimerTween timer = EntityUtils.getTimerTween(gameEntity, feature);
 					if (timer != null)
 					{
 						float baseTime = timer.getBaseTime();
@@ -1292,20 +1291,20 @@ namespace hermes
 		{
 			for (int i = 0; i < ProjectContext.getGameplayModesCount(); i++)
 			{
-				Str resource = ProjectContext.getGameplayModeName(i);
+				Str gameMode = ProjectContext.getGameplayModeName(i);
 				for (int j = 0; j < myShopBuildingNames.Count; j++)
 				{
 					Str building = myShopBuildingNames[j];
 
 					// A missing key reads as -1, so buildings with no pending upgrade are
 					// skipped.
-					float remaining = ProjectContext.userProfileManager.getFloat(resource.String + building.String + "_REMAINING_TIME", -1);
+					float remaining = ProjectContext.userProfileManager.getFloat(gameMode.String + building.String + "_REMAINING_TIME", -1);
 
 					if (remaining >= 0)
 					{
 						if (changeRemaining)
 						{
-							float lastUpdateTime = ProjectContext.userProfileManager.getFloat(resource.String + building.String + "_UPDATE_TIME", -1);
+							float lastUpdateTime = ProjectContext.userProfileManager.getFloat(gameMode.String + building.String + "_UPDATE_TIME", -1);
 							// Example: 100 remaining with the last update at 40 and the current
 							// time 70 gives 70 remaining, and the timestamp moves to 70. A missing
 							// timestamp reads as -1, so the whole current time counts as elapsed.
@@ -1316,17 +1315,17 @@ namespace hermes
 							// A result of exactly zero is stored and finishes on the next update.
 							if (newRemaining < 0)
 							{
-								finishShopBuildingUpgrade(resource, building);
+								finishShopBuildingUpgrade(gameMode, building);
 							}
 							else
 							{
-								ProjectContext.userProfileManager.setFloat(resource.String + building.String + "_UPDATE_TIME", GameTimer.getCurrentTime(false));
-								ProjectContext.userProfileManager.setFloat(resource.String + building.String + "_REMAINING_TIME", newRemaining);
+								ProjectContext.userProfileManager.setFloat(gameMode.String + building.String + "_UPDATE_TIME", GameTimer.getCurrentTime(false));
+								ProjectContext.userProfileManager.setFloat(gameMode.String + building.String + "_REMAINING_TIME", newRemaining);
 							}
 						}
 						else
 						{
-							ProjectContext.userProfileManager.setFloat(resource.String + building.String + "_UPDATE_TIME", GameTimer.getCurrentTime(false));
+							ProjectContext.userProfileManager.setFloat(gameMode.String + building.String + "_UPDATE_TIME", GameTimer.getCurrentTime(false));
 						}
 					}
 				}
