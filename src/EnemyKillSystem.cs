@@ -309,7 +309,7 @@ namespace hermes {
 
 			MeshAnimator animator = target.get<MeshAnimatorComponent>(MeshAnimatorComponent.type).animator;
 			// The two features are stored in popupDetails before the features are unbound from the
-			// entity, so that destroyA can still run their changeVariables actions when the victim
+			// entity, so that destroyVictim can still run their changeVariables actions when the victim
 			// dies.
 			FeatureBase workCompletedFeature = featureComp.entityFeatures.getFeature(SystemStrings.str_workCompleted);
 			FeatureBase returnToBaseFeature = featureComp.entityFeatures.getFeature(SystemStrings.str_returnedToBase);
@@ -353,7 +353,7 @@ namespace hermes {
 		/// features, then destroys the entity and counts one kill-system activation. Click
 		/// listeners are removed first, so no further shots can start.
 		/// </summary>
-		private static void destroyA(Entity target) {
+		private static void destroyVictim(Entity target) {
 			MeshAnimator animator = target.get<MeshAnimatorComponent>(MeshAnimatorComponent.type).animator;
 			PopupComponent popupComponent = target.get<PopupComponent>(PopupComponent.type);
 
@@ -411,7 +411,7 @@ namespace hermes {
 						hpbar.setActive(false);
 						ProgressBarControl.pushToPool(hpbar);
 					}
-					destroyA(target);
+					destroyVictim(target);
 				}
 				// The projectile entity is destroyed on arrival for every shot, whether or not it
 				// killed the target.
@@ -424,20 +424,20 @@ namespace hermes {
 		public static readonly Str str_manarotate = Str.create("manarotate");
 		private static Entity createManaShot(Vector3 launchPosition) {
 			LevelObject levelObject = LevelObject.getLevelObject();
-			MeshAnimator smileAnimator = MeshAnimatorPool.popMeshAnimator(str_manarotate, false);
-			smileAnimator.setSequence(smileAnimator.getDefaultSequence(), SequenceSwitchType.Normal);
-			smileAnimator.setAlpha(1f);
+			MeshAnimator manaShotAnimator = MeshAnimatorPool.popMeshAnimator(str_manarotate, false);
+			manaShotAnimator.setSequence(manaShotAnimator.getDefaultSequence(), SequenceSwitchType.Normal);
+			manaShotAnimator.setAlpha(1f);
 			
-			Entity entity = smileAnimator.getEntity();
+			Entity entity = manaShotAnimator.getEntity();
 			ADBasedPropertyComponent positionComponent = entity.get<ADBasedPropertyComponent>(ADBasedPropertyComponent.TYPE_RENDER);
-			positionComponent.setAnimator((BaseObject) smileAnimator);
+			positionComponent.setAnimator((BaseObject) manaShotAnimator);
 			positionComponent.shouldFollowAngle = true;
 			entity.get<ColorComponent>(ColorComponent.type).shouldAdoptColor = true;
 			entity.get<LabelComponent>(LabelComponent.type).addLabel(HermesStrings.str_armageddon);
 			
 			positionComponent.setZValue(20);
 			
-			levelObject.GridgroundLayer.addChild(smileAnimator, new Vector3(), false);
+			levelObject.GridgroundLayer.addChild(manaShotAnimator, new Vector3(), false);
 			positionComponent.setPosition(launchPosition.x, launchPosition.y);
 			positionComponent.setScale(1f, 1f);
 			return entity;

@@ -59,10 +59,10 @@ namespace hermes
         protected override void onEntityLoaded(int layer, ni.game.logic.Entity entity)
         {
             base.onEntityLoaded(layer, entity);
-            SetupDescriptorNameComponent getDescriptorsData = entity.getComponent<SetupDescriptorNameComponent>();
+            SetupDescriptorNameComponent descriptorNameComponent = entity.getComponent<SetupDescriptorNameComponent>();
             if (EditTimeHelper.IsEditMode())
                 return;
-            if (getDescriptorsData != null && getDescriptorsData.getCommonDescriptorName() == HermesStrings.str_herobase)
+            if (descriptorNameComponent != null && descriptorNameComponent.getCommonDescriptorName() == HermesStrings.str_herobase)
                 myWorkerBase = entity;
             else updateUpgradeLevel(entity);
         }
@@ -170,12 +170,12 @@ namespace hermes
             // buildplaces.
             listenEvents<FinishWorkOnItemEvent>(evt =>
             {
-                SetupDescriptorNameComponent getDescriptorsData = evt.myEntity.getComponent<SetupDescriptorNameComponent>();
-                if (getDescriptorsData != null)
+                SetupDescriptorNameComponent descriptorNameComponent = evt.myEntity.getComponent<SetupDescriptorNameComponent>();
+                if (descriptorNameComponent != null)
                 {
-                    Str name = getDescriptorsData.getCommonDescriptorName();
+                    Str name = descriptorNameComponent.getCommonDescriptorName();
                     if (name == HermesStrings.str_buildplace)
-                        name = getDescriptorsData.getDescriptorName();
+                        name = descriptorNameComponent.getDescriptorName();
                     if (!Str.isNullOrEmpty(name) && HermesBootManager.myShopBuildingNames.Contains(name))
                     {
                         HermesBootManager.finishShopBuildingUpgrade(PrefixData.getCurrent(), name);
@@ -195,12 +195,12 @@ namespace hermes
                     JobsSetComponent jobsSet = evt.targetEntity.getComponent<JobsSetComponent>();
                     if (jobsSet != null)
                         jobsSet.getClickListenerHolder().setRBClickListener(null);
-                    SetupDescriptorNameComponent getDescriptorsData = evt.targetEntity.getComponent<SetupDescriptorNameComponent>();
-                    if (getDescriptorsData != null)
+                    SetupDescriptorNameComponent descriptorNameComponent = evt.targetEntity.getComponent<SetupDescriptorNameComponent>();
+                    if (descriptorNameComponent != null)
                     {
-                        Str name = getDescriptorsData.getCommonDescriptorName();
+                        Str name = descriptorNameComponent.getCommonDescriptorName();
                         if (name == HermesStrings.str_buildplace)
-                            name = getDescriptorsData.getDescriptorName();
+                            name = descriptorNameComponent.getDescriptorName();
                         if (!Str.isNullOrEmpty(name) && HermesBootManager.myShopBuildingNames.Contains(name) &&
                             myApplication.myAttribs.getFloat(PrefixData.getCurrent().String + name.String + "_REMAINING_TIME", -1) < 0)
                         {
@@ -241,13 +241,13 @@ namespace hermes
         public void updateUpgradeLevel(Entity entity)
         {
             Entity currentEntity = entity;
-            SetupDescriptorNameComponent getDescriptorsData = currentEntity.getComponent<SetupDescriptorNameComponent>();
-            if (getDescriptorsData != null)
+            SetupDescriptorNameComponent descriptorNameComponent = currentEntity.getComponent<SetupDescriptorNameComponent>();
+            if (descriptorNameComponent != null)
             {
-                Str name = getDescriptorsData.getCommonDescriptorName();
+                Str name = descriptorNameComponent.getCommonDescriptorName();
                 bool isBuildplace = name == HermesStrings.str_buildplace;
                 if (isBuildplace)
-                    name = getDescriptorsData.getDescriptorName();
+                    name = descriptorNameComponent.getDescriptorName();
                 if (!Str.isNullOrEmpty(name) && HermesBootManager.myShopBuildingNames.Contains(name))
                 {
                     int upgradeLevel = HermesBootManager.getShopBuildingLevel(name);                    
@@ -371,8 +371,7 @@ namespace hermes
                 // Queuing is deferred one job tick, after the listeners above are in place.
                 myApplication.myJobExecutor.execute(0, new R(() =>
                 {
-                    AddEntityToQueueEvent eventObj = new AddEntityToQueueEvent(awf, entity);
-                    myApplication.myEvents.fireEvent<AddEntityToQueueEvent>(eventObj);
+                    myApplication.myEvents.fireEvent<AddEntityToQueueEvent>(new AddEntityToQueueEvent(awf, entity));
                 }),
                     "DoActionsJob", false);
             }
@@ -384,14 +383,14 @@ namespace hermes
         /// </summary>
         private void setBuildingLevel(Entity entity, int upgradeLevel)
         {
-            SetupDescriptorNameComponent getDescriptorsData = entity.getComponent<SetupDescriptorNameComponent>();
-            Str commonDescriptorName = getDescriptorsData.getCommonDescriptorName();
+            SetupDescriptorNameComponent descriptorNameComponent = entity.getComponent<SetupDescriptorNameComponent>();
+            Str commonDescriptorName = descriptorNameComponent.getCommonDescriptorName();
             Str descriptorNameToSet;
             if (commonDescriptorName == HermesStrings.str_buildplace)
             {
                 if (EditTimeHelper.IsEditMode())
-                    descriptorNameToSet = Str.create(getDescriptorsData.getDescriptorName().String + "_0");
-                else descriptorNameToSet = Str.create(getDescriptorsData.getDescriptorName().String + "_" + upgradeLevel + "_se");
+                    descriptorNameToSet = Str.create(descriptorNameComponent.getDescriptorName().String + "_0");
+                else descriptorNameToSet = Str.create(descriptorNameComponent.getDescriptorName().String + "_" + upgradeLevel + "_se");
             }
             else
             {
@@ -439,11 +438,11 @@ namespace hermes
             TaskComponent taskComponent = evt.myWorker.getComponent<TaskComponent>();
             if (taskComponent != null)
             {
-                JobsSetComponent getComponent = evt.myWorker.getComponent<JobsSetComponent>();
+                JobsSetComponent jobsSet = evt.myWorker.getComponent<JobsSetComponent>();
                 int workPositionsCount = taskComponent.getWorkPositions().Count;
-                if (getComponent != null && workPositionsCount > 0)
+                if (jobsSet != null && workPositionsCount > 0)
                 {
-                    getComponent.setJobButtonPressed(taskComponent.getWorkPositions()[workPositionsCount - 1]);
+                    jobsSet.setJobButtonPressed(taskComponent.getWorkPositions()[workPositionsCount - 1]);
                     taskComponent.setCurrentWorkPositionIndex(workPositionsCount - 1);
                 }
             }

@@ -123,11 +123,8 @@ namespace hermes.logic.actions
                     result.inc(question.getValue());
                 }
 
-                var localMyCost = myCost;
-                var localMyResult = myResult;
-                
                 // The event carries the action's own lists rather than copies.
-                Hermes.eventManager.fireEvent<CheckCraftActionEvent>(new CheckCraftActionEvent(localMyCost, localMyResult));
+                Hermes.eventManager.fireEvent<CheckCraftActionEvent>(new CheckCraftActionEvent(myCost, myResult));
             }
             complete();
         }

@@ -101,10 +101,10 @@ namespace hermes.logic.actions
             {
                 for (int i = 0, count = dots.count(); i < count; i++)
                 {
-                    int entityOutId = entities.Count;
-                    for (int j = 0; j < entityOutId; j++)
+                    int entitiesCount = entities.Count;
+                    for (int j = 0; j < entitiesCount; j++)
                     {
-                        var dotWorldPosition = dots.get(i);
+                        var dot = dots.get(i);
                         var foundEntity = entities[j];
 
                         // The target's position comes from its default dot, found by passing a
@@ -112,7 +112,7 @@ namespace hermes.logic.actions
                         SpotNode nearestSpotNode = SpotManager.findNearestSpot(DotComponent.getDotPosition(foundEntity, null));
                         if (nearestSpotNode != null)
                         {
-                            if (isSpotsEquals(entity, dotWorldPosition, nearestSpotNode))
+                            if (isSpotsEquals(entity, dot, nearestSpotNode))
                             {
                                 // Stops at the first match; later pairs are not checked.
                                 ActionBase.processAllActions(feature, myTrueActions, entity, complete);

@@ -33,7 +33,7 @@ namespace hermes.logic.actions
             
             myColor = json.getStr("color", SystemStrings.str_green);
             // With no count in the JSON, the default is a very large number, 100500.
-            myCirclesCount = json.getInt("circlesCount", 100500);
+            myCirclesCount = json.getInt("circlesCount", HermesUIHelper.maxCirclesCount);
             myStopOnClick = json.getBool("stopOnClick", false);
         }
         

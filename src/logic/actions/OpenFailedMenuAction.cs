@@ -59,7 +59,7 @@ namespace hermes.logic.actions
 				ProjectContext.eventHandler.fireEvent(new ActionEvent("GOTO_MAP"));
 			});
 
-			int target = LevelObject.getLevelObject().getLevelNum();
+			int levelNum = LevelObject.getLevelObject().getLevelNum();
 			string saveGroupName = ProjectContext.getGameplayMode().String;
 			// Extra mode keeps its own completion flag, so normal and extra progress never
 			// overwrite each other.
@@ -74,8 +74,8 @@ namespace hermes.logic.actions
 
 			// The counter is kept per save group and level number, for example
 			// "<group>_PLAY_TIMES_LEVEL_5".
-			int playTimes = ProjectContext.userProfileManager.getInt(saveGroupName + "_PLAY_TIMES_LEVEL_" + target.ToString());
-			ProjectContext.userProfileManager.setInt(saveGroupName + "_PLAY_TIMES_LEVEL_" + target.ToString(), playTimes + 1);
+			int playTimes = ProjectContext.userProfileManager.getInt(saveGroupName + "_PLAY_TIMES_LEVEL_" + levelNum.ToString());
+			ProjectContext.userProfileManager.setInt(saveGroupName + "_PLAY_TIMES_LEVEL_" + levelNum.ToString(), playTimes + 1);
 			ProjectContext.userProfileManager.save(false);
 			complete();
 		}

@@ -92,8 +92,8 @@ namespace hermes.logic.features
                 while (victimsEnumerator.MoveNext())
                 {
                     var victim = victimsEnumerator.Current;
-                    var workerComponent = victim.getComponent<PathComponent>(PathComponent.ID);
-                    if (workerComponent.isMoving && canBeCaught(catcher, victim))
+                    var pathComponent = victim.getComponent<PathComponent>(PathComponent.ID);
+                    if (pathComponent.isMoving && canBeCaught(catcher, victim))
                     {
                         // The caught worker goes on the catcher's blackboard before the actions
                         // run, so they can read it.
@@ -140,14 +140,14 @@ namespace hermes.logic.features
         /// </summary>
         private static void stopWorker(Entity worker)
         {
-            var c = worker.getComponent<WorkComponent>(WorkComponent.ID);
-            if (c.currentWork != null && c.isWorkFinished == false)
+            var workComponent = worker.getComponent<WorkComponent>(WorkComponent.ID);
+            if (workComponent.currentWork != null && workComponent.isWorkFinished == false)
             {
-                UnitWorkQueue.tryCancelWorkOnItem(c.currentWork.myEntity);
+                UnitWorkQueue.tryCancelWorkOnItem(workComponent.currentWork.myEntity);
             }
             
-            var workerComponent = worker.getComponent<PathComponent>(PathComponent.ID);
-            workerComponent.isMoving = false;
+            var pathComponent = worker.getComponent<PathComponent>(PathComponent.ID);
+            pathComponent.isMoving = false;
 
             // This reads the role from the feature before that feature is unbound below.
             UnitWorkQueue.unRegisterWorker(worker.getComponent<FeatureComponent>(FeatureComponent.ID).feature.getRole(), worker);
@@ -187,17 +187,17 @@ namespace hermes.logic.features
                 }
             }
 
-            var workerComponent = character.getComponent<PathComponent>(PathComponent.ID);
-            if (workerComponent == null)
+            var pathComponent = character.getComponent<PathComponent>(PathComponent.ID);
+            if (pathComponent == null)
             {
-                workerComponent = character.getComponent<PathComponent>(Hermes.componentRegistry.getComponentType<PathComponent>());
+                pathComponent = character.getComponent<PathComponent>(Hermes.componentRegistry.getComponentType<PathComponent>());
             }
             var sorting = target.getComponent<TransformComponent>(TransformComponent.ID).getSortingOrder();
-            workerComponent.clearPath();
-            workerComponent.isMoving = true;
+            pathComponent.clearPath();
+            pathComponent.isMoving = true;
             // Z holds the sort order rather than depth: the target's sorting order plus the dot's
             // z.
-            workerComponent.path.Add(new Vector3(vPos.x, vPos.y, sorting + dotPos));
+            pathComponent.path.Add(new Vector3(vPos.x, vPos.y, sorting + dotPos));
 
             var ai = character.getComponent<AIComponent>(AIComponent.ID);
             // A fresh blackboard drops any state left by the worker's earlier behaviour tree.

@@ -36,29 +36,29 @@ namespace hermes.logic.features
             var blackboardCmp = entity.getComponent<BlackboardComponent>(BlackboardComponent.ID);
             // Any earlier wait stored on this entity is dropped first, so only one listener is
             // active for each entity.
-            var nextFrameUnlistener = blackboardCmp.data.get(str_waitEvent) as IListenerHolder;
-            if (nextFrameUnlistener != null) nextFrameUnlistener.unlisten();
+            var triggerListener = blackboardCmp.data.get(str_waitEvent) as IListenerHolder;
+            if (triggerListener != null) triggerListener.unlisten();
             
-            nextFrameUnlistener = Hermes.eventManager.registerListener<TriggerCompletedEvent>(
+            triggerListener = Hermes.eventManager.registerListener<TriggerCompletedEvent>(
                 delegate(TriggerCompletedEvent action)
                 {
                     if (action.TRIGGER_ACTION.Equals(myEvent.String))
                     {
                         // Unlistens before completing, so a repeated trigger cannot call complete
                         // twice.
-                        nextFrameUnlistener.unlisten();
+                        triggerListener.unlisten();
                         complete();
                     }
                 }); 
-            blackboardCmp.data.set(str_waitEvent, nextFrameUnlistener);
+            blackboardCmp.data.set(str_waitEvent, triggerListener);
             
             // When the animator is destroyed the listener is also removed, so the callback does
             // not outlive the entity.
             entity.getComponent<MeshComponent>(MeshComponent.ID).getAnimator().addDestroyHandler(
                 delegate
                 {
-                    nextFrameUnlistener.unlisten();
-                    nextFrameUnlistener = null;
+                    triggerListener.unlisten();
+                    triggerListener = null;
                 }, null);
         }
     }
