@@ -321,7 +321,7 @@ namespace hermes {
 			int hitsRequired = NIMathUtils.randomNormal(5, 8);
 			int initialTotal = hitsRequired;
 
-			UITween hitbarShowingAnimation = UITweens.createNewTween_AlphaRelative((BaseObject)animator, true);
+			UITween hitbarShowingAnimation = UITweens.createNewTween_AlphaRelative(animator, true);
 
 			clickActionComp.put(str_victimHighlighting, hitbarShowingAnimation);
 			UITweens.runTween(hitbarShowingAnimation);
@@ -430,7 +430,7 @@ namespace hermes {
 			
 			Entity entity = manaShotAnimator.getEntity();
 			ADBasedPropertyComponent positionComponent = entity.get<ADBasedPropertyComponent>(ADBasedPropertyComponent.TYPE_RENDER);
-			positionComponent.setAnimator((BaseObject) manaShotAnimator);
+			positionComponent.setAnimator(manaShotAnimator);
 			positionComponent.shouldFollowAngle = true;
 			entity.get<ColorComponent>(ColorComponent.type).shouldAdoptColor = true;
 			entity.get<LabelComponent>(LabelComponent.type).addLabel(HermesStrings.str_armageddon);

@@ -58,7 +58,7 @@ namespace hermes.logic.actions
 				ni.tween.TweenManager.addTween(prepareTween);
 
 				Vector3 targetPos = uiTarget.transform.position;
-				ni.tween.Tween startTween = TweenUtils.createNewTween_MotionStart((IEntity) entity);
+				ni.tween.Tween startTween = TweenUtils.createNewTween_MotionStart(entity);
 				ni.tween.Tween moveTween = TweenUtils.createNewTween_PositionAbsolute(
 					entity,
 					new Vector3(targetPos.x, targetPos.y, -260f),
@@ -68,11 +68,11 @@ namespace hermes.logic.actions
 				ni.tween.Tween motionTween = new ni.tween.TweenSequence(new ni.tween.Tween[]{startTween, moveTween}, true);
 				motionTween.setTweenFinishedHandler(new TweenFinishedHandler(delegate {
 					ni.tween.Tween endMotionTween = TweenUtils.createNewTween_AlphaAbsolute(
-						(IAlphable) entity.getComponent<MeshComponent>(MeshComponent.ID).getAnimator().rendererHolder,
+						entity.getComponent<MeshComponent>(MeshComponent.ID).getAnimator().rendererHolder,
 						true,
 						1, 0,
 						0.13f,
-						(EasingFunction) null
+						null
 					);
 					EntityUtils.addTweenToTweenComponent(entity, str_alphaTween, endMotionTween, false);
 					endMotionTween.setTweenFinishedHandler(new TweenFinishedHandler(delegate() {

@@ -56,7 +56,7 @@ namespace hermes.logic.actions
 			meshAnimator.setAlpha(1f);
 			Entity entityBall = meshAnimator.getEntity();
 			TransformDataComponent transformDataComponent = entityBall.getComponent<TransformDataComponent>(TransformDataComponent.ID);
-			transformDataComponent.setAnimator((BaseObject) meshAnimator);
+			transformDataComponent.setAnimator(meshAnimator);
 			transformDataComponent.shouldFollowAngle = true;
 			entityBall.getComponent<ColorComponent>(ColorComponent.ID).shouldAdoptColor = true;
 			LabelComponent nameComponent = entityBall.getComponent<LabelComponent>(LabelComponent.ID);
@@ -69,10 +69,10 @@ namespace hermes.logic.actions
 			// about (5.46, 7).
 			transformDataComponent.setPosition(tdcTarget.x + (7 - tdcTarget.y) / 1.7320508f, 7);
 			transformDataComponent.setScale(1, 1);
-			Vector3 targetPos = DotComponent.getDotPosition((IEntity) target, ni.game.logic.SystemStrings.str_effect);
+			Vector3 targetPos = DotComponent.getDotPosition(target, ni.game.logic.SystemStrings.str_effect);
 			
 			ni.tween.Tween meteorTween = TweenUtils.createNewTween_PositionFromTo(
-				(IEntity) entityBall,
+				entityBall,
 				(Vector2) transformDataComponent.getPosition(),
 				(Vector2) targetPos,
 				false,
@@ -89,7 +89,7 @@ namespace hermes.logic.actions
 				meshAnimatorBoom.setAlpha(0f);
 				Entity entityBoom = meshAnimatorBoom.getEntity();
 				transformDataComponentBoom= entityBoom.getComponent<TransformDataComponent>(TransformDataComponent.ID);
-				transformDataComponentBoom.setAnimator((BaseObject) meshAnimatorBoom);
+				transformDataComponentBoom.setAnimator(meshAnimatorBoom);
 				transformDataComponentBoom.shouldFollowAngle = true;
 				entityBoom.getComponent<ColorComponent>(ColorComponent.ID).shouldAdoptColor = true;
 				transformDataComponentBoom.setZValue(21);
@@ -146,8 +146,8 @@ namespace hermes.logic.actions
 			}));
 			motionTween.start(false);
 			motionTween.start();
-			ni.tween.TweenManager.addTween((ni.tween.Tween) motionTween);
-			entityBall.getComponent<TweenComponent>(TweenComponent.ID).addTween(HermesStrings.str_armageddonTween, (ni.tween.Tween) motionTween);
+			ni.tween.TweenManager.addTween(motionTween);
+			entityBall.getComponent<TweenComponent>(TweenComponent.ID).addTween(HermesStrings.str_armageddonTween, motionTween);
 		}
 
 		private void processImpactEffects(Entity entity, FeatureBase feature) {

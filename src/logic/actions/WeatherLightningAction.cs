@@ -92,8 +92,8 @@ namespace hermes.logic.actions
 			motionTween.addTween(lightnessDecrease1);
 			motionTween.addTween(lightnessIncrease2);
 			motionTween.addTween(lightnessDecrease2);
-			entity.getComponent<TweenComponent>(TweenComponent.ID).addTween(Str.create("lightning"), (ni.tween.Tween) motionTween);
-			ni.tween.TweenManager.addTween((ni.tween.Tween) motionTween);
+			entity.getComponent<TweenComponent>(TweenComponent.ID).addTween(Str.create("lightning"), motionTween);
+			ni.tween.TweenManager.addTween(motionTween);
 			if (!ProjectContext.isLoadWindow()) {
 				motionTween.setTweenFinishedHandler(new TweenFinishedHandler(delegate () {
 					CameraFilter cameraCT = ProjectContext.getMainCamera().GetComponent<CameraFilter>();
@@ -195,8 +195,8 @@ namespace hermes.logic.actions
 			motionTween.addTween(blackscreenIncrease2);
 			motionTween.addTween(blackscreenDecrease2);
 
-			entity.getComponent<TweenComponent>(TweenComponent.ID).addTween(Str.create("lightning"), (ni.tween.Tween) motionTween);
-			ni.tween.TweenManager.addTween((ni.tween.Tween) motionTween);
+			entity.getComponent<TweenComponent>(TweenComponent.ID).addTween(Str.create("lightning"), motionTween);
+			ni.tween.TweenManager.addTween(motionTween);
 			if (!ProjectContext.isLoadWindow()) {
 				motionTween.setTweenFinishedHandler(new TweenFinishedHandler(delegate () {
 					blackscreen.destroy();
