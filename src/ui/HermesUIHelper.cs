@@ -178,7 +178,7 @@ namespace hermes.ui
         }
 
         /// <summary>
-        /// Starts the pulsing circles under the entity's Wr parent: one at once, then one every 800
+        /// Starts the pulsing circles under the entity's game object: one at once, then one every 800
         /// ms until circlesCount circles in total have run. Null colour means green.
         /// </summary>
         public static void addCirclesEffect(Entity entity, Str circlesColor = null, int circlesCount = maxCirclesCount, bool stopOnClick = false)
@@ -192,17 +192,17 @@ namespace hermes.ui
             // alongside the new one.
             removeCirclesEffect(entity); // remove any currently running effect first of all
 
-            var wr = entity.getComponent<Wr>(Wr.TYPE);
+            var positionComponent = entity.getComponent<ADBasedPropertyComponent>(ADBasedPropertyComponent.TYPE);
 
             // animate first circle immediately
             Manager.runners.addRunnerJob(
-                delay: 0, stepHandler: delegate { _runCircle(wr.GetParent(), circlesColor); }, id: "FirstCircleRunnerJob");
+                delay: 0, stepHandler: delegate { _runCircle(positionComponent.getGameObject(), circlesColor); }, id: "FirstCircleRunnerJob");
 
             // A count of 1 or less produces only the immediate circle.
             if (circlesCount > 1)
             {
                 var runnerJob = Manager.runners.addRunnerJob(delay: 800,
-                    stepHandler: delegate { _runCircle(wr.GetParent(), circlesColor); }, id: "OtherCirclesRunnerJob",
+                    stepHandler: delegate { _runCircle(positionComponent.getGameObject(), circlesColor); }, id: "OtherCirclesRunnerJob",
                     isRepeating: true, numberOfRepeat: circlesCount - 1);
 
                 EntityUtils.setBlackboardValue(entity, str_otherCirclesRunnerJob, runnerJob);

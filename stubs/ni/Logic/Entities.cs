@@ -107,7 +107,7 @@ namespace ni.game.logic
 		public int getSortingOrder() { return (int)z; }
 	}
 
-	public class ADBasedPropertyComponent : Wr
+	public class ADBasedPropertyComponent : TransformComponent
 	{
 		public int objectLayer;
 		public float myParallaxOffset;
@@ -119,11 +119,6 @@ namespace ni.game.logic
 		public void setPosition(float x, float y, float z) { pos = new Vector3(x, y, z); }
 		public void setZValue(float z) { pos = new Vector3(x, y, z); }
 		public void setScale(float sx, float sy) { if (obj != null) obj.transform.localScale = new Vector3(sx, sy, 1); }
-	}
-
-	public class Wr : TransformComponent
-	{
-		public BaseObject GetParent() { return obj; }
 	}
 
 	public class MeshComponent : EntityComponent
