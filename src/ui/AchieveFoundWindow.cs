@@ -137,7 +137,7 @@ namespace hermes.ui
             // handler remove them.
             if (myTween1 == null)
             {
-                ni.tween.Tween[] testTween = new ni.tween.Tween[]
+                ni.tween.Tween[] scaleTweens = new ni.tween.Tween[]
                     {
                     new Vector1Tween(0.5f, 0.6f, 1.06f, new ni.math.QuadEaseOut(), (value) =>
                     {
@@ -151,7 +151,7 @@ namespace hermes.ui
                     })
                     };
 
-                myTween1 = new ni.tween.TweenSequence(testTween);
+                myTween1 = new ni.tween.TweenSequence(scaleTweens);
             }
             myTween1.start();
             ni.tween.TweenManager.addTween(myTween1);

@@ -35,18 +35,18 @@ namespace hermes.ui
         {
             // The single-column grid has one item per achievement, and each id looks up its
             // achievement.
-            ni.game.based.ui.IGridLayout gridLayout = (ni.game.based.ui.IGridLayout)mySlider.getContentContainer();
+            ni.game.based.ui.IGridLayout gridLayout = mySlider.getContentContainer();
             gridLayout.setGridItemTemplate("Data/Windows/AchievesBoxItem");
             gridLayout.setParameters(1, 0, 0.1f, 0);
             gridLayout.setup((uint)AchieveManager.getAchievesCount(), (id, item) =>
             {
                 Achieve achieve = AchieveManager.getAchieve(id);
 
-                BaseObject trail = (BaseObject)item;
+                BaseObject currentItem = (BaseObject)item;
 
-                MeshAnimatorObject logo = trail.getChildByName<MeshAnimatorObject>("achieveLogo");
-                TextObjectTMP nameText = trail.getChildByName<TextObjectTMP>("achieveName");
-                TextObjectTMP descText = trail.getChildByName<TextObjectTMP>("achieveDesc");
+                MeshAnimatorObject logo = currentItem.getChildByName<MeshAnimatorObject>("achieveLogo");
+                TextObjectTMP nameText = currentItem.getChildByName<TextObjectTMP>("achieveName");
+                TextObjectTMP descText = currentItem.getChildByName<TextObjectTMP>("achieveDesc");
 
                 if (achieve != null)
                 {

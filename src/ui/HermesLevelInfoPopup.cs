@@ -48,7 +48,7 @@ protected override bool fillBasicResourceProvidesLine(FeatureComponent gameObjec
 	FeatureBase workCompletedFeature = gameObjectDescriptorComponent.entityFeatures.getFeature(SystemStrings.str_workCompleted);
 	if (workCompletedFeature != null) {
 		List<ActionBase> workCompletedActions = workCompletedFeature.getActionsByType(SystemStrings.str_changeVariables);
-		bool foundFaithInhods = false;
+		bool foundFaithInGods = false;
 		for (int i = 0; i < workCompletedActions.Count; i++) {
 			List<ni.utils.calc.CalcVarBase> resVars = (workCompletedActions[i] as ChangeVariablesAction).myVariables;
 			for (int a = 0; a < resVars.Count; a++) {
@@ -57,11 +57,11 @@ protected override bool fillBasicResourceProvidesLine(FeatureComponent gameObjec
 				if (resVars[a].getName() == HermesStrings.str_faithingods) {
 					returnToBaseResourcesVars.Add(resVars[a]);
 					hasResources = true;
-					foundFaithInhods = true;
+					foundFaithInGods = true;
 					break;
 				}
 			}
-			if (foundFaithInhods) {
+			if (foundFaithInGods) {
 				break;
 			}
 		}

@@ -258,15 +258,15 @@ public class HermesMapWindow : MapWindow {
 				// The highlight is placed under the background map, offset from the button and
 				// scaled to 1.2.
 				ProjectContext.jobUIProcessor.addJob(0, delegate {
-					Entity sys = EELevelObject.createEntityForAnimator(HermesMapWindow.str_highlightName, SystemStrings.str_idle0);
-					sys.getComponent<ClickActionComponent>(ClickActionComponent.ID).setEnabled(false);
+					Entity highlightEntity = EELevelObject.createEntityForAnimator(HermesMapWindow.str_highlightName, SystemStrings.str_idle0);
+					highlightEntity.getComponent<ClickActionComponent>(ClickActionComponent.ID).setEnabled(false);
 					TransformDataComponent transformData = b.TransformDataComponent;
-					TransformDataComponent highlightTransformData = sys.getComponent<TransformDataComponent>(TransformDataComponent.ID);
+					TransformDataComponent highlightTransformData = highlightEntity.getComponent<TransformDataComponent>(TransformDataComponent.ID);
 					myBackMap.addChild(
 						highlightTransformData.getGameObject(),
 						new Vector3(transformData.x - 0.02f, transformData.y - 0.45f, transformData.z + 0.001f)
 					);
-					sys.getComponent<TransformDataComponent>(TransformDataComponent.ID).setScale(1.2f, 1.2f);
+					highlightEntity.getComponent<TransformDataComponent>(TransformDataComponent.ID).setScale(1.2f, 1.2f);
 				}, "highlight button", false, 0);
 			} else {
 				// Levels past the first unpassed one are locked with their title and stars hidden,

@@ -20,7 +20,7 @@ namespace hermes.ui
         /// <summary>
         /// Puts the first five rows into their slots and shows them; the rest stay hidden.
         /// </summary>
-        void updateSpecialResourceComponentsPosition()
+        void updateBoosterProgressComponentsPosition()
         {
             currentlyDisplayed = 0;
             foreach (BoosterProgressComponent component in myBoosterProgressComponentsMap.Values)

@@ -105,7 +105,7 @@ namespace hermes.ui
             {
                 myBoosterProgressComponentsMap.remove(boosterName);
                 component.destroy();
-                updateSpecialResourceComponentsPosition();
+                updateBoosterProgressComponentsPosition();
             }
         }
 
@@ -140,7 +140,7 @@ namespace hermes.ui
                         Manager.tweenRunner.stopTween(tween);
                         tween.destroy(false);
                     });
-                    updateSpecialResourceComponentsPosition();
+                    updateBoosterProgressComponentsPosition();
                 }
                 else
                 {
@@ -165,7 +165,7 @@ namespace hermes.ui
 
             // Slots are centred on 0 and 0.9 apart; with 3 rows index 0 gives 0.9, index 1 gives 0
             // and index 2 gives -0.9, and more than 5 rows still spans 5.
-            return (NIMathUtils.roundXdigits(((Math.Min(mapCount, 5) - 1)*(stepY/2)) - stepY * componentIndex, 2));
+            return (NIMathUtils.roundXdigits(((Math.Min(mapCount, maxDisplayed) - 1)*(stepY/2)) - stepY * componentIndex, 2));
         }
     }
 }

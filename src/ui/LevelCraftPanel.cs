@@ -114,7 +114,7 @@ namespace hermes.ui
             }
             // Same layout as the booster panel: 5 slots 0.9 apart centred on 0; with 2 rows index
             // 0 gives 0.45 and index 1 gives -0.45.
-            return (NIMathUtils.roundXdigits(((Math.Min(mapCount, 5) - 1) * (stepY / 2)) - stepY * componentIndex, 2));
+            return (NIMathUtils.roundXdigits(((Math.Min(mapCount, maxDisplayed) - 1) * (stepY / 2)) - stepY * componentIndex, 2));
         }
 
         public void removeSpecialResourceComponent(Str varName)
@@ -144,9 +144,9 @@ namespace hermes.ui
                     break;
                 }
 
-                var component1 = mySpecialResourceComponentsMap.get(enumerator.Current);
-                component1.setActive(true);
-                component1.transform.localPosition = new Vector3(topX, getY(currentlyDisplayed));
+                var component = mySpecialResourceComponentsMap.get(enumerator.Current);
+                component.setActive(true);
+                component.transform.localPosition = new Vector3(topX, getY(currentlyDisplayed));
                 currentlyDisplayed++;
             }
         }

@@ -193,11 +193,11 @@ namespace hermes.ui {
                     LogicHelper.setExtraMode(false);
                     setAllButtonsEnabled(false);
                 });
-                var clickEnter = new EventCallback.EventHandler(() => {
+                var hoverEnter = new EventCallback.EventHandler(() => {
                     showGameplayModesTooltip("%play_button_desc%");
                 });
-                myPlayButton.addOnHoverEnterDelegate(clickEnter);
-                myHoverEnterDelegateList.Add(clickEnter);
+                myPlayButton.addOnHoverEnterDelegate(hoverEnter);
+                myHoverEnterDelegateList.Add(hoverEnter);
                 myPlayButton.addOnHoverLeaveDelegate(() => {
                         myGameplayModesTooltip.hidePopup();
                     }
@@ -219,7 +219,7 @@ namespace hermes.ui {
                     }
                 });
 
-                var clickEnter = new EventCallback.EventHandler(() => {
+                var hoverEnter = new EventCallback.EventHandler(() => {
                     if (LogicHelper.isExtraModeAvailable()) {
                         showGameplayModesTooltip("%play_button_extra_desc%");
                     } else {
@@ -227,8 +227,8 @@ namespace hermes.ui {
                     }
                 });
                 
-                myPlayButtonExtra.addOnHoverEnterDelegate(clickEnter);
-                myHoverEnterDelegateList.Add(clickEnter);
+                myPlayButtonExtra.addOnHoverEnterDelegate(hoverEnter);
+                myHoverEnterDelegateList.Add(hoverEnter);
                 myPlayButtonExtra.addOnHoverLeaveDelegate(() => {
                         myGameplayModesTooltip.hidePopup();
                     }
@@ -350,7 +350,7 @@ namespace hermes.ui {
         private void setupExtraMapLock() {
             if (myPlayButtonExtraLocker != null) {
                 myPlayButtonExtraLocker.setActive(true);
-                myPlayButtonExtraLocker.transform.localScale = new UnityEngine.Vector3(1, 1, 1);
+                myPlayButtonExtraLocker.transform.localScale = UnityEngine.Vector3.one;
                 myPlayButtonExtraLocker.setAlpha(1);
 
                 if (LogicHelper.isExtraModeAvailable()) {

@@ -6,6 +6,7 @@ using ni.game.logic;
 using ni.ui;
 using ni.utils.str;
 using UnityEngine;
+using UnityEngine.Rendering;
 using Object = UnityEngine.Object;
 
 namespace hermes.ui {
@@ -69,16 +70,16 @@ namespace hermes.ui {
         }
 
         private void setup() {
-           IGridLayout helpImagesLayout = mySlider.getContentContainer();
-           helpImagesLayout.setGridItemTemplate("Data/Windows/CollectibleBoxItem");
+           IGridLayout gridLayout = mySlider.getContentContainer();
+           gridLayout.setGridItemTemplate("Data/Windows/CollectibleBoxItem");
            // Lays out one column with 0.1 spacing.
-           helpImagesLayout.setParameters(1, 0, 0.1f, 0); 
+           gridLayout.setParameters(1, 0, 0.1f, 0); 
 
            
            string gameplayMode = BootManager.getGameplayMode().String;
 
            // One grid item per collectible, in the order of collectibleNames.
-           helpImagesLayout.setup((uint)HermesBootManager.collectibleNames.Count, (id, item) => {
+           gridLayout.setup((uint)HermesBootManager.collectibleNames.Count, (id, item) => {
                                    Str collectibleName = HermesBootManager.collectibleNames[id];
                                    BaseObject currentItem = (BaseObject) item;
                                    currentItem.getChildByName<TextObjectTMP>("item_name").setText("%" + collectibleName.String + "%", "");
@@ -104,7 +105,7 @@ namespace hermes.ui {
                                        // Stencil settings keep the icon clipped to the scrolling
                                        // area, matching its mask.
                                        itemIcon.myMeshAnimator.rendererHolder.StencilMask = 255;
-                                       itemIcon.myMeshAnimator.rendererHolder.StencilComp = 3;
+                                       itemIcon.myMeshAnimator.rendererHolder.StencilComp = (int)CompareFunction.Equal;
                                        itemIcon.myMeshAnimator.rendererHolder.updateShader();
                                    }
 
