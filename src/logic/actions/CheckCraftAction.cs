@@ -109,18 +109,18 @@ namespace hermes.logic.actions
             {
                 for (int i = 0; i < myCost.Count; i++)
                 {
-                    var question = myCost[i];
-                    var result = Hermes.globalVariables.getVariable(question.getKey());
+                    var pair = myCost[i];
+                    var variable = Hermes.globalVariables.getVariable(pair.getKey());
                     
                     // The cost and result variables are not null-checked here.
-                    result.dec(question.getValue());
+                    variable.dec(pair.getValue());
                 }
                 for (int i = 0; i < myResult.Count; i++)
                 {
-                    var question = myResult[i];
-                    var result = Hermes.globalVariables.getVariable(question.getKey());
+                    var pair = myResult[i];
+                    var variable = Hermes.globalVariables.getVariable(pair.getKey());
                     
-                    result.inc(question.getValue());
+                    variable.inc(pair.getValue());
                 }
 
                 // The event carries the action's own lists rather than copies.
@@ -133,9 +133,9 @@ namespace hermes.logic.actions
         {
             for (int i = 0; i < myCost.Count; i++)
             {
-                var question = myCost[i];
-                var result = Hermes.globalVariables.getVariableValueAsInt(question.getKey());
-                if (result < question.getValue())
+                var pair = myCost[i];
+                var value = Hermes.globalVariables.getVariableValueAsInt(pair.getKey());
+                if (value < pair.getValue())
                 {
                     return false;
                 }
