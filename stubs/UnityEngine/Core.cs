@@ -100,6 +100,10 @@ namespace UnityEngine
 		public static int vSyncCount, level;
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges) => level = index;
 	}
+	public enum ParticleSystemInheritVelocityMode { Initial }
+	public enum ParticleSystemScalingMode { Hierarchy }
+	public enum ParticleSystemShapeType { Box }
+	public enum ParticleSystemSimulationSpace { World }
 	public class ParticleSystem : Component
 	{
 		public bool isPlaying;

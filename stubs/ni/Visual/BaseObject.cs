@@ -171,11 +171,6 @@ namespace ni.game.based
 		}
 	}
 
-	public enum ParticleSystemInheritVelocityMode { Initial }
-	public enum ParticleSystemScalingMode { Hierarchy }
-	public enum ParticleSystemShapeType { Box }
-	public enum ParticleSystemSimulationSpace { World }
-
 	public class CameraFilter : Component
 	{
 		public Vector4 colorAdjustment;
